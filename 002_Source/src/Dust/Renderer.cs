@@ -1,0 +1,184 @@
+using System;
+using Vault;
+using Vault.Math;
+using Vault.Render;
+using Vault.Scene;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Model = Vault.Scene.Model;
+
+namespace DalbeNo.Graphics
+{
+	public class Renderer : IDisposable
+	{
+		private Manager graphics;
+		private ShadowMap shadows;
+		private BoundsRenderer boundsRenderer;
+		private RenderContext context;
+		private ContentManager content;
+		private Path path;
+		private GraphicalUserInterface gui;
+		private Fade fade;
+
+		private Frustum frustum = new Frustum();
+		public bool ShowBounds;
+		private float totalElapsed = 0.0f;
+
+		private RenderTarget2D colorTarget;
+		private DepthStencilBuffer depthStencil;
+		private SSAO.Copy copy;
+		private RenderTarget2D glowTarget;
+		private RenderTarget2D pingTarget;
+		private SSAO.GaussianBlur gaussianBlur;
+
+		public Renderer(Manager graphics)
+		{
+			this.graphics = graphics;
+
+			content = new ContentManager(graphics.Services, "Content");
+			path = content.Load<Path>("sm2");
+			SpriteFont font = content.Load<SpriteFont>("myFont");
+			gui = new GraphicalUserInterface(graphics.Device, font);
+
+			shadows = new ShadowMap(this);
+
+			context = new RenderContext();
+			path.Environment = context;
+
+			boundsRenderer = new BoundsRenderer(this);
+			fade = new Fade(graphics.Device, content);
+
+			context.Time = totalElapsed;
+
+			int width = 0, height = 0;
+			width = graphics.GraphicsDevice.DisplayMode.Width;
+			height = graphics.GraphicsDevice.DisplayMode.Height;
+			colorTarget = new RenderTarget2D(graphics.GraphicsDevice, width, height, 1, SurfaceFormat.Color);
+			depthStencil = new DepthStencilBuffer(graphics.GraphicsDevice, width, height, DepthFormat.Depth24Stencil8);
+
+			glowTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, 1, SurfaceFormat.Color);
+			pingTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, 1, SurfaceFormat.Color);
+			copy = new SSAO.Copy(graphics.Device, Content);
+			gaussianBlur = new SSAO.GaussianBlur(graphics.Device, Content);
+		}
+
+		public void Update(float elapsed)
+		{
+			totalElapsed += elapsed;
+			context.Time = totalElapsed;
+		}
+		
+		public void Render(Vault.Scene.Camera camera, Vault.Scene.Root scene)
+		{
+			DepthStencilBuffer originalDepth = graphics.Device.DepthStencilBuffer;
+
+			path.Clear();
+
+			frustum.Set(camera.view * camera.projection);
+			foreach (Model model in scene.Models)
+				model.Render(frustum);
+			if (scene.Lights.Count == 0)
+			{
+				graphics.GraphicsDevice.SetRenderTarget(0, colorTarget);
+				graphics.GraphicsDevice.DepthStencilBuffer = depthStencil;
+				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.TransparentBlack.ToVector4(), 1.0f, 0);
+			}
+
+			foreach (Light light in scene.Lights)
+			{
+				path.SwapBuckets();
+				shadows.Render(light, camera, scene.Models);
+				path.SwapBuckets();
+
+				context.Light.SetLight(light.GetParameters());
+				context.View = camera.view;
+				context.Projection = camera.projection;
+
+				graphics.GraphicsDevice.SetRenderTarget(0, colorTarget);
+				graphics.GraphicsDevice.DepthStencilBuffer = depthStencil;
+				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.TransparentBlack.ToVector4(), 1.0f, 0);
+
+				graphics.GraphicsDevice.RenderState.ColorWriteChannels = ColorWriteChannels.All & (~ColorWriteChannels.Alpha);
+				gui.DrawBackground();
+				graphics.GraphicsDevice.RenderState.ColorWriteChannels = ColorWriteChannels.All;
+
+				path.RenderPass(null, path.GetPass("Light"));
+			}
+			path.RenderPass(null, path.GetPass("Effects"));
+			RenderGlow();
+
+			graphics.Device.SetRenderTarget(0, null);
+			graphics.Device.DepthStencilBuffer = originalDepth;
+
+			graphics.Device.RenderState.AlphaBlendEnable = false;
+			copy.Render(colorTarget.GetTexture(), graphics.Device.Viewport.Width, graphics.Device.Viewport.Height);
+			graphics.Device.RenderState.AlphaBlendEnable = true;
+			graphics.Device.RenderState.SourceBlend = Blend.One;
+			graphics.Device.RenderState.DestinationBlend = Blend.One;
+			copy.Render(glowTarget.GetTexture(), graphics.Device.Viewport.Width, graphics.Device.Viewport.Height, 2.0f);
+
+			if (ShowBounds)
+				path.RenderPass(null, path.GetPass("Bounds"));
+
+			gui.DrawForeground();
+		}
+
+		private void RenderGlow()
+		{
+			ResolveGlowTexture();
+			ApplyGlow(1);
+		}
+
+		private void ResolveGlowTexture()
+		{
+			graphics.Device.SetRenderTarget(0, glowTarget);
+			graphics.Device.RenderState.AlphaBlendEnable = true;
+			graphics.Device.RenderState.SourceBlend = Blend.SourceAlpha;
+			graphics.Device.RenderState.DestinationBlend = Blend.Zero;
+			graphics.Device.RenderState.CullMode = CullMode.None;
+
+			copy.Render(colorTarget.GetTexture(), glowTarget.Width, glowTarget.Height);
+		}
+
+		private void ApplyGlow(int iterations)
+		{
+			for (int i = 0; i < iterations; ++i)
+			{
+				graphics.Device.SetRenderTarget(0, pingTarget);
+				graphics.Device.RenderState.AlphaBlendEnable = false;
+				graphics.Device.RenderState.AlphaTestEnable = false;
+				graphics.Device.RenderState.DepthBufferEnable = false;
+
+				gaussianBlur.RenderHorizontal(glowTarget.GetTexture(), pingTarget.Width, pingTarget.Height);
+
+				graphics.Device.SetRenderTarget(0, glowTarget);
+
+				gaussianBlur.RenderVertical(pingTarget.GetTexture(), glowTarget.Width, glowTarget.Height);
+			}
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				shadows.Dispose();
+				gui.Dispose();
+				content.Dispose();
+			}
+		}
+
+		public Manager Graphics { get { return graphics; } }
+		public Path Path { get { return path; } }
+		public RenderContext Context { get { return context; } }
+		public GraphicalUserInterface Gui { get { return gui; } }
+		public Fade Fade { get { return fade; } }
+		public ContentManager Content { get { return content; } }
+	}
+}

@@ -1,0 +1,10 @@
+using Microsoft.Xna.Framework;
+
+namespace DalbeNo.Graphics
+{
+    // Debug
+    internal interface DrawBounds
+    {
+        void DrawBounds(BoundsRenderer renderer);
+    }
+}

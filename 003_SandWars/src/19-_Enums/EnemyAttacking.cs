@@ -1,0 +1,9 @@
+namespace SandWars
+{
+    public enum EnemyAttacking
+    {
+        Player,
+        Base,
+        Count
+    }
+}

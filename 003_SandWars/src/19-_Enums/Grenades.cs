@@ -1,0 +1,7 @@
+namespace SandWars
+{
+    public enum Grenades
+    {
+        SimpleGrenade = 0
+    }
+}

@@ -1,0 +1,10 @@
+namespace SandWars
+{
+    public enum PlayerReaction
+    {
+        Stop = 0,
+        DontDoAnything,
+        Pickup,
+        Count
+    }
+}

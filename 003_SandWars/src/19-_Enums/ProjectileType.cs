@@ -1,0 +1,10 @@
+namespace SandWars
+{
+    public enum ProjectileType
+    {
+        Bullet = 0,
+        Flamer,
+        Grenade,
+        Last
+    }
+}

@@ -1,0 +1,10 @@
+namespace SandWars
+{
+    public enum SelectableUpgrades
+    {
+        Laser = 0,
+        Flamer,
+        GrenadeLauncher,
+        Count
+    }
+}

@@ -1,0 +1,9 @@
+namespace SandWars
+{
+    public enum TellType
+    {
+        Steps = 0,
+        Full,
+        Count
+    }
+}

@@ -1,0 +1,10 @@
+namespace SandWars
+{
+    public enum Weapons
+    {
+        Laser = 0,
+        Flamer,
+        GrenadeLauncher,
+        Last
+    }
+}

@@ -1,0 +1,266 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+
+namespace SandWars
+{
+    public class SoundManager
+    {
+        private SoundEffectManager soundEffectManager;        
+        private AudioEngine mAudioEngine;
+        private WaveBank mWaveBank;
+        private SoundBank mSoundBank;
+        private AudioCategory musicCategory;
+        private AudioCategory defaultCategory;
+        private float soundVolume = 0.5f;
+        private float musicVolume = 0.5f;
+        
+        private bool muteON = false;
+
+        public Cue[] soundCues;
+        public String[] assetNames;
+
+
+        public SoundManager()
+        { 
+        
+        }
+
+        public void LoadContent()
+        {
+            mAudioEngine = new AudioEngine(@"Content\Audio\DustDevilXact.xgs");
+            mWaveBank = new WaveBank(mAudioEngine, @"Content\Audio\Wave Bank.xwb");
+            mSoundBank = new SoundBank(mAudioEngine, @"Content\Audio\Sound Bank.xsb");
+
+            musicCategory = mAudioEngine.GetCategory("Music");
+            defaultCategory = mAudioEngine.GetCategory("Default");
+
+            musicCategory.SetVolume(musicVolume);
+            defaultCategory.SetVolume(soundVolume);
+
+            soundEffectManager = new SoundEffectManager(soundVolume);
+            
+
+            assetNames = new string[34];
+
+            assetNames[(int)SoundCue.NextPlayer] = "NextPlayer";
+            assetNames[(int)SoundCue.DustflySystemsInit] = "DustflySystemsInit";
+            assetNames[(int)SoundCue.EnteringShop] = "EnteringShopArea";
+            assetNames[(int)SoundCue.NextWave] = "NextWave";
+
+            assetNames[(int)SoundCue.Weapon_Drill] = "Drill_Drilling";
+            assetNames[(int)SoundCue.Weapon_Flame] = "FlameThrower";
+            assetNames[(int)SoundCue.Weapon_Flame_end] = "FlameThrower_end";
+
+            assetNames[(int)SoundCue.TurretDeploy] = "Turret_Deploy";
+
+            assetNames[(int)SoundCue.DustflyHullHit] = "Dustfly_Hull_Hit";
+            assetNames[(int)SoundCue.DustflyCrash] = "Dustfly_Crash";
+
+            assetNames[(int)SoundCue.HovecraftMotor] = "Hovercraft_hover";
+            assetNames[(int)SoundCue.HovecraftDrill] = "Hovercraft_hover";
+
+            assetNames[(int)SoundCue.DustflyMovementSound] = "ConcreteTiles";
+
+            assetNames[(int)SoundCue.MenuChange] = "Menu_Item_Jump";
+            assetNames[(int)SoundCue.MenuSelect] = "Menu_Item_Choose";
+            
+            assetNames[(int)SoundCue.SolitaireMusic] = "RedPlanetSolitaire_short";
+            assetNames[(int)SoundCue.DD_Stressful] = "DD StressfulSituation";
+            assetNames[(int)SoundCue.StatScreeen] = "StatScreen";
+
+
+            assetNames[(int)SoundCue.NextWaveGalaxy] = "Welcome";
+            assetNames[(int)SoundCue.MissionComplete] = "MissionCompleted";
+            assetNames[(int)SoundCue.MissionFailed] = "MissionFailed";
+            assetNames[(int)SoundCue.IntroMusic] = "IntroMusic";
+            assetNames[(int)SoundCue.GameOverMusic] = "GameOver";
+            assetNames[(int)SoundCue.ShopBuyUpgrade] = "ShopBuyUpgrade";
+            assetNames[(int)SoundCue.ShopEquip] = "ShopEquip";
+
+            assetNames[(int)SoundCue.WallHit] = "WallHit";
+
+            assetNames[(int)SoundCue.BossSpawnEnemy] = "Boss_spawn_enemy_m";
+            assetNames[(int)SoundCue.EnemySandAmbush] = "Sandpuff_m";
+            assetNames[(int)SoundCue.MenuOK] = "Menu_Item_OK";
+            assetNames[(int)SoundCue.PodEngine] = "PodEngine";
+            assetNames[(int)SoundCue.RocksFallOnGround] = "Cavein_m";
+            assetNames[(int)SoundCue.WormDiesHere] = "Worm_death_m";
+            assetNames[(int)SoundCue.Denied] = "Denied";
+            assetNames[(int)SoundCue.GetTrophy] = "GetTrophy";
+
+            soundCues = new Cue[34];
+
+            for (int i = 0; i < assetNames.Length; i++)
+            {
+                soundCues[i] = GetCue(assetNames[i]);
+            }
+        }
+
+        public float GetMusicVolume()
+        {
+            return musicVolume;
+        }
+        public float GetSoundVolume()
+        {
+            return soundVolume;
+        }
+
+        public void SetMusicVolume(float volume)
+        {
+            musicVolume = volume;
+            musicCategory.SetVolume(musicVolume);
+        }
+
+        public void SetSoundVolume(float volume)
+        {
+            soundVolume = volume;
+            defaultCategory.SetVolume(soundVolume);
+            soundEffectManager.SetVolume(soundVolume);
+        }
+
+        public void Update()
+        {
+            mAudioEngine.Update();
+        }
+
+        public void PlaySound(String fileName)
+        {
+            try
+            {
+                mSoundBank.PlayCue(fileName);
+            }
+            catch (ArgumentException)
+            {
+               
+            }
+        }
+        public void PlaySound(SoundCue cueName, bool waitToFinished)
+        {
+            if (waitToFinished)
+            {
+                if (!soundCues[(int)cueName].IsPlaying)
+                {
+                    soundCues[(int)cueName] = GetCue(assetNames[(int)cueName]);
+                    soundCues[(int)cueName].Play();
+                }
+            }
+            else
+            {
+                soundCues[(int)cueName] = GetCue(assetNames[(int)cueName]);
+                soundCues[(int)cueName].Play();
+            }
+        }
+
+        public void StopSound(String fileName)
+        {            
+            GetCue(fileName).Stop(AudioStopOptions.Immediate);
+        }
+
+        public void StopSound(SoundCue cue)
+        {
+            soundCues[(int)cue].Stop(AudioStopOptions.Immediate);
+        }
+
+        public void StopAllSoundsIncludingMusic()
+        {
+            for (int i = 0; i < 34; i++)
+            {
+                if (soundCues[i].IsPlaying)
+                    soundCues[i].Stop(AudioStopOptions.Immediate);
+            }
+            StopAllFrequentSounds();
+        }
+
+        public void StopAllSounds()
+        {
+            for (int i = 0; i < 34; i++)
+            {
+                if (soundCues[i].Name != "RedPlanetSolitaire_short" && soundCues[i].Name != "DD StressfulSituation" && i != (int)SoundCue.DD_Stressful && soundCues[i].IsPlaying)
+                    soundCues[i].Stop(AudioStopOptions.Immediate);
+            }
+            StopAllFrequentSounds();
+        }
+
+        public void PauseAllSounds()
+        {
+            for (int i = 0; i < 34; i++)
+            {
+                if (i != (int)SoundCue.SolitaireMusic && soundCues[i].IsPlaying)
+                    soundCues[i].Pause();
+            }
+            PauseAllFrequentSounds();
+        }
+
+        public void UnPauseAllSounds()
+        {
+            for (int i = 0; i < 34; i++)
+            {
+                if(soundCues[i] != null)
+                {
+                    if(soundCues[i].IsPaused)
+                        soundCues[i].Resume();
+                }
+            }
+            UnPauseAllFrequentSounds();
+        }
+
+        public void PauseSound(string fileName)
+        {
+            GetCue(fileName).Pause();
+        }
+
+        public Cue GetCue(String fileName)
+        {
+            return mSoundBank.GetCue(fileName);
+        }
+
+        public void MuteAllSounds()
+        {
+            if (!muteON)
+            {
+                musicCategory.SetVolume(0.0f);
+                defaultCategory.SetVolume(0.0f);
+                soundEffectManager.SetVolume(0.0f);
+                muteON = true;
+            }
+            else
+            {
+                musicCategory.SetVolume(1.0f);
+                defaultCategory.SetVolume(1.0f);
+                soundEffectManager.SetVolume(1.0f);
+                muteON = false;
+            }
+        }
+
+        public void PlayFrequentSound(SoundUnits unitName)
+        {
+            soundEffectManager.PlaySound(unitName);
+        }
+
+        public void PlayFrequentSoundWhenReady(SoundUnits unitName)
+        {
+            soundEffectManager.PlayWhenFinished(unitName);
+        }
+
+        public void StopFrequentSound(SoundUnits unitName)
+        {
+            soundEffectManager.StopSound(unitName);
+        }
+
+        private void PauseAllFrequentSounds()
+        {
+            soundEffectManager.PauseAllSounds();
+        }
+
+        private void UnPauseAllFrequentSounds()
+        {
+            soundEffectManager.UnpauseAllSounds();
+        }
+
+        private void StopAllFrequentSounds()
+        {
+            soundEffectManager.StopAllSounds();
+        }
+    }
+}

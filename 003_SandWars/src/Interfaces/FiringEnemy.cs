@@ -1,0 +1,8 @@
+namespace SandWars
+{
+    public interface FiringEnemy
+    {
+        void SetFiring(bool trueFalse);
+        bool HasFired();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SandWars
+{
+    public interface Ghost
+    {
+        bool Update(float elapsed);
+    }
+}

@@ -1,0 +1,7 @@
+namespace SandWars
+{
+    public interface ParticleModifier
+    {
+        void Update(float seconds, Particle[] particles, ref int count);
+    }
+}

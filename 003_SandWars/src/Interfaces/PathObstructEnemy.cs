@@ -1,0 +1,8 @@
+namespace SandWars
+{
+    public interface PathObstructEnemy
+    {
+        void ObstructPath(bool trueFalse);
+        bool IsObstructed();
+    }
+}

@@ -1,0 +1,9 @@
+namespace SandWars
+{
+    public interface TimerEnemy
+    {
+        void SetEnemyTimer(float value);
+        float GetEnemyTimer();
+        float ResetEnemyTimer();
+    }
+}

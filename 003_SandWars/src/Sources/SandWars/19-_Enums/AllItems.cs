@@ -1,0 +1,23 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+namespace SandWars
+{
+    public enum AllItems
+    {
+        Crystal,
+        CashOrb,
+        HealthOrb,
+        Drill,
+        DrillExtended,
+        BaseConcrete,
+        SurvivorPod,
+        AmmoPod,
+        Turret,
+        Wall,
+        Last
+    }
+}

@@ -1,0 +1,6 @@
+namespace Vault.Particles {
+    public interface LifeParticle : Particle {
+        float Life();
+        void Life(float life);
+    }
+}

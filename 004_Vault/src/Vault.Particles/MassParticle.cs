@@ -1,0 +1,6 @@
+namespace Vault.Particles {
+    public interface MassParticle : Particle {
+        float Mass();
+        void Mass(float mass);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Vault.Render {
+    public interface Mesh {
+        void Draw();
+        int GetMaterial();
+        Parameters GetParameters();
+    }
+}

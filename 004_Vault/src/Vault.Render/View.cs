@@ -1,0 +1,5 @@
+namespace Vault.Render {
+    public interface View {
+        Parameters GetParameters();
+    }
+}

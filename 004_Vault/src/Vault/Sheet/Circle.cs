@@ -1,0 +1,12 @@
+namespace Vault.Sheet
+{
+    public struct Circle
+    {
+        public float radius;
+
+        public Circle(float radius)
+        {
+            this.radius = radius;
+        }
+    }
+}

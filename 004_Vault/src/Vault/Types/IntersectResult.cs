@@ -1,0 +1,9 @@
+namespace Vault
+{
+    public enum IntersectResult
+    {
+        Outside,
+        Intersecting,
+        Inside
+    }
+}
