@@ -1,0 +1,7 @@
+namespace ContentBuilder
+{
+    static class Audio
+    {
+        public static void Write(string root) { }
+    }
+}

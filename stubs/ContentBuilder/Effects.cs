@@ -1,0 +1,7 @@
+namespace ContentBuilder
+{
+    static class Effects
+    {
+        public static void Write(string root) { }
+    }
+}

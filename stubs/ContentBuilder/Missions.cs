@@ -1,0 +1,7 @@
+namespace ContentBuilder
+{
+    static class Missions
+    {
+        public static void Write(string root) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ContentBuilder
+{
+    static class Models
+    {
+        public static void Write(string root) { }
+    }
+}

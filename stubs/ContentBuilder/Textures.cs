@@ -1,0 +1,7 @@
+namespace ContentBuilder
+{
+    static class Textures
+    {
+        public static void Write(string root) { }
+    }
+}
