@@ -111,7 +111,7 @@ namespace SandWars
 
 	public GameState InputActivePlayers()
 		{
-			GameState state = GameState.Menu;
+			GameState state = UpdateKeyboardInput();
 			if (state != GameState.Menu)
 			{
 				return state;
@@ -148,7 +148,7 @@ namespace SandWars
 		}
 		public GameState Input()
 		{
-            GameState state = GameState.Menu;
+            GameState state = UpdateKeyboardInput();
             if (state != GameState.Menu)
             {
                 return state;

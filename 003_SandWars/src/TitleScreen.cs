@@ -240,20 +240,20 @@ namespace SandWars
 			SpriteBatch spriteBatch = Arena.Renderer.Gui.SpriteBatch;
 			Arena.Renderer.Graphics.Device.Clear( Color.Black );
 			Arena.Renderer.Gui.Begin();
-			Arena.Draw.DrawSpriteFull( SandWars.MenuDraw.MenuTextures.BackgroundMenu, Arena.Draw.FullWindow, new Vector4( 1, 1, 1, 1 ) );
-			Arena.Draw.DrawSpriteFull( SandWars.MenuDraw.MenuTextures.Planet, Arena.Draw.FullWindow, new Vector4( 1, 1, 1, 1 ) );
-			Arena.Draw.DrawSpriteFull( SandWars.MenuDraw.MenuTextures.DustDevils, Arena.Draw.FullWindow, new Vector4( 1, 1, 1, 1 ) );
-			DrawMenu.DrawMenuButton( SandWars.MenuDraw.MenuButtons.A, new Vector2( Arena.Draw.FullWindow.Width - 250, Arena.Draw.FullWindow.Height - 70 ), "Select", new Vector4( Arena.Draw.CurrentColor, 1 ), new Vector4( 1, 1, 1, 1 ) );
+			Arena.Draw.DrawSpriteFull( MenuDraw.MenuTextures.BackgroundMenu, Arena.Draw.FullWindow, new Vector4( 1, 1, 1, 1 ) );
+			Arena.Draw.DrawSpriteFull( MenuDraw.MenuTextures.Planet, Arena.Draw.FullWindow, new Vector4( 1, 1, 1, 1 ) );
+			Arena.Draw.DrawSpriteFull( MenuDraw.MenuTextures.DustDevils, Arena.Draw.FullWindow, new Vector4( 1, 1, 1, 1 ) );
+			DrawMenu.DrawMenuButton( MenuDraw.MenuButtons.A, new Vector2( Arena.Draw.FullWindow.Width - 250, Arena.Draw.FullWindow.Height - 70 ), "Select", new Vector4( Arena.Draw.CurrentColor, 1 ), new Vector4( 1, 1, 1, 1 ) );
 			Vector2 barSize = new Vector2( 500, 74 );
 			if (Guide.IsTrialMode)
 			{
 				Vector2 choice = choosePositions[(int)cursorStateTrial];
-				DrawMenu.DrawSprite( SandWars.MenuDraw.MenuTextures.StartMenuBar, new Rectangle( ( int )( PositionHelper.HalfScreenWidth() -barSize.x/2 ), ( int )( choice.y - 14 ), ( int )( barSize.x ), ( int )( barSize.y ) ), null, new Vector4( 1, 1, 1, 1 ) );
+				DrawMenu.DrawSprite( MenuDraw.MenuTextures.StartMenuBar, new Rectangle( ( int )( PositionHelper.HalfScreenWidth() -barSize.x/2 ), ( int )( choice.y - 14 ), ( int )( barSize.x ), ( int )( barSize.y ) ), null, new Vector4( 1, 1, 1, 1 ) );
 			}
 			else
 			{
 				Vector2 choice = choosePositions[(int)cursorState];
-				DrawMenu.DrawSprite( SandWars.MenuDraw.MenuTextures.StartMenuBar, new Rectangle( ( int )( PositionHelper.HalfScreenWidth() - barSize.x / 2 ), ( int )( choice.y - 14 ), ( int )( barSize.x ), ( int )( barSize.y ) ), null, new Vector4( 1, 1, 1, 1 ) );
+				DrawMenu.DrawSprite( MenuDraw.MenuTextures.StartMenuBar, new Rectangle( ( int )( PositionHelper.HalfScreenWidth() - barSize.x / 2 ), ( int )( choice.y - 14 ), ( int )( barSize.x ), ( int )( barSize.y ) ), null, new Vector4( 1, 1, 1, 1 ) );
 			}
 
 			float selectAlpha = 0.75f;

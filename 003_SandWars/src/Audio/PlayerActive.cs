@@ -11,7 +11,7 @@ namespace SandWars
         {
             private SignedInGamer gamer;
 
-            public int[] acquiredTrophies = new int[(int)(EarnableTrophies.NUM_TROPHIES)];
+            public int[] acquiredTrophies = new int[(int)(TrophyCollection.Count)];
 
             public PlayerContainer(SignedInGamer gamer)
             {
@@ -27,7 +27,7 @@ namespace SandWars
                 MemoryStream s = new MemoryStream();
                 using (BinaryWriter writer = new BinaryWriter(s, new System.Text.ASCIIEncoding()))
                 {
-                    for (int i = 0; i < (int)(EarnableTrophies.NUM_TROPHIES); i++)
+                    for (int i = 0; i < (int)(TrophyCollection.Count); i++)
                     {
                         writer.Write(acquiredTrophies[i]);
                     }
@@ -42,7 +42,7 @@ namespace SandWars
 
                 if (data == null || data.Length == 0)
                 {
-                    for (int i = 0; i < (int)(EarnableTrophies.NUM_TROPHIES); i++)
+                    for (int i = 0; i < (int)(TrophyCollection.Count); i++)
                     {
                         acquiredTrophies[i] = 0;
                     }
@@ -51,7 +51,7 @@ namespace SandWars
 
                 using (BinaryReader reader = new BinaryReader(new MemoryStream(data), new System.Text.ASCIIEncoding()))
                 {
-                    for (int i = 0; i < (int)(EarnableTrophies.NUM_TROPHIES); i++)
+                    for (int i = 0; i < (int)(TrophyCollection.Count); i++)
                     {
                         acquiredTrophies[i] = reader.ReadInt32();
                     }

@@ -50,7 +50,7 @@ namespace SandWars
                 }
                 else
                 {
-                    Arena.SoundManager.PlaySound(SoundCue.MenuJump);
+                    Arena.SoundManager.PlaySound(SoundCue.MenuJump, false);
 
                 }
 
@@ -87,7 +87,7 @@ namespace SandWars
         {
             if (indexPressed == Arena.Players.ActivePlayer)
             {
-                Arena.SoundManager.PlaySound(SoundCue.MenuChoose);
+                Arena.SoundManager.PlaySound(SoundCue.MenuChoose, false);
                 Menu.MenuState = MenuState.TitleScreen;
             }
         }
@@ -101,7 +101,7 @@ namespace SandWars
         {
             if (indexPressed == Arena.Players.ActivePlayer)
             {
-                Arena.SoundManager.PlaySound(SoundCue.MenuJump);
+                Arena.SoundManager.PlaySound(SoundCue.MenuJump, false);
                 current--;
                 if (current < 0 )
                 {
@@ -115,7 +115,7 @@ namespace SandWars
         {
             if (indexPressed == Arena.Players.PlayerInfo.ActivePlayer())
             {
-                Arena.SoundManager.PlaySound(SoundCue.MenuJump);
+                Arena.SoundManager.PlaySound(SoundCue.MenuJump, false);
                 current++;
                 if (current > Choice.Sound)
                 {

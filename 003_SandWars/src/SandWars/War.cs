@@ -230,7 +230,7 @@ namespace SandWars
             if (runFailOnce)
             {
                 Arena.SoundManager.StopAllSounds();
-                Arena.SoundManager.soundCues[(int)SoundCue.PlayerDeath].Stop(Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
+                Arena.SoundManager.soundCues[(int)SoundCue.DustFlyCrash].Stop(Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
                 Arena.SoundManager.PlaySound(SoundCue.MissionFailed, true);
                 runFailOnce = false;
             }
@@ -297,7 +297,7 @@ namespace SandWars
             {
                 Arena.AssetManager.ObjectiveManager.Current = (ObjectiveSettings.Objective)manager.CurrentLevel;
 
-                Arena.SoundManager.soundCues[(int)SoundCue.PlayerDeath].Stop(Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
+                Arena.SoundManager.soundCues[(int)SoundCue.DustFlyCrash].Stop(Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
 
                 Arena.SoundManager.PlaySound(SoundCue.MenuMusic, true);
                 Arena.AssetManager.ObjectiveManager.FindNecessaryAssets(manager.CurrentLevel);

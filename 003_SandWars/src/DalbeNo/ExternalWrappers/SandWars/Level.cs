@@ -80,7 +80,7 @@ namespace SandWars
             // Check if we are going to pause?
             for (int i = 0; i < Arena.Players.PlayerCount; i++)
             {
-                if (Arena.Input.Pressed(Arena.Players.PlayerInfo.Index(i), 
+                if (Arena.Input.Pressed((int)Arena.Players.PlayerInfo.Index(i), 
                     Microsoft.Xna.Framework.Input.Buttons.Start))
                 {
                     return true;

@@ -90,14 +90,14 @@ namespace SandWars
         {
             SoundVolume = soundVolume;
             units = new SoundEffectUnit[9];
-            units[(int)SoundUnits.LaserFired] = new SoundEffectUnit("Audio//Laser_fired", 15,.35f);
-            units[(int)SoundUnits.GrenadeLaunch] = new SoundEffectUnit("Audio//Grenade_launch", 20, .35f);
-            units[(int)SoundUnits.EnemyDie1] = new SoundEffectUnit("Audio//Crawler_1_Death", 10, .6f);
-            units[(int)SoundUnits.EnemyDie2] = new SoundEffectUnit("Audio//Hopper_2_Death", 10, .6f);
-            units[(int)SoundUnits.MenuSelect] = new SoundEffectUnit("Audio//Menu_Item_OK", 15, 1f);
-            units[(int)SoundUnits.GrenadeExplosion] = new SoundEffectUnit("Audio//Grenade_explosion_4", 10, 1f);
-            units[(int)SoundUnits.ObjectiveWarning] = new SoundEffectUnit("Audio//ObjAlarm", 1, .1f);
-            units[(int)SoundUnits.Pickup] = new SoundEffectUnit("Audio//Treasure_Found_1", 4, 1f);
+            units[(int)SoundUnits.Laser] = new SoundEffectUnit("Audio//Laser_fired", 15,.35f);
+            units[(int)SoundUnits.GrenadeLauncher] = new SoundEffectUnit("Audio//Grenade_launch", 20, .35f);
+            units[(int)SoundUnits.CrawlerDying] = new SoundEffectUnit("Audio//Crawler_1_Death", 10, .6f);
+            units[(int)SoundUnits.GrassHopperDie] = new SoundEffectUnit("Audio//Hopper_2_Death", 10, .6f);
+            units[(int)SoundUnits.ItemPickup] = new SoundEffectUnit("Audio//Menu_Item_OK", 15, 1f);
+            units[(int)SoundUnits.Explosion] = new SoundEffectUnit("Audio//Grenade_explosion_4", 10, 1f);
+            units[(int)SoundUnits.Alarm] = new SoundEffectUnit("Audio//ObjAlarm", 1, .1f);
+            units[(int)SoundUnits.TreasureFound] = new SoundEffectUnit("Audio//Treasure_Found_1", 4, 1f);
             units[(int)SoundUnits.TurretFire] = new SoundEffectUnit("Audio//TurretFire", 16, 1f);
         }
 

@@ -73,7 +73,7 @@ namespace SandWars
                 Arena.AssetManager.ObjectiveManager.HasFailed = true;
                 Arena.AssetManager.ObjectiveManager.SetCurrentFail(ObjectiveSettings.WhatHasfailed.BaseDefence);
                 ActiveItem = false;
-                SandWars.AIEntitySelector.RemoveEntity(this);
+                AIEntitySelector.RemoveEntity(this);
                 Arena.AssetManager.RemoveItemLevel(this);
             }
         }

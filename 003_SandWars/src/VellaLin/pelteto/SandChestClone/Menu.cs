@@ -43,13 +43,13 @@ namespace SandWars
         {
             mMenuParts = new MenuPiece[7];
             mMenuParts[(int)MenuState.TitleScreen] = new TitleScreen(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
-            mMenuParts[(int)MenuState.Survival] = new Survival(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
-            mMenuParts[(int)MenuState.LeaderBoard] = new Trophies(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
+            mMenuParts[(int)MenuState.Campaign] = new Survival(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
+            mMenuParts[(int)MenuState.Trophies] = new Trophies(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
             mMenuParts[(int)MenuState.Options] = new Options(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
-            mMenuParts[(int)MenuState.HighScore] = new Highscore(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
+            mMenuParts[(int)MenuState.HighScores] = new Highscore(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
             mMenuParts[(int)MenuState.Exit] = new Exit(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
-            mMenuParts[(int)MenuState.BeginGame] = new BuyScreen(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
-            if(!Arena.SoundManager.soundCues[(int)SoundCue.SandGrind].IsPlaying)
+            mMenuParts[(int)MenuState.BuyGame] = new BuyScreen(mMenuDraw, Arena.Renderer.Graphics.Device.Viewport);
+            if(!Arena.SoundManager.soundCues[(int)SoundCue.MenuMusic].IsPlaying)
             Arena.SoundManager.PlaySound(SoundCue.MenuMusic, true);
             mMenuParts[(int)MenuState].Load();
             Arena.Renderer.Fade.SetFadeOut();

@@ -44,48 +44,48 @@ namespace SandWars
             assetNames = new string[34];
 
             assetNames[(int)SoundCue.NextPlayer] = "NextPlayer";
-            assetNames[(int)SoundCue.DustflySystemsInit] = "DustflySystemsInit";
-            assetNames[(int)SoundCue.EnteringShop] = "EnteringShopArea";
+            assetNames[(int)SoundCue.DustflyInitiated] = "DustflySystemsInit";
+            assetNames[(int)SoundCue.EnteringShopArea] = "EnteringShopArea";
             assetNames[(int)SoundCue.NextWave] = "NextWave";
 
-            assetNames[(int)SoundCue.Weapon_Drill] = "Drill_Drilling";
-            assetNames[(int)SoundCue.Weapon_Flame] = "FlameThrower";
-            assetNames[(int)SoundCue.Weapon_Flame_end] = "FlameThrower_end";
+            assetNames[(int)SoundCue.DrillDrilling] = "Drill_Drilling";
+            assetNames[(int)SoundCue.Flamethrower] = "FlameThrower";
+            assetNames[(int)SoundCue.FlamethrowerEnd] = "FlameThrower_end";
 
             assetNames[(int)SoundCue.TurretDeploy] = "Turret_Deploy";
 
-            assetNames[(int)SoundCue.DustflyHullHit] = "Dustfly_Hull_Hit";
-            assetNames[(int)SoundCue.DustflyCrash] = "Dustfly_Crash";
+            assetNames[(int)SoundCue.DustFlyHullHit] = "Dustfly_Hull_Hit";
+            assetNames[(int)SoundCue.DustFlyCrash] = "Dustfly_Crash";
 
-            assetNames[(int)SoundCue.HovecraftMotor] = "Hovercraft_hover";
-            assetNames[(int)SoundCue.HovecraftDrill] = "Hovercraft_hover";
+            assetNames[(int)SoundCue.DustFlyEnginePlayer1] = "Hovercraft_hover";
+            assetNames[(int)SoundCue.DustFlyEnginePlayer2] = "Hovercraft_hover";
 
-            assetNames[(int)SoundCue.DustflyMovementSound] = "ConcreteTiles";
+            assetNames[(int)SoundCue.ConcreteTiles] = "ConcreteTiles";
 
-            assetNames[(int)SoundCue.MenuChange] = "Menu_Item_Jump";
-            assetNames[(int)SoundCue.MenuSelect] = "Menu_Item_Choose";
+            assetNames[(int)SoundCue.MenuJump] = "Menu_Item_Jump";
+            assetNames[(int)SoundCue.MenuChoose] = "Menu_Item_Choose";
             
-            assetNames[(int)SoundCue.SolitaireMusic] = "RedPlanetSolitaire_short";
-            assetNames[(int)SoundCue.DD_Stressful] = "DD StressfulSituation";
-            assetNames[(int)SoundCue.StatScreeen] = "StatScreen";
+            assetNames[(int)SoundCue.MenuMusic] = "RedPlanetSolitaire_short";
+            assetNames[(int)SoundCue.GameMusic] = "DD StressfulSituation";
+            assetNames[(int)SoundCue.StatScreen] = "StatScreen";
 
 
-            assetNames[(int)SoundCue.NextWaveGalaxy] = "Welcome";
-            assetNames[(int)SoundCue.MissionComplete] = "MissionCompleted";
+            assetNames[(int)SoundCue.Welcome] = "Welcome";
+            assetNames[(int)SoundCue.MissionCompleted] = "MissionCompleted";
             assetNames[(int)SoundCue.MissionFailed] = "MissionFailed";
             assetNames[(int)SoundCue.IntroMusic] = "IntroMusic";
-            assetNames[(int)SoundCue.GameOverMusic] = "GameOver";
+            assetNames[(int)SoundCue.GameOver] = "GameOver";
             assetNames[(int)SoundCue.ShopBuyUpgrade] = "ShopBuyUpgrade";
             assetNames[(int)SoundCue.ShopEquip] = "ShopEquip";
 
-            assetNames[(int)SoundCue.WallHit] = "WallHit";
+            assetNames[(int)SoundCue.ItemHit] = "WallHit";
 
             assetNames[(int)SoundCue.BossSpawnEnemy] = "Boss_spawn_enemy_m";
-            assetNames[(int)SoundCue.EnemySandAmbush] = "Sandpuff_m";
-            assetNames[(int)SoundCue.MenuOK] = "Menu_Item_OK";
+            assetNames[(int)SoundCue.SandPuff] = "Sandpuff_m";
+            assetNames[(int)SoundCue.DropOffSound] = "Menu_Item_OK";
             assetNames[(int)SoundCue.PodEngine] = "PodEngine";
-            assetNames[(int)SoundCue.RocksFallOnGround] = "Cavein_m";
-            assetNames[(int)SoundCue.WormDiesHere] = "Worm_death_m";
+            assetNames[(int)SoundCue.StonesCrumbling] = "Cavein_m";
+            assetNames[(int)SoundCue.WormIsHit] = "Worm_death_m";
             assetNames[(int)SoundCue.Denied] = "Denied";
             assetNames[(int)SoundCue.GetTrophy] = "GetTrophy";
 
@@ -176,7 +176,7 @@ namespace SandWars
         {
             for (int i = 0; i < 34; i++)
             {
-                if (soundCues[i].Name != "RedPlanetSolitaire_short" && soundCues[i].Name != "DD StressfulSituation" && i != (int)SoundCue.DD_Stressful && soundCues[i].IsPlaying)
+                if (soundCues[i].Name != "RedPlanetSolitaire_short" && soundCues[i].Name != "DD StressfulSituation" && i != (int)SoundCue.GameMusic && soundCues[i].IsPlaying)
                     soundCues[i].Stop(AudioStopOptions.Immediate);
             }
             StopAllFrequentSounds();
@@ -186,7 +186,7 @@ namespace SandWars
         {
             for (int i = 0; i < 34; i++)
             {
-                if (i != (int)SoundCue.SolitaireMusic && soundCues[i].IsPlaying)
+                if (i != (int)SoundCue.MenuMusic && soundCues[i].IsPlaying)
                     soundCues[i].Pause();
             }
             PauseAllFrequentSounds();

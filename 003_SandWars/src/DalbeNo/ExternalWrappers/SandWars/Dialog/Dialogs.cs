@@ -1,8 +1,7 @@
 using System;
 using Vault;
 using DalbeNo.Gui;
-using MenuDraw;
-using PlayerInfo;
+using static SandWars.MenuDraw;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 
@@ -32,10 +31,10 @@ namespace SandWars
 
             for (int i = 0; i < Arena.Players.PlayerCount; i++)
             {
-                if (Arena.Input.Pressed(Arena.Players.PlayerInfo.Container[i].Index, Buttons.B))
+                if (Arena.Input.Pressed((int)Arena.Players.PlayerInfo.Container[i].Index, Buttons.B))
                 { return Dialog.ReturnStates.Quit; }
 
-                if (Arena.Input.Pressed(Arena.Players.PlayerInfo.Container[i].Index, Buttons.A))
+                if (Arena.Input.Pressed((int)Arena.Players.PlayerInfo.Container[i].Index, Buttons.A))
                 { return Dialog.ReturnStates.ToGame; }
             }
 
