@@ -19,7 +19,7 @@ namespace SandWars
                 p.Pickup(item);
                 return false;
             }
-            else if (item.itemInfo.reaction == PlayerReaction.Bounce)
+            else if (item.itemInfo.reaction == PlayerReaction.Stop)
             {
                 p.Bounce(contact.normal, item);
                 p.IsHit = true;

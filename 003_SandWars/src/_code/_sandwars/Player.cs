@@ -603,7 +603,7 @@ namespace SandWars
 
         public void Pickup(Item item)
         {
-            if (item.itemInfo.ability == ItemAbility.Point)
+            if (item.itemInfo.ability == ItemAbility.Money)
             {
                 Arena.SoundManager.PlayFrequentSound(SoundUnits.TreasureFound);
                 mGui.crystalAlpha = 1.0f;

@@ -143,7 +143,7 @@ namespace SandWars
                     Entity entity = entityTable.Data;
                     Shape shape = entityTable.Data.Shape();
 
-                    if (shape.Type() != ShapeType.LINE) continue;
+                    if (shape.Type() != ShapeType.Mesh) continue;
 
                     Mesh seg = (Mesh)shape;
 
@@ -205,7 +205,7 @@ namespace SandWars
             Vector2 position = GridHelper.GetPosition(entity.Shape());
             entity.GridObject.Cell = mGrid.CellIndex(position.x, position.y);
             bool flag = entity.ListObject.Removed;
-            if (type == CollisionType.STATIC)
+            if (type == CollisionType.Static)
             {
                 ListObject<Entity>.Insert(staticObjectHeader, entity.ListObject);
             }
