@@ -10,12 +10,12 @@ namespace SandWars
 		{
 			fsmLoad = new FSMLoad[8];
 			fsmLoad[(int)EnemyTypes.Crawler] = Crawler;
-			fsmLoad[(int)EnemyTypes.CrawlerBase] = CrawlerBase;
+			fsmLoad[(int)EnemyTypes.CrawlerBaseAttack] = CrawlerBase;
 			fsmLoad[(int)EnemyTypes.Spitter] = Spitter;
 			fsmLoad[(int)EnemyTypes.Hider] = Hider;
 			fsmLoad[(int)EnemyTypes.Collector] = Collector;
 			fsmLoad[(int)EnemyTypes.GrassHopper] = GrassHopper;
-			fsmLoad[(int)EnemyTypes.Sandworm] = BossHard;
+			fsmLoad[(int)EnemyTypes.OlMightyBasterd] = BossHard;
 		}
 		delegate FSM FSMLoad(AiEnemy actor);
 		public static FSM FSMFetch(EnemyTypes type, AiEnemy actor)

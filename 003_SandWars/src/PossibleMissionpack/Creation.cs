@@ -46,7 +46,7 @@ namespace SandWars
         public static void BuildModels(ContentManager content)
         {
             creationTextures = new CreationTextures(content);
-            mItemModels = new FbxGroup[(int)AllItems.Max];
+            mItemModels = new FbxGroup[(int)AllItems.Last];
             mItemCrystal = LoadFbxModel(@"Items\CrystalModel", "Money", content);
             mItemPowerBar = LoadFbxModel(@"Items\PowerOrb", "PowerOrb", content);
             mItemHealthOrb = LoadFbxModel(@"Items\HealthOrb", "HealthOrb", content);
@@ -60,12 +60,12 @@ namespace SandWars
 
 
             mItemModels[(int)AllItems.Crystal] = mItemCrystal;
-            mItemModels[(int)AllItems.PowerBar] = mItemPowerBar;
+            mItemModels[(int)AllItems.CashOrb] = mItemPowerBar;
             mItemModels[(int)AllItems.HealthOrb] = mItemHealthOrb;
             mItemModels[(int)AllItems.Drill] = mItemDrill;
             mItemModels[(int)AllItems.DrillExtended] = mItemExtended;
             mItemModels[(int)AllItems.SurvivorPod] = mItemSurvivorPod;
-            mItemModels[(int)AllItems.AmmoBox] = mItemAmmoBox;
+            mItemModels[(int)AllItems.AmmoPod] = mItemAmmoBox;
             mItemModels[(int)AllItems.Turret] = mItemTurret;
             mItemModels[(int)AllItems.BaseConcrete] = mItemBaseConcrete;
             mItemModels[(int)AllItems.Wall] = mItemWall;
@@ -77,14 +77,14 @@ namespace SandWars
             mBullet = Primitive.Plane(Arena.Renderer.Graphics.Device, 2.5f, 2.5f);
             mFlamer = Primitive.Plane(Arena.Renderer.Graphics.Device, 12, 2.2f);
 
-            mEnemyModels = new EnemyModels[(int)EnemyTypes.Max];
+            mEnemyModels = new EnemyModels[(int)EnemyTypes.CountEnemies];
             mEnemyModels[(int)EnemyTypes.GrassHopper] = ModelGrassHopper;
             mEnemyModels[(int)EnemyTypes.Spitter] = ModelSpitter;
             mEnemyModels[(int)EnemyTypes.Crawler] = ModelCrawler;
-            mEnemyModels[(int)EnemyTypes.CrawlerBase] = ModelCrawlerBase;
+            mEnemyModels[(int)EnemyTypes.CrawlerBaseAttack] = ModelCrawlerBase;
             mEnemyModels[(int)EnemyTypes.Hider] = ModelHider;
             mEnemyModels[(int)EnemyTypes.Collector] = ModelCollector;
-            mEnemyModels[(int)EnemyTypes.Boss] = Boss;
+            mEnemyModels[(int)EnemyTypes.OlMightyBasterd] = Boss;
         }
         public static Node GetItemModel(AllItems type)
         {

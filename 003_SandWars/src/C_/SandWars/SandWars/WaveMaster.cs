@@ -50,7 +50,7 @@ namespace SandWars
         {
             mCurrentWave = 0;
             mWaveSpawner.ResetAreas();
-            if (Arena.WarZone.Type == GameModeType.Assault)
+            if (Arena.WarZone.Type == GameModeType.WarDrill)
             {
                 EnemyLevel.Current = 0;
             }

@@ -75,7 +75,7 @@ namespace SandWars
         public Worm(Vector3 position, EnemyTypes type)
             : base(position, CollisionSize, type)
         {
-            bossAttacks = new bool[(int)BossStates.NumberOfAttacks];
+            bossAttacks = new bool[(int)BossStates.Count];
 
             numberOfBeaks = 3;
             headingBoss = new Vector2(1, 0);

@@ -21,7 +21,7 @@ namespace SandWars
         public BossSpawnEnemies(AiEnemy actor)
             : base(actor)
         {
-            SpawnableEnemies = new int[] { (int)EnemyTypes.Crawler, (int)EnemyTypes.Hider, (int)EnemyTypes.Spitter, (int)EnemyTypes.Dasher };
+            SpawnableEnemies = new int[] { (int)EnemyTypes.Crawler, (int)EnemyTypes.Hider, (int)EnemyTypes.Spitter, (int)EnemyTypes.GrassHopper };
         }
 
         public override void OnEnter()

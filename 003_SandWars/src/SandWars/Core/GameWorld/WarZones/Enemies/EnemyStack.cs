@@ -14,21 +14,21 @@ namespace SandWars
         public EnemyStack()
         {
             mConstructors = new SpawnConstructors[NumTypes];
-            mConstructors[(int)EnemyTypes.BlueFly]          = ConstructBlueFly;
+            mConstructors[(int)EnemyTypes.GrassHopper]          = ConstructBlueFly;
             mConstructors[(int)EnemyTypes.Spitter]          = ConstructSpitter;
-            mConstructors[(int)EnemyTypes.CrawlerNormal]    = ConstructCrawlerNormal;
-            mConstructors[(int)EnemyTypes.CrawlerNormalAttack] = ConstructCrawlerNormalAttackBase;
+            mConstructors[(int)EnemyTypes.Crawler]    = ConstructCrawlerNormal;
+            mConstructors[(int)EnemyTypes.CrawlerBaseAttack] = ConstructCrawlerNormalAttackBase;
             mConstructors[(int)EnemyTypes.Hider]            = ConstructHider;
-            mConstructors[(int)EnemyTypes.CrawlerCollector] = ConstructCrawlerCollector;
+            mConstructors[(int)EnemyTypes.Collector] = ConstructCrawlerCollector;
             mConstructors[(int)EnemyTypes.OlMightyBasterd]  = ConstructOlMightyBasterd;
 
             mBuffer = new EnemyStackObject[NumTypes];
-            mBuffer[(int)EnemyTypes.BlueFly]                = new EnemyStackObject(mConstructors[(int)EnemyTypes.BlueFly], 12);
+            mBuffer[(int)EnemyTypes.GrassHopper]                = new EnemyStackObject(mConstructors[(int)EnemyTypes.GrassHopper], 12);
             mBuffer[(int)EnemyTypes.Spitter]                = new EnemyStackObject(mConstructors[(int)EnemyTypes.Spitter], 13);
-            mBuffer[(int)EnemyTypes.CrawlerNormal]          = new EnemyStackObject(mConstructors[(int)EnemyTypes.CrawlerNormal], 13);
-            mBuffer[(int)EnemyTypes.CrawlerNormalAttack]    = new EnemyStackObject(mConstructors[(int)EnemyTypes.CrawlerNormalAttack], 13);
+            mBuffer[(int)EnemyTypes.Crawler]          = new EnemyStackObject(mConstructors[(int)EnemyTypes.Crawler], 13);
+            mBuffer[(int)EnemyTypes.CrawlerBaseAttack]    = new EnemyStackObject(mConstructors[(int)EnemyTypes.CrawlerBaseAttack], 13);
             mBuffer[(int)EnemyTypes.Hider]                  = new EnemyStackObject(mConstructors[(int)EnemyTypes.Hider], 13);
-            mBuffer[(int)EnemyTypes.CrawlerCollector]       = new EnemyStackObject(mConstructors[(int)EnemyTypes.CrawlerCollector], 13);
+            mBuffer[(int)EnemyTypes.Collector]       = new EnemyStackObject(mConstructors[(int)EnemyTypes.Collector], 13);
             mBuffer[(int)EnemyTypes.OlMightyBasterd]        = new EnemyStackObject(mConstructors[(int)EnemyTypes.OlMightyBasterd], 1);
         }
 
