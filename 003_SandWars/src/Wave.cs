@@ -28,7 +28,7 @@ namespace Waves
 
     public class Wave
     {
-        public Wave(TypesInWaves[] mTypes, float nextWaveTimer, bool isObjectiveTriggered, bool shop)
+        public Wave(TypesInWaves[] mTypes, float nextWaveTimer, bool isObjectiveTriggered = false, bool shop = false, bool isCircle = false)
         {
             Timer = nextWaveTimer;
             IsObjective = isObjectiveTriggered;
