@@ -125,10 +125,10 @@ namespace SandWars
             // defining particle emitter setup to be activated when survivor has been delivered
             survivorPodDropped = new ParticleSystemPackage
             {
-                ParticleData = new ParticleData(emitCount: 50),
+                ParticleData = new ParticleData(numParticles: 50),
                 ParticleTexture = Arena.Content.Load<Texture2D>(@"ParticleTexture\StarParticle"),
-                ParticleEmitter = new RectangularEmitter(position: new Vector3(0.0f, 0.0f, 0.0f), width: 7, height: 7, normal: new Vector3(0.0f, 0.0f, 1f), maxSpeed: 10.0f, initialSpeed: 4.0f,
-                    initialize: (ref Particle particle, ref Random randomizer) =>
+                ParticleEmitter = new RectangularEmitter(offset: new Vector3(0.0f, 0.0f, 0.0f), width: 7, height: 7, normal: new Vector3(0.0f, 0.0f, 1f), speed: 10.0f, speedVariance: 4.0f,
+                    initializer: (ref Particle particle, ref Random randomizer) =>
                     {
                         particle.Color = Color.AliceBlue;
                         particle.Energy = 1.0f;

@@ -27,7 +27,7 @@ namespace SandWars
 
             }
             
-            if (upgrade == SelectableUpgrades.StunRifle)
+            if (upgrade == SelectableUpgrades.Laser)
             {
                 mCosts[(int)WeaponItemCosts.Cost1] = 25;
                 mCosts[(int)WeaponItemCosts.Cost2] = 90;
