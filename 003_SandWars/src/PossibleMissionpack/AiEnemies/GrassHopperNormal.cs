@@ -2,7 +2,6 @@ using System;
 using DalbeNo;
 using Vault;
 using DalbeNo.Graphics;
-using EnemyLevel;
 using DalbeNo.Collide;
 
 namespace SandWars

@@ -1,5 +1,4 @@
 using System.Linq;
-using Logic.FSM;
 using Vault;
 using DalbeNo.Graphics;
 
@@ -13,7 +12,7 @@ namespace SandWars
         private const float LengthOfSplit = 80f;
         private Matrix4x4[] rotation;
         private Vector3[] direction;
-        private Sheet.Segment[] splitLine;
+        private Vault.Sheet.Segment[] splitLine;
         private PathRedirector redirector;
         private Entity target;
         private float waitForGroundHit;
@@ -72,7 +71,7 @@ namespace SandWars
 
             endPosition = new Vector3[2];
 
-            splitLine = new Sheet.Segment[2];
+            splitLine = new Vault.Sheet.Segment[2];
 
             endPosition[0] = wPosition + direction[0] * LengthOfSplit;
             endPosition[1] = wPosition + direction[1] * LengthOfSplit;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 
 using Vault;
-using EnemyLevel;
 
 namespace SandWars
 {
@@ -50,7 +49,7 @@ namespace SandWars
 
             UpgradeEachLevel();
 
-            fsm = EnemyLevel.FsmHelper.FSMFetch(EnemyTypes.Collector, this);
+            fsm = FsmHelper.FSMFetch(EnemyTypes.Collector, this);
         }
 
         public override void UpgradeEachLevel()

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 
 using Vault;
-using EnemyLevel;
 
 namespace SandWars
 {
@@ -84,7 +83,7 @@ namespace SandWars
             generalTimer = ResetGeneralTimer;
             hasFired = false;
 
-            fsm = EnemyLevel.FsmHelper.FSMFetch(EnemyTypes.Spitter, this);
+            fsm = FsmHelper.FSMFetch(EnemyTypes.Spitter, this);
         }
 
         public override void UpgradeEachLevel()

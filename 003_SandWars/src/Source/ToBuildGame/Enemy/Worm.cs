@@ -3,7 +3,6 @@ using Vault;
 using DalbeNo.Graphics;
 using DalbeNo.Graphics.Skin;
 using Vault.Sheet;
-using EnemyLevel;
 using Vault.Disk.Animation;
 using Microsoft.Xna.Framework.Graphics;
 

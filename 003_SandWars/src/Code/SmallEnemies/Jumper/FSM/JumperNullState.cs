@@ -1,4 +1,3 @@
-using Logic.FSM;
 using Vault;
 
 namespace SandWars
