@@ -14,7 +14,10 @@ namespace SandWars
 		static void Main(string[] args)
 		{
 			using (SandWars game = new SandWars())
-			game.Run();
+			{
+				if (System.Array.IndexOf(args, "--virtual-gamepad") >= 0) Stubs.VirtualGamePad.Attach();
+				game.Run();
+			}
 		}
 	}
 }
