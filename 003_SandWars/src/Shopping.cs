@@ -1,5 +1,3 @@
-using DalbeNo.Physics;
-using DalbeNo.Audio;
 using DalbeNo.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

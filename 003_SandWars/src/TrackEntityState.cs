@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework.Graphics;
-using SandWars.Entities.Mobiles;
 using Vault;
-using Vault.Objects;
 using Vault.Particles;
 
 namespace SandWars

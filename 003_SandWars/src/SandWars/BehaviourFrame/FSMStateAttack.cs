@@ -1,7 +1,6 @@
 using System;
 using DalbeNo.Graphics;
 using DalbeNo.Collide;
-using Vault.Utilities;
 using Vault;
 using Microsoft.Xna.Framework.Input;
 

@@ -1,6 +1,5 @@
 using DalbeNo.Graphics;
 using DalbeNo.Collide;
-using Vault.Utilities;
 using Microsoft.Xna.Framework.Input;
 using Vault;
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using DalbeNo;
 using DalbeNo.Collide;
 using Color = Microsoft.Xna.Framework.Graphics.Color;
-using Particle3DSample;
 
 namespace SandWars
 {

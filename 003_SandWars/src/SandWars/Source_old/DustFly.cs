@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework.Content;
 using Vault;
-using Vault.Fbx;
 using Vault.Render;
 using Vault.Scene;
 using DalbeNo.Graphics;

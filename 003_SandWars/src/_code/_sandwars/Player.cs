@@ -1,7 +1,5 @@
 using DalbeNo.Collide;
 using DalbeNo.Graphics;
-using DalbeNo.Particle;
-using DalbeNo.Scene;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Vector2 = Vault.Vector2;

@@ -1,6 +1,5 @@
 using System;
 
-using DalbeNo.Input;
 
 namespace SandWars
 {

@@ -1,10 +1,8 @@
 using System;
 
-using The3D;
 
 using Microsoft.Xna.Framework.Graphics;
 
-using DalbeNo.Core;
 using DalbeNo.Graphics;
 
 

@@ -1,5 +1,4 @@
 using System;
-using The3D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

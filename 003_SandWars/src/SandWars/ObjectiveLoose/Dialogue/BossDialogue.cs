@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using DalbeNo.Graphics;
-using DalbeNo.UI.ScreenManagement;
 using Vault;
 
 using Vector3 = Vault.Vector3;

@@ -1,16 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using DalbeNo.UI.ScreenManagement;
 using DalbeNo.Graphics;
 using Vault;
 
 using Vault.Scene;
-using Vault.Physics;
-using Vault.AssetPipeline.Loaders;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using DalbeNo.Content.Model;
 
 using Vector3 = Vault.Vector3;
 

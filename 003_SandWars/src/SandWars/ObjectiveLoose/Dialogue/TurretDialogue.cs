@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using DalbeNo.Graphics;
-using DalbeNo.UI.ScreenManagement;
 
 namespace SandWars
 {

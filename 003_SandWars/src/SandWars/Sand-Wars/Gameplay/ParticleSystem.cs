@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 
-using DalbeNo.Input;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

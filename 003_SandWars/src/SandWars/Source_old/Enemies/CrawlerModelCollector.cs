@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DalbeNo.Graphics;
 using Vault;
-using Vault.Fbx;
 using Vault.Render;
 using Vault.Scene;
 

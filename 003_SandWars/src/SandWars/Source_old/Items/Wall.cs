@@ -4,13 +4,9 @@ using Microsoft.Xna.Framework.Graphics;
 using SandWars;
 using System.Xml.Serialization;
 using Vault;
-using Vault.Fbx;
 using Vault.Render;
 using Vault.Scene;
-using Vault.Spline;
 using Vault.Sheet;
-using Vault.Triggers;
-using Vault.Animation;
 using DalbeNo.Collide;
 
 namespace SandWars

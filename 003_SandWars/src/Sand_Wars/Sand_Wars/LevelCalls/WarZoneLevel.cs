@@ -1,7 +1,6 @@
 using System;
 using DalbeNo.Graphics;
 using DalbeNo.Collide;
-using Vault.Utilities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,9 +1,7 @@
 using System;
 using Vault;
 using DalbeNo.Graphics;
-using DalbeNo.Graphics.Skin;
 using Vault.Sheet;
-using Vault.Disk.Animation;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace SandWars

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework.Graphics;
 using Vault;
-using Vault.Geometry;
 using Vault.Scene;
 using DalbeNo.Graphics;
 

@@ -2,7 +2,6 @@
 
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using Vault.Geometry;
 using DalbeNo.Graphics;
 
 #endregion

@@ -1,6 +1,4 @@
 using Vault;
-using MenuDraw;
-using PlayerInfo;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 

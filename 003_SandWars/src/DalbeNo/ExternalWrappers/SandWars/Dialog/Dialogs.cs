@@ -1,6 +1,5 @@
 using System;
 using Vault;
-using DalbeNo.Gui;
 using static SandWars.MenuDraw;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;

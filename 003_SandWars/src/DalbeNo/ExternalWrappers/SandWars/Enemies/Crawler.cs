@@ -1,7 +1,6 @@
 using System;
 
 using Vault;
-using DalbeNo.Physics;
 using Microsoft.Xna.Framework;
 using DalbeNo;
 using DalbeNo.Graphics;

@@ -5,7 +5,6 @@ using Vault.Scene;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DalbeNo.Graphics;
-using DalbeNo.Physics;
 using Vector2 = Vault.Vector2;
 using Vector3 = Vault.Vector3;
 

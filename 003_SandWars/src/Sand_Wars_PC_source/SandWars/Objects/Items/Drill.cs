@@ -15,7 +15,6 @@ using Vault;
 using Vault.Sheet;
 using Vault.Scene;
 
-using MissionLoader;
 
 using DalbeNo;
 using DalbeNo.Collide;

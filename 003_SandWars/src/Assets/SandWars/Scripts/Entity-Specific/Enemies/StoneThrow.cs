@@ -5,10 +5,7 @@ using DalbeNo.Collide;
 using Microsoft.Xna.Framework.Graphics;
 using DalbeNo.Graphics;
 using Vault.Scene;
-using Vault.Audio;
-using Vault.Particle;
 using Vault.Sheet;
-using Vault.Animation;
 
 namespace SandWars
 {

@@ -1,6 +1,5 @@
 using Vault;
 using Vault.Scene;
-using Vault.Aids;
 
 namespace SandWars
 {
