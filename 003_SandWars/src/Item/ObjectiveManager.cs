@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MissionTester.ItemData;
 using Vault;
 
 namespace SandWars

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace SandWars
 {
-    public class ParticleRendererInstancing : Model
+    public class ParticleRendererInstancing : Vault.Scene.Model
     {
         private readonly VertexElement[] vertexDeclarationElements = new VertexElement[]
         {

@@ -452,7 +452,7 @@ namespace SandWars
         /// <summary>
         /// TailModel
         /// </summary>
-        private class TailModel : Model
+        private class TailModel : Vault.Scene.Model
         {
             /// <summary>
             /// The tail mesh

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Vault;
 using Vault.Render;
-using Vault.Render.Path;
 using Vault.Scene;
 using DalbeNo.Graphics;
 using DalbeNo.Collide;
@@ -10,7 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace SandWars
 {
-    public class CollisionModelDebug : Model
+    public class CollisionModelDebug : Vault.Scene.Model
     {
         private Renderer renderer;
         private Mesh mesh;

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using DalbeNo.Graphics;
-using DalbeNo.Graphics.GraphicalUserInterface;
 using Vault.Scene;
 using DalbeNo.Collide;
 using Vector2 = Vault.Vector2;

@@ -12,5 +12,11 @@ namespace Vault.Scene
         }
 
         public abstract void Render(Frustum frustum);
+
+        // Models built in code (lasers, shields, shockwaves) are shared, not copied.
+        public override Node Clone(object cloner)
+        {
+            return this;
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
 using Vault;
 using Vault.Render;
-using Vault.Render.Path;
 using System.Runtime.InteropServices;
 using Vault.Scene;
 using DalbeNo.Graphics;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Vault;
 using Vault.Render;
 using Vault.Scene;
-using Vault.Render.Path;
 
 namespace SandWars
 {
