@@ -19,6 +19,7 @@ namespace Vault.Particles
 		{
 			activeParticles = 0;
 			this.maxParticles = maxParticles;
+			particles = new Particle[maxParticles];
 		}
 
 		public void AddModifier(Modifier modifier)

@@ -20,6 +20,20 @@ namespace Vault.Particles
 
 	public class PhysicsUpdate<P> : Manager<P>.Modifier where P : PhysicsParticle
 	{
+
+		/// <summary>
+		/// Accelerates each particle by its force over its mass, moves it and clears the force for the next update.
+		/// </summary>
+		public void Update(float seconds, Manager<P> particleManager, ref int count)
+		{
+			for (int i = 0; i < count; ++i)
+			{
+				particleManager.Particles[i].Velocity(particleManager.Particles[i].Velocity() + particleManager.Particles[i].Force() * (seconds / particleManager.Particles[i].Mass()));
+				particleManager.Particles[i].Position(particleManager.Particles[i].Position() + particleManager.Particles[i].Velocity() * seconds);
+				particleManager.Particles[i].Force(new Vector3());
+			}
+		}
+
 	}
 
 }

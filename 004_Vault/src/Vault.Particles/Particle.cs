@@ -1,0 +1,4 @@
+namespace Vault.Particles {
+    public interface Particle {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Vault.Particles {
+    public interface PhysicsParticle : PositionParticle, VelocityParticle, ForceParticle, MassParticle {
+    }
+}
