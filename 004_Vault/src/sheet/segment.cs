@@ -1,14 +1,14 @@
 using System;
 
-namespace Vault
+namespace Vault.Sheet
 {
 
 	public struct Segment
 	{
 
-		public Vector3 start, end;
+		public Vector2 start, end;
 
-		public Segment(Vector3 a, Vector3 b)
+		public Segment(Vector2 a, Vector2 b)
 		{
 			start = a;
 			end = b;
