@@ -206,7 +206,7 @@ public abstract class AiEnemy : Enemy, PathObstructEnemy
             Position(new Vector3(EBody.Position.x, EBody.Position.y, Math.Max(a, EBody.Position.z)));
         }
 
-        group.Local.Orientation = Matrix3x3.Rotation(Math.Atan2(EBody.Heading.y, EBody.Heading.x) + Math.PiOver2, 0.0f, 0.0f, 1.0f);
+        group.Local.Orientation = Matrix3x3.Rotation(Math.Atan2(EBody.Heading.y, EBody.Heading.x) + Math.HalfPi, 0.0f, 0.0f, 1.0f);
         group.Local.Position    = Position();
         
         EBody.Shape.position = new Vector2(EBody.Position.x, EBody.Position.y);

@@ -9,7 +9,7 @@ namespace SandWars
         public static Vector3 RandomDirection()
         {
             float angle = (float)Arena.Random.NextDouble() * 32.0f;
-            return Vector3.Transform(new Vector3(1, 0, 0), Matrix4x4.Rotation(angle * Vault.Math.PI, 0, 0, 1));
+            return Vector3.Transform(new Vector3(1, 0, 0), Matrix4x4.Rotation(angle * Vault.Math.Pi, 0, 0, 1));
         }
         
         public static bool AllowedInsideSpawnArea(Vector2 position, float radii)
@@ -124,7 +124,7 @@ namespace SandWars
             float angle = Vault.Math.Atan2(D_y, D_x);
             if (angle < 0)
             {
-                angle += 2 * Vault.Math.M_PI;
+                angle += 2 * Vault.Math.Pi;
 
                 float distance = Vault.Math.Sqrt(D_x * D_x + D_y * D_y);
                 float trueDistance = distance - circle.Radii - box.GetRadius(angle);
@@ -174,7 +174,7 @@ namespace SandWars
                 range -= 20;
             }
             float randomAngle = (float)Arena.Random.NextDouble() * 2 - 1;
-            Matrix4x4 randomRot = Matrix4x4.Rotation(randomAngle * Vault.Math.PI * .5f, 0, 0, 1);
+            Matrix4x4 randomRot = Matrix4x4.Rotation(randomAngle * Vault.Math.Pi * .5f, 0, 0, 1);
 
             RealDirection = Vector3.Transform(RealDirection, randomRot).Normalize();
             RealDirection.z = 0;

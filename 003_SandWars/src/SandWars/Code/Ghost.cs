@@ -119,7 +119,7 @@ namespace SandWars
                     ShockVertex[] vertices = new ShockVertex[mNumVertices];
                     vertices[0].Position = new Vault.Vector3(0, 0, 0);
                     float t = 0;
-                    float dt = Vault.Math.cTwoPi / resolution;
+                    float dt = Vault.Math.TwoPi / resolution;
                     for (int i = 1; i < mNumVertices; ++i)
                     {
                         Vault.Vector3 v;

@@ -7,6 +7,16 @@ namespace Vault
         private static System.Random random = new System.Random();
 
         public const float Pi = (float)System.Math.PI;
+        public const float TwoPi = 2 * Pi;
+        public const float HalfPi = Pi / 2;
+
+        /// <summary>
+        /// Converts degrees to radians.
+        /// </summary>
+        public static float DegToRad(float degrees)
+        {
+            return degrees * (Pi / 180);
+        }
 
         /// <summary>
         /// Computes the cosine of x.

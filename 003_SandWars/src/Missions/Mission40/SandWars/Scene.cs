@@ -65,7 +65,7 @@ namespace SandWars
 
             for (int i = 0; i < Segments + 1; ++i)
             {
-                float angle = (float)i / (float)Segments * 2.0f * Vault.Math.PI;
+                float angle = (float)i / (float)Segments * 2.0f * Vault.Math.Pi;
                 var dir = new Vault.Vector3((float)Vault.Math.Cos(angle), (float)Vault.Math.Sin(angle), 0);
 
                 vertices[2 * i + 0].position = dir * innerRadius;

@@ -98,7 +98,7 @@ namespace SandWars
                 segments[i].model.takes["Default"].Update(0, segments[i].model.nodes);
 
                 Vector3 heading = segments[i].flame.Heading();
-                segments[i].model.Local.Orientation = Matrix3x3.Rotation((float)System.Math.Atan2(heading.y, heading.x) + (float)Math.halfPi, 0.0f, 0.0f, 1.0f);
+                segments[i].model.Local.Orientation = Matrix3x3.Rotation((float)System.Math.Atan2(heading.y, heading.x) + (float)Math.HalfPi, 0.0f, 0.0f, 1.0f);
                 segments[i].model.Local.Position = player.Position();
                 
                 segments[i].bones[0].Local = Scale(segments[i].bones[0].Local, 0.02f);

@@ -30,7 +30,7 @@ namespace SandWars
             Material hmapMaterial = new Material();
             hmapMaterial.index = renderer.Path.GetMaterial("HeightmapDebug");
             hmapMaterial.parameters["Image"].Set(texture);
-            hmapMaterial.parameters["World"].Set(Vault.Matrix4x4.Rotation(0.5f*Vault.Math.PI, 1, 0, 0)*Vault.Matrix4x4.Translation(offsetX, offsetY, 0));
+            hmapMaterial.parameters["World"].Set(Vault.Matrix4x4.Rotation(0.5f*Vault.Math.Pi, 1, 0, 0)*Vault.Matrix4x4.Translation(offsetX, offsetY, 0));
             this.heightmap = new Mesh<VertexPositionNormalUV>(Primitive.Plane(renderer.Graphics.Device, width, height), hmapMaterial);
             List<Vault.Render.Path.DrawSequence> shaders = renderer.Path.GetDrawSequences(mesh.GetMaterial());
             if (shaders.Count > 0)
@@ -180,7 +180,7 @@ namespace SandWars
                 Vault.Vector2[] points = new Vault.Vector2[17];
                 for (int i = 0; i <= 16; i++)
                 {
-                    float angle = Vault.Math.PI * 2 / 16 * i;
+                    float angle = Vault.Math.Pi * 2 / 16 * i;
                     points[i] = circle.radius * new Vault.Vector2(
                         Vault.Math.Cos(angle),
                         Vault.Math.Sin(angle)) + circle.position;

@@ -249,7 +249,7 @@ namespace SandWars
             Velocity(new Vector3(0, 0, 0));
             Force = new Vector3(0, 0, 0);
             EBody.Heading = new Vector3(headingBoss.x, headingBoss.y, 0);
-            group.Local.Orientation = Matrix3x3.Rotation(Vault.Math.Atan2(EBody.Heading.y, EBody.Heading.x) + Scalar.HalfPi, 0, 0, 1);
+            group.Local.Orientation = Matrix3x3.Rotation(Vault.Math.Atan2(EBody.Heading.y, EBody.Heading.x) + Vault.Math.HalfPi, 0, 0, 1);
             takeTime += (int)((float)elapsed * animationMultiplier);
             UpdateAnimation((FbxGroup)EBody.Model);
 

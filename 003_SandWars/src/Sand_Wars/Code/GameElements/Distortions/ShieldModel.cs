@@ -119,7 +119,7 @@ namespace SandWars
             float r = 5.0f;
             for (int i = 0; i <= Segments; ++i)
             {
-                float angle = i * (1.0f / Segments) * 2.0f * Math.pi;
+                float angle = i * (1.0f / Segments) * 2.0f * Math.Pi;
                 Vector3 v=new Vector3(Math.Cos(angle),Math.Sin(angle),0);
                 vertices[2 * i].position = v * t;
                 vertices[2 * i].alpha = i * (1.0f / Segments);
