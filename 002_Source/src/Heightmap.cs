@@ -117,7 +117,7 @@ namespace DalbeNo
 
                 var renderer = (Renderer)input.ContentManager.ServiceProvider.GetService(typeof(Renderer));
 
-                var texture = new Texture2D(renderer.Graphics.Device, width, height, 1, 0, SurfaceFormat.Luminance16);
+                var texture = new Texture2D(renderer.Graphics.Device, width, height, false, SurfaceFormat.Single);
                 var count = width * height;
                 var sortedList = new SortedList<float, int>();
                 var allHeights = new float[count];
@@ -140,7 +140,7 @@ namespace DalbeNo
                     }
                 }
 
-                 texture.SetData(allUints); 
+                 texture.SetData(System.Array.ConvertAll(allUints, v => v / 65535f)); 
 
                 return new Heightmap
                 {

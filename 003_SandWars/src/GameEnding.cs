@@ -234,7 +234,7 @@ namespace SandWars
             height -= 15;
 
             Arena.Renderer.Graphics.Device.RenderState.AlphaBlendEnable = true;
-            Arena.Renderer.Graphics.Device.SetRenderTarget(0,renderTarget);
+            Arena.Renderer.Graphics.Device.SetRenderTarget(renderTarget);
             Arena.Renderer.Graphics.Device.Clear(new Color(0, 0, 0, 0));
             Arena.Renderer.Gui.Begin();
             {
@@ -257,9 +257,9 @@ namespace SandWars
 
             Arena.Renderer.Gui.End();
 
-            Arena.Renderer.Graphics.Device.SetRenderTarget(0, null);
+            Arena.Renderer.Graphics.Device.SetRenderTarget(null);
             Arena.Renderer.Graphics.Device.Clear(new Color(0, 0, 0, 0));
-            texture2D = renderTarget.GetTexture();
+            texture2D = renderTarget;
 
           
             Arena.Renderer.Gui.Begin();

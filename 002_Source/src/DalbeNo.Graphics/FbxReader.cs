@@ -9,8 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace DalbeNo.Graphics
 {
-	using Material = DalbeNo.Graphics.Material;
-
 	public class FbxReader : ContentTypeReader<Vault.Scene.Node>
 	{
 		const int GroupID = 0;

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework.Graphics;
 using Vault;
 using Vault.Render;
-using Vault.Render.Environment;
+using static Vault.Render.Environment;
 
 namespace DalbeNo.Graphics
 {

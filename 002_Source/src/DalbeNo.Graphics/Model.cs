@@ -91,7 +91,7 @@ namespace DalbeNo.Graphics
 
 			// skinning vertex buffer
 			int vertexSize = 4*4+4*4;
-			VertexBuffer vertexBuffer = new VertexBuffer(renderer.Graphics.Device, skin.vertices.Length*vertexSize, BufferUsage.WriteOnly);
+			VertexBuffer vertexBuffer = new VertexBuffer(renderer.Graphics.Device, new VertexDeclaration(vertexSize, new VertexElement(0, VertexElementFormat.Vector4, VertexElementUsage.TextureCoordinate, 1), new VertexElement(16, VertexElementFormat.Vector4, VertexElementUsage.TextureCoordinate, 2)), skin.vertices.Length, BufferUsage.WriteOnly);
 			vertexBuffer.SetData<FbxSkin.Vertex>(skin.vertices);
 			for (int p = 0; p < meshes.Count; p++) 
 			{ 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Vault;
 using Vault.Render;
 using Vault.Scene;
-using Vault.Math;
 using Microsoft.Xna.Framework.Graphics;
 using Model = Vault.Scene.Model;
 

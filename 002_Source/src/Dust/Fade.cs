@@ -20,8 +20,8 @@ namespace DalbeNo.Graphics
 			FadeDeclaration.InitVertexDeclaration(device);
 
 			//CREATE AND FILL VERTEX BUFFER AND INDEX BUFFER
-			VertexBuffer vBuffer = new VertexBuffer(device, FadeVertex.VertexSize * 4, BufferUsage.WriteOnly);
-			IndexBuffer iBuffer = new IndexBuffer(device, sizeof(ushort) * 6, BufferUsage.WriteOnly, IndexElementSize.SixteenBits);
+			VertexBuffer vBuffer = new VertexBuffer(device, FadeDeclaration.mDecl, 4, BufferUsage.WriteOnly);
+			IndexBuffer iBuffer = new IndexBuffer(device, IndexElementSize.SixteenBits, 6, BufferUsage.WriteOnly);
 
 			vBuffer.SetData(InitVertices());
 			iBuffer.SetData(InitIndices());
@@ -96,21 +96,15 @@ namespace DalbeNo.Graphics
 
 				effect.Parameters["Alpha"].SetValue(alphaUpdate);
 
-				effect.Begin();
-
 				foreach (EffectPass pass in effect.CurrentTechnique.Passes)
 				{
-					pass.Begin();
+					pass.Apply();
 
-					device.VertexDeclaration = FadeDeclaration.mDecl;
-					device.Vertices[0].SetSource(fMesh.VertexBuffer, 0, FadeVertex.VertexSize);
+					device.SetVertexBuffer(fMesh.VertexBuffer);
 					device.Indices = fMesh.IndexBuffer;
-					device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, fMesh.CountVertices, 0, fMesh.CountTriangles);
-					pass.End();
+					device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, fMesh.CountTriangles);
 
 				}
-
-				effect.End();
 			}
 
 			return false;

@@ -29,8 +29,8 @@ namespace DalbeNo.Graphics
 
 		public static void InitVertexDeclaration(GraphicsDevice device)
 		{
-			VertexElement[] elements = new VertexElement[] {new VertexElement(0, 0, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.Position, 0)};
-			mDecl = new VertexDeclaration(device, elements);
+			VertexElement[] elements = new VertexElement[] {new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.Position, 0)};
+			mDecl = new VertexDeclaration(FadeVertex.VertexSize, elements);
 		}
 	}
 }

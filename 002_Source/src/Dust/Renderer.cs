@@ -1,6 +1,5 @@
 using System;
 using Vault;
-using Vault.Math;
 using Vault.Render;
 using Vault.Scene;
 using Microsoft.Xna.Framework;
@@ -26,7 +25,9 @@ namespace DalbeNo.Graphics
 		private float totalElapsed = 0.0f;
 
 		private RenderTarget2D colorTarget;
-		private DepthStencilBuffer depthStencil;
+		private static readonly BlendState NoAlphaWrite = new BlendState { ColorSourceBlend = Blend.SourceAlpha, AlphaSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.InverseSourceAlpha, AlphaDestinationBlend = Blend.InverseSourceAlpha, ColorWriteChannels = ColorWriteChannels.All & (~ColorWriteChannels.Alpha) };
+		private static readonly BlendState AddOne = new BlendState { ColorSourceBlend = Blend.One, AlphaSourceBlend = Blend.One, ColorDestinationBlend = Blend.One, AlphaDestinationBlend = Blend.One };
+		private static readonly BlendState AlphaZero = new BlendState { ColorSourceBlend = Blend.SourceAlpha, AlphaSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.Zero, AlphaDestinationBlend = Blend.Zero };
 		private SSAO.Copy copy;
 		private RenderTarget2D glowTarget;
 		private RenderTarget2D pingTarget;
@@ -52,13 +53,12 @@ namespace DalbeNo.Graphics
 			context.Time = totalElapsed;
 
 			int width = 0, height = 0;
-			width = graphics.GraphicsDevice.DisplayMode.Width;
-			height = graphics.GraphicsDevice.DisplayMode.Height;
-			colorTarget = new RenderTarget2D(graphics.GraphicsDevice, width, height, 1, SurfaceFormat.Color);
-			depthStencil = new DepthStencilBuffer(graphics.GraphicsDevice, width, height, DepthFormat.Depth24Stencil8);
+			width = graphics.GraphicsDevice.PresentationParameters.BackBufferWidth;
+			height = graphics.GraphicsDevice.PresentationParameters.BackBufferHeight;
+			colorTarget = new RenderTarget2D(graphics.GraphicsDevice, width, height, false, SurfaceFormat.Color, DepthFormat.Depth24Stencil8);
 
-			glowTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, 1, SurfaceFormat.Color);
-			pingTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, 1, SurfaceFormat.Color);
+			glowTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, false, SurfaceFormat.Color, DepthFormat.None);
+			pingTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, false, SurfaceFormat.Color, DepthFormat.None);
 			copy = new SSAO.Copy(graphics.Device, Content);
 			gaussianBlur = new SSAO.GaussianBlur(graphics.Device, Content);
 		}
@@ -71,8 +71,6 @@ namespace DalbeNo.Graphics
 		
 		public void Render(Vault.Scene.Camera camera, Vault.Scene.Root scene)
 		{
-			DepthStencilBuffer originalDepth = graphics.Device.DepthStencilBuffer;
-
 			path.Clear();
 
 			frustum.Set(camera.view * camera.projection);
@@ -80,9 +78,8 @@ namespace DalbeNo.Graphics
 				model.Render(frustum);
 			if (scene.Lights.Count == 0)
 			{
-				graphics.GraphicsDevice.SetRenderTarget(0, colorTarget);
-				graphics.GraphicsDevice.DepthStencilBuffer = depthStencil;
-				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.TransparentBlack.ToVector4(), 1.0f, 0);
+				graphics.GraphicsDevice.SetRenderTarget(colorTarget);
+				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.Transparent.ToVector4(), 1.0f, 0);
 			}
 
 			foreach (Light light in scene.Lights)
@@ -95,28 +92,24 @@ namespace DalbeNo.Graphics
 				context.View = camera.view;
 				context.Projection = camera.projection;
 
-				graphics.GraphicsDevice.SetRenderTarget(0, colorTarget);
-				graphics.GraphicsDevice.DepthStencilBuffer = depthStencil;
-				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.TransparentBlack.ToVector4(), 1.0f, 0);
+				graphics.GraphicsDevice.SetRenderTarget(colorTarget);
+				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.Transparent.ToVector4(), 1.0f, 0);
 
-				graphics.GraphicsDevice.RenderState.ColorWriteChannels = ColorWriteChannels.All & (~ColorWriteChannels.Alpha);
+				gui.Blend = NoAlphaWrite;
 				gui.DrawBackground();
-				graphics.GraphicsDevice.RenderState.ColorWriteChannels = ColorWriteChannels.All;
+				gui.Blend = BlendState.NonPremultiplied;
 
 				path.RenderPass(null, path.GetPass("Light"));
 			}
 			path.RenderPass(null, path.GetPass("Effects"));
 			RenderGlow();
 
-			graphics.Device.SetRenderTarget(0, null);
-			graphics.Device.DepthStencilBuffer = originalDepth;
+			graphics.Device.SetRenderTarget(null);
 
-			graphics.Device.RenderState.AlphaBlendEnable = false;
-			copy.Render(colorTarget.GetTexture(), graphics.Device.Viewport.Width, graphics.Device.Viewport.Height);
-			graphics.Device.RenderState.AlphaBlendEnable = true;
-			graphics.Device.RenderState.SourceBlend = Blend.One;
-			graphics.Device.RenderState.DestinationBlend = Blend.One;
-			copy.Render(glowTarget.GetTexture(), graphics.Device.Viewport.Width, graphics.Device.Viewport.Height, 2.0f);
+			graphics.Device.BlendState = BlendState.Opaque;
+			copy.Render(colorTarget, graphics.Device.Viewport.Width, graphics.Device.Viewport.Height);
+			graphics.Device.BlendState = AddOne;
+			copy.Render(glowTarget, graphics.Device.Viewport.Width, graphics.Device.Viewport.Height, 2.0f);
 
 			if (ShowBounds)
 				path.RenderPass(null, path.GetPass("Bounds"));
@@ -132,29 +125,26 @@ namespace DalbeNo.Graphics
 
 		private void ResolveGlowTexture()
 		{
-			graphics.Device.SetRenderTarget(0, glowTarget);
-			graphics.Device.RenderState.AlphaBlendEnable = true;
-			graphics.Device.RenderState.SourceBlend = Blend.SourceAlpha;
-			graphics.Device.RenderState.DestinationBlend = Blend.Zero;
-			graphics.Device.RenderState.CullMode = CullMode.None;
+			graphics.Device.SetRenderTarget(glowTarget);
+			graphics.Device.BlendState = AlphaZero;
+			graphics.Device.RasterizerState = RasterizerState.CullNone;
 
-			copy.Render(colorTarget.GetTexture(), glowTarget.Width, glowTarget.Height);
+			copy.Render(colorTarget, glowTarget.Width, glowTarget.Height);
 		}
 
 		private void ApplyGlow(int iterations)
 		{
 			for (int i = 0; i < iterations; ++i)
 			{
-				graphics.Device.SetRenderTarget(0, pingTarget);
-				graphics.Device.RenderState.AlphaBlendEnable = false;
-				graphics.Device.RenderState.AlphaTestEnable = false;
-				graphics.Device.RenderState.DepthBufferEnable = false;
+				graphics.Device.SetRenderTarget(pingTarget);
+				graphics.Device.BlendState = BlendState.Opaque;
+				graphics.Device.DepthStencilState = DepthStencilState.None;
 
-				gaussianBlur.RenderHorizontal(glowTarget.GetTexture(), pingTarget.Width, pingTarget.Height);
+				gaussianBlur.RenderHorizontal(glowTarget, pingTarget.Width, pingTarget.Height);
 
-				graphics.Device.SetRenderTarget(0, glowTarget);
+				graphics.Device.SetRenderTarget(glowTarget);
 
-				gaussianBlur.RenderVertical(pingTarget.GetTexture(), glowTarget.Width, glowTarget.Height);
+				gaussianBlur.RenderVertical(pingTarget, glowTarget.Width, glowTarget.Height);
 			}
 		}
 

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using Vault;
 using Vault.Render;
-using Vault.Math;
 using Vault.Scene;
 using Microsoft.Xna.Framework.Graphics;
 using Model = Vault.Scene.Model;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace DalbeNo.Graphics
 {
@@ -15,7 +15,6 @@ namespace DalbeNo.Graphics
 		private RenderTarget2D shadowMap;
 		private RenderTarget2D pingTarget;
 		private RenderTargetCube shadowCubeMap;
-		private DepthStencilBuffer depthStencil;
 
 		private SSAO.GaussianBlur gaussianBlur;
 
@@ -63,7 +62,7 @@ namespace DalbeNo.Graphics
 			CreateShadowMap();
 			gaussianBlur = new SSAO.GaussianBlur(renderer.Graphics.Device, renderer.Content);
 			gaussianBlur.Deviation(1.5f);
-			pingTarget = new RenderTarget2D(renderer.Graphics.Device, 512, 512, 1, shadowMap.Format);
+			pingTarget = new RenderTarget2D(renderer.Graphics.Device, 512, 512, false, shadowMap.Format, DepthFormat.None);
 		}
 
 		public bool Render(Light light, Vault.Scene.Camera camera, IEnumerable<Model> models)
@@ -102,16 +101,12 @@ namespace DalbeNo.Graphics
 		{
 			GraphicsDevice device = renderer.Graphics.Device;
 
-			DepthStencilBuffer original = device.DepthStencilBuffer;
-
-			device.SetRenderTarget(0, shadowMap);
-			device.DepthStencilBuffer = depthStencil;
+			device.SetRenderTarget(shadowMap);
 			device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, new Color(1.0f, 1.0f, 1.0f, 1.0f), 1.0f, 0);
 
 			renderer.Path.RenderPass(null, renderer.Path.GetPass("ShadowMap"));
 
-			device.SetRenderTarget(0, null);
-			device.DepthStencilBuffer = original;
+			device.SetRenderTarget(null);
 		}
 
 		private void SetLightParameters(Matrix4x4 view, Matrix4x4 projection, float nearPlane, float farPlane)
@@ -142,7 +137,7 @@ namespace DalbeNo.Graphics
 				model.Render(shadowFrustum);
 
 			RenderShadow();
-			renderer.Context.Light.ShadowMap = shadowMap.GetTexture();
+			renderer.Context.Light.ShadowMap = shadowMap;
 			return true;
 		}
 
@@ -150,14 +145,14 @@ namespace DalbeNo.Graphics
 		{
 			GraphicsDevice device = renderer.Graphics.Device;
 
-			device.SetRenderTarget(0, pingTarget);
+			device.SetRenderTarget(pingTarget);
 
-			gaussianBlur.RenderHorizontal(shadowMap.GetTexture(), 512, 512);
+			gaussianBlur.RenderHorizontal(shadowMap, 512, 512);
 
-			device.SetRenderTarget(0, shadowMap);
-			gaussianBlur.RenderVertical(pingTarget.GetTexture(), 512, 512);
+			device.SetRenderTarget(shadowMap);
+			gaussianBlur.RenderVertical(pingTarget, 512, 512);
 
-			device.SetRenderTarget(0, null);
+			device.SetRenderTarget(null);
 		}
 
 		private bool RenderDirectionalLight(DirectionalLight light, Vault.Scene.Camera camera, IEnumerable<Model> models)
@@ -170,7 +165,7 @@ namespace DalbeNo.Graphics
 			RenderShadow();
 			BlurShadow();
 
-			renderer.Context.Light.ShadowMap = shadowMap.GetTexture();
+			renderer.Context.Light.ShadowMap = shadowMap;
 			return true;
 		}
 
@@ -180,16 +175,13 @@ namespace DalbeNo.Graphics
 
 			SetLightParameters(light.World.Inverse(), Matrix4x4.Perspective(Microsoft.Xna.Framework.MathHelper.PiOver2, 1.0f, light.NearClipPlane, light.Range), light.NearClipPlane, light.Range);
 
-			DepthStencilBuffer original = device.DepthStencilBuffer;
-			device.DepthStencilBuffer = depthStencil;
-
 			Matrix4x4 originalView = renderer.Context.View;
 
 			for (int i = 0; i < 6; ++i)
 			{
 				CubeTransform face = cubeFaces[i];
 
-				device.SetRenderTarget(0, shadowCubeMap, face.face);
+				device.SetRenderTarget(shadowCubeMap, face.face);
 
 				device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, new Color(1.0f, 1.0f, 1.0f, 1.0f), 1.0f, 0);
 
@@ -202,12 +194,10 @@ namespace DalbeNo.Graphics
 					model.Render(shadowFrustum);
 
 				renderer.Path.RenderPass(null, renderer.Path.GetPass("ShadowMap"));
-				device.SetRenderTarget(0, null);
+				device.SetRenderTarget(null);
 			}
 
-			device.DepthStencilBuffer = original;
-
-			renderer.Context.Light.OmniShadowMap = shadowCubeMap.GetTexture();
+			renderer.Context.Light.OmniShadowMap = shadowCubeMap;
 			renderer.Context.View = originalView;
 
 			return true;
@@ -223,9 +213,8 @@ namespace DalbeNo.Graphics
 		{
 			const SurfaceFormat SHADOW_FORMAT = SurfaceFormat.HalfVector2;
 
-			shadowMap = new RenderTarget2D(renderer.Graphics.Device, 512, 512, 0, SHADOW_FORMAT, RenderTargetUsage.PlatformContents);
-			shadowCubeMap = new RenderTargetCube(renderer.Graphics.Device, 512, 0, SHADOW_FORMAT, RenderTargetUsage.PlatformContents);
-			depthStencil = new DepthStencilBuffer(renderer.Graphics.Device, 1024, 1024, DepthFormat.Depth24);
+			shadowMap = new RenderTarget2D(renderer.Graphics.Device, 512, 512, false, SHADOW_FORMAT, DepthFormat.Depth24, 0, RenderTargetUsage.PlatformContents);
+			shadowCubeMap = new RenderTargetCube(renderer.Graphics.Device, 512, false, SHADOW_FORMAT, DepthFormat.Depth24, 0, RenderTargetUsage.PlatformContents);
 		}
 
 		private static Pair<A, B> MakePair<A, B>(A first, B second)

@@ -29,24 +29,23 @@ namespace DalbeNo.Graphics
         {
             return new[]
             {
-                new Microsoft.Xna.Framework.Graphics.VertexElement(0, 0, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3, 
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0),
+                new Microsoft.Xna.Framework.Graphics.VertexElement(0, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3, 
+                    Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0),
 
-                new Microsoft.Xna.Framework.Graphics.VertexElement(0, sizeof(float) * 3, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Normal, 0),
+                new Microsoft.Xna.Framework.Graphics.VertexElement(sizeof(float) * 3, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
+                    Microsoft.Xna.Framework.Graphics.VertexElementUsage.Normal, 0),
 
-                new Microsoft.Xna.Framework.Graphics.VertexElement(0, sizeof(float) * 3 + sizeof(float) * 3, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector2,
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.TextureCoordinate, 0),
+                new Microsoft.Xna.Framework.Graphics.VertexElement(sizeof(float) * 3 + sizeof(float) * 3, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector2,
+                    Microsoft.Xna.Framework.Graphics.VertexElementUsage.TextureCoordinate, 0),
 
-                new Microsoft.Xna.Framework.Graphics.VertexElement(0, 
+                new Microsoft.Xna.Framework.Graphics.VertexElement(
                     sizeof(float) * 3 + sizeof(float) * 3 + sizeof(float) * 2, 
                     Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Tangent, 0),
+                    Microsoft.Xna.Framework.Graphics.VertexElementUsage.Tangent, 0),
 
-                new Microsoft.Xna.Framework.Graphics.VertexElement(0, 
+                new Microsoft.Xna.Framework.Graphics.VertexElement(
                     sizeof(float) * 3 + sizeof(float) * 3 + sizeof(float) * 2 + sizeof(float) * 3, 
                     Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default,
                     Microsoft.Xna.Framework.Graphics.VertexElementUsage.Binormal, 0)
 
             }; ;

@@ -30,13 +30,13 @@ namespace DalbeNo.Graphics
             
             boundingBox = CalculateBoundingBox(vertices);
 
-            vertexBuffer = new VertexBuffer(device, vertexSize * vertexCount, BufferUsage.WriteOnly);
+            vertexBuffer = new VertexBuffer(device, new VertexDeclaration(vertexSize, vertices[0].Elements()), vertexCount, BufferUsage.WriteOnly);
             vertexBuffer.SetData(vertices);
 
             indexBuffer = new IndexBuffer(device, typeof(ushort), indexCount, BufferUsage.WriteOnly);
             indexBuffer.SetData(indices);
 
-            vertexDeclaration = new VertexDeclaration(device, vertices[0].Elements());
+            vertexDeclaration = vertexBuffer.VertexDeclaration;
         }
 
         public void Draw()
@@ -46,11 +46,10 @@ namespace DalbeNo.Graphics
 
         public void Draw(int startIndex, int indexCount, int minVertex, int vertexCount)
         {
-            device.VertexDeclaration = vertexDeclaration;
-            device.Vertices[0].SetSource(vertexBuffer, 0, vertexSize);
+            device.SetVertexBuffer(vertexBuffer);
             device.Indices = indexBuffer;
 
-            device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, minVertex, vertexCount, startIndex, indexCount / 3);
+            device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, startIndex, indexCount / 3);
         }
 
         public void Dispose()

@@ -15,6 +15,7 @@ namespace DalbeNo.Graphics
 
             PreferredBackBufferWidth = 1280;
             PreferredBackBufferHeight = 720;
+            GraphicsProfile = GraphicsProfile.HiDef;
             PreparingDeviceSettings += new EventHandler<PreparingDeviceSettingsEventArgs>(EnablePerfHUD);
             PreparingDeviceSettings += new EventHandler<PreparingDeviceSettingsEventArgs>(PreserveBackBuffer);
         }
@@ -36,7 +37,6 @@ namespace DalbeNo.Graphics
                 if (adapter.Description.Contains("PerfHUD"))
                 {
                     e.GraphicsDeviceInformation.Adapter = adapter;
-                    e.GraphicsDeviceInformation.DeviceType = DeviceType.Reference;
                     Console.WriteLine("Enabling NVIDIA PerfHUD.");
                     return;
                 }

@@ -5,7 +5,7 @@ using V2 = Microsoft.Xna.Framework.Vector2;
 using V3 = Microsoft.Xna.Framework.Vector3;
 using V4 = Microsoft.Xna.Framework.Vector4;
 using M = Microsoft.Xna.Framework.Matrix;
-using C = Microsoft.Xna.Framework.Graphics.Color;
+using C = Microsoft.Xna.Framework.Color;
 
 namespace DalbeNo.Graphics
 {
@@ -28,8 +28,8 @@ namespace DalbeNo.Graphics
         {
             return new[]
             {
-                new VertexElement(0, 0, VertexElementFormat.Vector3, 
-                    VertexElementMethod.Default, VertexElementUsage.Position, 0)
+                new VertexElement(0, VertexElementFormat.Vector3, 
+                    VertexElementUsage.Position, 0)
             };
         }
     }
@@ -54,11 +54,11 @@ namespace DalbeNo.Graphics
         {
             return new[]
             {
-                new VertexElement(0, 0, VertexElementFormat.Vector3, 
-                    VertexElementMethod.Default, VertexElementUsage.Position, 0),
+                new VertexElement(0, VertexElementFormat.Vector3, 
+                    VertexElementUsage.Position, 0),
 
-                new VertexElement(0, sizeof(float) * 3, VertexElementFormat.Vector3,
-                    VertexElementMethod.Default, VertexElementUsage.Normal, 0)
+                new VertexElement(sizeof(float) * 3, VertexElementFormat.Vector3,
+                    VertexElementUsage.Normal, 0)
             };
         }
     }
@@ -84,14 +84,14 @@ namespace DalbeNo.Graphics
         {
             return new[]
             {
-                new VertexElement(0, 0, VertexElementFormat.Vector3, 
-                    VertexElementMethod.Default, VertexElementUsage.Position, 0),
+                new VertexElement(0, VertexElementFormat.Vector3, 
+                    VertexElementUsage.Position, 0),
 
-                new VertexElement(0, sizeof(float) * 3, VertexElementFormat.Vector3,
-                    VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+                new VertexElement(sizeof(float) * 3, VertexElementFormat.Vector3,
+                    VertexElementUsage.Normal, 0),
 
-                new VertexElement(0, sizeof(float) * 3 + sizeof(float) * 3, VertexElementFormat.Vector2,
-                    VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0)
+                new VertexElement(sizeof(float) * 3 + sizeof(float) * 3, VertexElementFormat.Vector2,
+                    VertexElementUsage.TextureCoordinate, 0)
             };
         }
     }

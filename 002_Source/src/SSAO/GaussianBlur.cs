@@ -83,18 +83,13 @@ namespace SSAO
 
             effect.Parameters["Weights"].SetValue(weightsToSet);
 
-            effect.Begin();
-
             for (int i = 0; i < effect.CurrentTechnique.Passes.Count; i++)
             {
                 EffectPass pass = effect.CurrentTechnique.Passes[i];
 
-                pass.Begin();
+                pass.Apply();
                 quad.Draw(device);
-                pass.End();
             }
-
-            effect.End();
         }
 
         private static float[] CalculateWeights(float deviation, int taps)

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Vault;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

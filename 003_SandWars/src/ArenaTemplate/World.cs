@@ -1,6 +1,6 @@
 using System;
 using Vault;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

@@ -58,7 +58,7 @@ namespace SandWars
             {
                 particle.Mass = 1.0f;
                 particle.Size = 1.0f;
-                particle.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                particle.Color = Microsoft.Xna.Framework.Color.White;
                 particle.Energy = 1.0f;
                 particle.DeltaSize = 0.0f;
                 particle.DeltaEnergy = 0.0f;

@@ -8,6 +8,7 @@ namespace Vault.Render {
     public class Shader {
         private XnaGraphics.Effect                   effect;
         private XnaGraphics.EffectTechnique          technique;
+        private int                                  pass;
         private SmallSet<Handle, XnaGraphics.EffectParameter> parameters = new SmallSet<Handle, XnaGraphics.EffectParameter>();
 
         internal struct Specialisation {
@@ -25,28 +26,23 @@ namespace Vault.Render {
             this.technique = technique;
 
             foreach (XnaGraphics.EffectParameter effectParameter in effect.Parameters) {
-              if (technique.IsParameterUsed(effectParameter)) {
                 parameters.Insert((Handle) effectParameter.Name, effectParameter);
-              }
             }
         }
 
         public int Begin(bool saveState) {
             effect.CurrentTechnique = technique;
-            effect.Begin(saveState ? XnaGraphics.SaveStateMode.SaveState : XnaGraphics.SaveStateMode.None);
             return technique.Passes.Count;
         }
 
         public void End() {
-            effect.End();
         }
 
         public void BeginPass(int pass) {
-            technique.Passes[pass].Begin();
+            technique.Passes[this.pass = pass].Apply();
         }
 
         public void EndPass(int pass) {
-            technique.Passes[pass].End();
         }
 
         public void Apply(Parameters input) {
@@ -55,7 +51,7 @@ namespace Vault.Render {
         }
 
         public void Commit() {
-            effect.CommitChanges();
+            technique.Passes[pass].Apply();
         }
 
         public SmallSet<Handle, XnaGraphics.EffectParameter> Parameters { get { return parameters; } }

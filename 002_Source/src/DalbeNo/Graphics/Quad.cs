@@ -16,9 +16,9 @@ namespace SSAO
         {
             if (Quad.declaration == null)
             {
-                Quad.declaration = new VertexDeclaration(device, new VertexElement[]
+                Quad.declaration = new VertexDeclaration(8, new VertexElement[]
 				{
-					new VertexElement(0, 0, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+					new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.Position, 0),
 				});
             }
         }
@@ -29,8 +29,7 @@ namespace SSAO
         /// <param name="device">The device to draw to.</param>
         public void Draw(GraphicsDevice device)
         {
-            device.VertexDeclaration = Quad.declaration;
-            device.DrawUserPrimitives(PrimitiveType.TriangleStrip, Quad.vertices, 0, 2);
+            device.DrawUserPrimitives(PrimitiveType.TriangleStrip, Quad.vertices, 0, 2, Quad.declaration);
         }
 
         private static Vector2[] vertices = new Vector2[]

@@ -1,5 +1,5 @@
 using System;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault.Sheet;
 
 namespace SandWars

@@ -13,11 +13,11 @@ namespace SandWars
     {
         private readonly VertexElement[] vertexDeclarationElements = new VertexElement[]
         {
-            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-            new VertexElement(0, 12, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
-            new VertexElement(0, 16, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.PointSize, 0),
-            new VertexElement(0, 20, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
-            new VertexElement(1, 0, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.Position, 1)
+            new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+            new VertexElement(12, VertexElementFormat.Color, VertexElementUsage.Color, 0),
+            new VertexElement(16, VertexElementFormat.Single, VertexElementUsage.PointSize, 0),
+            new VertexElement(20, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0),
+            new VertexElement(0, VertexElementFormat.Single, VertexElementUsage.Position, 1)
         };
 
         private struct RenderPackage

@@ -3,7 +3,7 @@ using DalbeNo;
 using Vault;
 using DalbeNo.Graphics;
 using EnemyLevel;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

@@ -1,6 +1,6 @@
 using System;
 using DalbeNo.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault.Utilities;
 using Vault;
 using Microsoft.Xna.Framework.Input;

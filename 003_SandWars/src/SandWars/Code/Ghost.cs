@@ -165,8 +165,8 @@ namespace SandWars
                     {
                         Elements = new Microsoft.Xna.Framework.Graphics.VertexElement[]
                         {
-                            new Microsoft.Xna.Framework.Graphics.VertexElement(0, 0, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
-                                Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0)
+                            new Microsoft.Xna.Framework.Graphics.VertexElement(0, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
+                                Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0)
                         };
                     }
 

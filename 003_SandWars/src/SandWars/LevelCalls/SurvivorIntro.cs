@@ -1,5 +1,5 @@
 using DalbeNo.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault.Utilities;
 using Microsoft.Xna.Framework.Input;
 using Vault;

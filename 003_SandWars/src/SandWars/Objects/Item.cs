@@ -2,7 +2,7 @@ using System;
 using Vault;
 using DalbeNo;
 using Vault.Scene;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using SandWars;
 
 

@@ -1,8 +1,8 @@
 using Vault;
 using Microsoft.Xna.Framework.Graphics;
 using DalbeNo;
-using DalbeNo.Collide;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using static DalbeNo.Collide;
+using Color = Microsoft.Xna.Framework.Color;
 using Particle3DSample;
 
 namespace SandWars

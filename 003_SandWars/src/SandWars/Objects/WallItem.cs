@@ -1,4 +1,4 @@
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault;
 using SandWars;
 using Microsoft.Xna.Framework.Graphics;

@@ -4,7 +4,7 @@ using Vault;
 using Vault.Scene;
 
 using DalbeNo;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using DalbeNo.Graphics;
 
 using Microsoft.Xna.Framework.Graphics;

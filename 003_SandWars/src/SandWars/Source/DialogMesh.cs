@@ -58,10 +58,10 @@ namespace SandWars
             VertexElement[] vertexElements = new VertexElement[] 
             {   
                 // Vertex Position (Normalized)
-                new VertexElement(0, 0, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+                new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.Position, 0),
 
                 // Vertex TexureCoord (Normalized)
-                new VertexElement(0, 2 * sizeof(float), VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0)
+                new VertexElement(2 * sizeof(float), VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0)
             };
             // Create the declaration.
             declaration = new VertexDeclaration(device, vertexElements);

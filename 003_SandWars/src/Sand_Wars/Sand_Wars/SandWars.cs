@@ -140,7 +140,7 @@ namespace SandWars
             {
                 if (previousState == GameState.SelectStorage)
                 {
-                    Arena.Renderer.Graphics.Device.Clear(Microsoft.Xna.Framework.Graphics.Color.Black);
+                    Arena.Renderer.Graphics.Device.Clear(Microsoft.Xna.Framework.Color.Black);
                 }
                 return;
             }

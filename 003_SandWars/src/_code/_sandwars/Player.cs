@@ -1,4 +1,4 @@
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using DalbeNo.Graphics;
 using DalbeNo.Particle;
 using DalbeNo.Scene;

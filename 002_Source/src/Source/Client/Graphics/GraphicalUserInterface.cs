@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 
 using Vault;
-using Vault.Client;
 
 using Vector2 = Vault.Vector2;
 using Vector4 = Vault.Vector4;
@@ -42,13 +41,14 @@ namespace DalbeNo.Graphics
 
         public void Begin()
         {
-            device.RenderState.FillMode = FillMode.Solid;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            savedBlend = device.BlendState; savedDepth = device.DepthStencilState; savedRaster = device.RasterizerState; savedSampler = device.SamplerStates[0]; // as XNA 3.1 SaveStateMode.SaveState
+            spriteBatch.Begin(SpriteSortMode.Deferred, Blend);
         }
 
         public void End()
         {
             spriteBatch.End();
+            device.BlendState = savedBlend; device.DepthStencilState = savedDepth; device.RasterizerState = savedRaster; device.SamplerStates[0] = savedSampler;
         }
 
         public void DrawString(string text, Vector2 position, Vector4 color)
@@ -117,6 +117,8 @@ namespace DalbeNo.Graphics
 
         private GraphicsDevice device;
         private SpriteBatch spriteBatch;
+        private BlendState savedBlend; private DepthStencilState savedDepth; private RasterizerState savedRaster; private SamplerState savedSampler;
+        internal BlendState Blend = BlendState.NonPremultiplied;
         private SpriteFont font;
         private Texture2D whiteTexture;
 
@@ -128,7 +130,7 @@ namespace DalbeNo.Graphics
             this.font = font;
             this.device = device;
             this.spriteBatch = new SpriteBatch(device);
-            this.whiteTexture = new Texture2D(device, 1, 1, 1, TextureUsage.None, SurfaceFormat.Color);
+            this.whiteTexture = new Texture2D(device, 1, 1);
             this.whiteTexture.SetData(new Color[] { Color.White });
         }
 

@@ -25,23 +25,17 @@ namespace DalbeNo.Graphics
             device = mesh.geometry.device;
             weightsSize = 32;
             weightsBuffer = weights;
-            V vertex = new V();
 
-            // Weights
-            List<XVertexElement> vertexElements = new List<XVertexElement>(vertex.Elements());
-            vertexElements.Add(new XVertexElement(1, 0, VertexElementFormat.Vector4, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 1));
-            vertexElements.Add(new XVertexElement(1, 16, VertexElementFormat.Vector4, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 2));
-            vertexDeclaration = new VertexDeclaration(device, vertexElements.ToArray());
+            // Weights (their own stream: declaration made with the buffer in Model.AddSkin)
+            vertexDeclaration = weights.VertexDeclaration;
         }
 
         // Mesh
         public override void Draw()
         {
-            device.VertexDeclaration = vertexDeclaration;
-            device.Vertices[0].SetSource(geometry.vertexBuffer, 0, geometry.vertexSize);
-            device.Vertices[1].SetSource(weightsBuffer, 0, weightsSize);
+            device.SetVertexBuffers(new VertexBufferBinding(geometry.vertexBuffer), new VertexBufferBinding(weightsBuffer));
             device.Indices = geometry.indexBuffer;
-            device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, minVertex, vertexCount, startIndex, (indexCount / 3));
+            device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, startIndex, (indexCount / 3));
         }
 
         // IDisposable

@@ -5,7 +5,7 @@ using Vault;
 using Vault.Scene;
 
 using DalbeNo.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

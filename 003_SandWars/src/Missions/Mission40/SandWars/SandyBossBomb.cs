@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Vault;
 using Vault.Scene;
 
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 
 //Really just a temporary invisible and < 1second life time collider at the point where a close attack

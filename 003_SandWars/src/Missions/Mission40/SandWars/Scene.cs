@@ -112,9 +112,9 @@ namespace SandWars
             {
                 this.graphics = graphics;
                 this.vertexDeclaration = new VertexDeclaration(graphics.Device,
-                    new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default,
+                    new VertexElement(0, VertexElementFormat.Vector3, 
                         Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0),
-                    new VertexElement(0, 3 * sizeof(float), VertexElementFormat.Single, VertexElementMethod.Default,
+                    new VertexElement(3 * sizeof(float), VertexElementFormat.Single, 
                         Microsoft.Xna.Framework.Graphics.VertexElementUsage.TextureCoordinate, 0));
             }
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault;
 
 namespace SandWars

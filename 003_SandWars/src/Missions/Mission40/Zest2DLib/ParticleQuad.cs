@@ -23,7 +23,7 @@ namespace SandWars
 
             public static readonly VertexElement[] Elements = new VertexElement[]
             {
-                new VertexElement((short)0, (short)0, VertexElementFormat.Vector2, VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0)
+                new VertexElement((short)0, VertexElementFormat.Vector2, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0)
             };
         }
 

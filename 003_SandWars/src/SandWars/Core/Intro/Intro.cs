@@ -96,7 +96,7 @@ namespace SandWars
             
             Arena.Renderer.Graphics.Device.RenderState.AlphaBlendEnable = true;        
             Arena.Renderer.Graphics.Device.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            Arena.Renderer.Graphics.Device.SetRenderTarget(0, renderTarget);
+            Arena.Renderer.Graphics.Device.SetRenderTarget(renderTarget);
             Arena.Renderer.Graphics.Device.Clear(new Color(0, 0, 0, 0));
             Arena.Renderer.Gui.Begin();
 
@@ -109,10 +109,10 @@ namespace SandWars
             if (stringsYPos < 0){ fadeOut = true; }
 
             Arena.Renderer.Gui.End();
-            Arena.Renderer.Graphics.Device.SetRenderTarget(0, null);
+            Arena.Renderer.Graphics.Device.SetRenderTarget(null);
 
             Arena.Renderer.Graphics.Device.Clear(new Color(0, 0, 0, 0));
-            texture2D = renderTarget.GetTexture();
+            texture2D = renderTarget;
             Arena.Renderer.Gui.Begin();
             Arena.Draw.DrawSpriteFull(MenuDraw.MenuTextures.BackgroundMenu, Arena.Draw.FullWindow, new Vault.Vector4(1f, 1f, 1f, fadeTimer));
             Arena.Renderer.Gui.End();

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault;
 using Vault.Scene;
 using Vault.Render;

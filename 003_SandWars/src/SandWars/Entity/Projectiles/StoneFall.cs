@@ -1,4 +1,4 @@
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault;
 using Vault.Scene;
 using Microsoft.Xna.Framework.Audio;

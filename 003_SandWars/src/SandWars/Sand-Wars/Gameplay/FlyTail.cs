@@ -48,9 +48,9 @@ namespace SandWars
                 mElements = new
                 VertexElement[]
                 {
-                    new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-                    new VertexElement(0, 12, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
-                    new VertexElement(0, 16, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.BlendWeight, 0),
+                    new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+                    new VertexElement(12, VertexElementFormat.Color, VertexElementUsage.Color, 0),
+                    new VertexElement(16, VertexElementFormat.Single, VertexElementUsage.BlendWeight, 0),
                 };
                 mSize = 20;
             }

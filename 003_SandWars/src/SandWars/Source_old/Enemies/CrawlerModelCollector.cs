@@ -1,4 +1,4 @@
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using SandWars;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,5 +1,5 @@
 using System;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Microsoft.Xna.Framework.Graphics;
 using SandWars;
 using EnemyUpgrade = SandWars.EnemyLevel.EnemyUpgrade;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Vault;
 using Microsoft.Xna.Framework.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault.Sheet;
 
 

@@ -11,7 +11,7 @@ using Vault.Spline;
 using Vault.Sheet;
 using Vault.Triggers;
 using Vault.Animation;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

@@ -6,7 +6,7 @@ using DalbeNo;
 using AmmoType = SandWars.AmmoStorage.ProjectileTypes;
 using Vector2 = Vault.Vector2;
 using Vector3 = Vault.Vector3;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 
 namespace SandWars

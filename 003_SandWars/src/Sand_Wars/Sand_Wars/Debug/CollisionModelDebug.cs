@@ -5,7 +5,7 @@ using Vault.Render;
 using Vault.Render.Path;
 using Vault.Scene;
 using DalbeNo.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace SandWars
@@ -55,7 +55,7 @@ namespace SandWars
             {
                 this.device = renderer.Graphics.Device;
                 this.declaration = new Microsoft.Xna.Framework.Graphics.VertexDeclaration(device, new VertexElement[] {
-                    new VertexElement(0, 0, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.Position, 0) });
+                    new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.Position, 0) });
                 this.material = renderer.Path.GetMaterial("Lines");
                 this.parameters = new Parameters();
                 this.parameters["World"] = world;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using DalbeNo;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 using Vault;
 

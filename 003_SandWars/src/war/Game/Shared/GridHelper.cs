@@ -1,6 +1,6 @@
 using Vault;
 using System;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

@@ -14,7 +14,7 @@ using DalbeNo.Graphics.GraphicalUserInterface;
 using Vault.Scene;
 using Vault.Schema;
 using Vault.Content;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vector2 = Vault.Vector2;
 using Vector4 = Vault.Vector4;
 

@@ -157,10 +157,10 @@ namespace Vault.Render
 			{
 				foreach (EffectTechnique technique in effect.Techniques)
 				{
-					EffectAnnotation baseAnnotation = technique.Annotations["base"];
+					EffectAnnotation baseAnnotation = technique.Annotations.Count > 0 ? technique.Annotations["base"] : null; // MonoGame effects carry no annotations
 					if (baseAnnotation != null)
 					{
-						AddSpecialisation(path, baseAnnotation.GetValueString(), effect, technique);
+						AddSpecialisation(path, baseAnnotation.Semantic, effect, technique);
 					}
 					else
 					{
@@ -183,7 +183,7 @@ namespace Vault.Render
 					return false;
 				}
 
-				string[] tokens = keyAnnotation.GetValueString().Split(new char[] {';', ' ', '='});
+				string[] tokens = keyAnnotation.Semantic.Split(new char[] {';', ' ', '='});
 				List<string> ctokens = new List<string>();
 				for (int i = 0; i < tokens.Length; ++i)
 				{

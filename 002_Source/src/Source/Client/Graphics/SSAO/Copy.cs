@@ -29,14 +29,11 @@ namespace SSAO
             effect.Parameters["Image"].SetValue(image);
             effect.Parameters["TargetOffset"].SetValue(targetOffset);
             effect.Parameters["Factor"].SetValue(factor);
-            effect.Begin();
             for (int k = 0; k < effect.CurrentTechnique.Passes.Count; ++k)
             {
-                effect.CurrentTechnique.Passes[k].Begin();
+                effect.CurrentTechnique.Passes[k].Apply();
                 quad.Draw(device);
-                effect.CurrentTechnique.Passes[k].End();
             }
-            effect.End();
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Vault;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault.Sheet;
 
 namespace SandWars

@@ -22,10 +22,10 @@ namespace SandWars
             
             public static readonly VertexElement[] Elements = new VertexElement[]
             {
-                new VertexElement((short)0, (short)0, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, (byte)0), 
-                new VertexElement((short)0, (short)12, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Single, 
-                    Microsoft.Xna.Framework.Graphics.VertexElementMethod.Default, Microsoft.Xna.Framework.Graphics.VertexElementUsage.TextureCoordinate, (byte)0)
+                new VertexElement((short)0, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Vector3,
+                    Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, (byte)0), 
+                new VertexElement((short)12, Microsoft.Xna.Framework.Graphics.VertexElementFormat.Single, 
+                    Microsoft.Xna.Framework.Graphics.VertexElementUsage.TextureCoordinate, (byte)0)
             };
         }
 

@@ -34,8 +34,8 @@ namespace SandWars
                 this.graphics = graphics;
                 this.vertexDeclaration = new VertexDeclaration(graphics.Device, new[]
 			    {
-				    new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-				    new VertexElement(0, 12, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
+				    new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+				    new VertexElement(12, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0),
 			    });
             }
 

@@ -4,7 +4,7 @@ using Vault;
 using Vault.Scene;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Microsoft.Xna.Framework.Graphics;
 using DalbeNo.Graphics;
 using MissionTester;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Vault;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 using Vec2 = Vault.Vector2;
 

@@ -1,7 +1,7 @@
 using System;
 
 using Vault;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 using Vec3 = Vault.Vector3;
 

@@ -18,7 +18,7 @@ using Vault.Scene;
 using MissionLoader;
 
 using DalbeNo;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using DalbeNo.Graphics;
 
 using Vec2 = Vault.Vector2;

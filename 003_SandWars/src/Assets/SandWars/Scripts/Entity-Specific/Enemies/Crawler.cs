@@ -2,7 +2,7 @@ using System;
 using Vault;
 using Microsoft.Xna.Framework.Graphics;
 using DalbeNo.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vault.Scene;
 using Vault.Render;
 
