@@ -30,7 +30,7 @@ namespace DalbeNo.Graphics
 			// setup renderer
 			renderer = (Renderer)input.ContentManager.ServiceProvider.GetService(typeof(Renderer));
 			scene    = new FbxGroup("FbxGroup");
-			scene.Local.Rotate((float)Math.PI, 1, 0, 0); // up axis correction
+			scene.Local.Rotate((float)System.Math.PI, 1, 0, 0); // up axis correction
 
 			ReadMaterials(input);
 			ReadTakes(input);

@@ -292,7 +292,6 @@ namespace DalbeNo.Graphics
 			{
 				shadowMap.Dispose();
 				shadowCubeMap.Dispose();
-				depthStencil.Dispose();
 			}
 		}
 	}
