@@ -9,8 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace DalbeNo.Graphics
 {
-	using Material = DalbeNo.Graphics.Material;
-
 	public class FbxReader : ContentTypeReader<Vault.Scene.Node>
 	{
 		const int GroupID = 0;
@@ -32,7 +30,7 @@ namespace DalbeNo.Graphics
 			// setup renderer
 			renderer = (Renderer)input.ContentManager.ServiceProvider.GetService(typeof(Renderer));
 			scene    = new FbxGroup("FbxGroup");
-			scene.Local.Rotate((float)Math.PI, 1, 0, 0); // up axis correction
+			scene.Local.Rotate((float)System.Math.PI, 1, 0, 0); // up axis correction
 
 			ReadMaterials(input);
 			ReadTakes(input);

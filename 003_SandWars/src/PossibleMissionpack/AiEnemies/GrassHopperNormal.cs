@@ -2,7 +2,7 @@ using System;
 using DalbeNo;
 using Vault;
 using DalbeNo.Graphics;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

@@ -7,7 +7,7 @@ using Vault;
 using Vault.Render;
 using Vault.Scene;
 using Vault.Sheet;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 
 namespace SandWars
 {

@@ -10,7 +10,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using DalbeNo.Graphics;
 using Vault.Scene;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using Vector2 = Vault.Vector2;
 using Vector4 = Vault.Vector4;
 

@@ -17,7 +17,7 @@ using Vault.Scene;
 
 
 using DalbeNo;
-using DalbeNo.Collide;
+using static DalbeNo.Collide;
 using DalbeNo.Graphics;
 
 using Vec2 = Vault.Vector2;
