@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Color = Microsoft.Xna.Framework.Color;
 using Microsoft.Xna.Framework.Input;
 using Vault;
 using Vault.Objects;
@@ -222,8 +223,8 @@ namespace SandWars
                 renderTarget = new RenderTarget2D(Arena.Renderer.Graphics.Device, 
                     Arena.Draw.FullWindow.Width, 
                     Arena.Draw.FullWindow.Height, 
-                    0,
-                    SurfaceFormat.Color);
+                    false,
+                    SurfaceFormat.Color, DepthFormat.None);
 
                 Arena.SoundManager.StopSound(SoundCue.GameMusic);
             }
@@ -233,7 +234,7 @@ namespace SandWars
 
             height -= 15;
 
-            Arena.Renderer.Graphics.Device.RenderState.AlphaBlendEnable = true;
+            Arena.Renderer.Graphics.Device.BlendState = BlendState.NonPremultiplied;
             Arena.Renderer.Graphics.Device.SetRenderTarget(renderTarget);
             Arena.Renderer.Graphics.Device.Clear(new Color(0, 0, 0, 0));
             Arena.Renderer.Gui.Begin();

@@ -16,8 +16,7 @@ namespace SandWars
             new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
             new VertexElement(12, VertexElementFormat.Color, VertexElementUsage.Color, 0),
             new VertexElement(16, VertexElementFormat.Single, VertexElementUsage.PointSize, 0),
-            new VertexElement(20, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0),
-            new VertexElement(0, VertexElementFormat.Single, VertexElementUsage.Position, 1)
+            new VertexElement(20, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0)
         };
 
         private struct RenderPackage
@@ -36,7 +35,7 @@ namespace SandWars
         {
             this.material = Arena.Renderer.Path.GetMaterial("ParticleInstancing");
             
-            this.vertexDeclaration = new VertexDeclaration(Arena.Renderer.Graphics.GraphicsDevice, vertexDeclarationElements);
+            this.vertexDeclaration = new VertexDeclaration(72, vertexDeclarationElements); // per instance; the corner stream (POSITION1) is ParticleQuad.VertexBufferIndices
 
             this.particleQuad = new ParticleQuad(Arena.Renderer.Graphics.GraphicsDevice);          
         }
@@ -110,7 +109,7 @@ namespace SandWars
                 this.material = Arena.Renderer.Path.GetMaterial("ParticleInstancing");
                 this.renderParameters = new Parameters();
                 this.particleBuffer = new VertexBuffer(Arena.Renderer.Graphics.GraphicsDevice,
-                    72 * numParticles, BufferUsage.WriteOnly);
+                    vertexDeclaration, numParticles, BufferUsage.WriteOnly);
                 this.graphicsDevice = Arena.Renderer.Graphics.GraphicsDevice;
                 this.vertexDeclaration = vertexDeclaration;
             }
@@ -177,11 +176,10 @@ namespace SandWars
             /// </summary>
             public void Draw()
             {
-                graphicsDevice.VertexDeclaration = vertexDeclaration;
-                graphicsDevice.Vertices[0].SetSource(particleBuffer, 0, 72);
-                graphicsDevice.Vertices[1].SetSource(geometry.VertexBufferIndices, 0, 4);
-                graphicsDevice.DrawPrimitives(PrimitiveType.TriangleList, 0, numActiveParticles * 2);
-                graphicsDevice.Vertices[0].SetSource(null, 0, 0);
+                graphicsDevice.SetVertexBuffers(new VertexBufferBinding(geometry.VertexBufferIndices), new VertexBufferBinding(particleBuffer, 0, 1));
+                graphicsDevice.Indices = geometry.IndexBuffer;
+                graphicsDevice.DrawInstancedPrimitives(PrimitiveType.TriangleList, 0, 0, 2, numActiveParticles);
+                graphicsDevice.SetVertexBuffer(null);
             }
 
             // Private members.

@@ -102,6 +102,7 @@ namespace SandWars
                 uint mNumVertices;
                 Microsoft.Xna.Framework.Graphics.VertexBuffer mVertexBuffer;
                 Microsoft.Xna.Framework.Graphics.VertexDeclaration mDecl;
+                Microsoft.Xna.Framework.Graphics.IndexBuffer mIndexBuffer;
 
                 public ShockwaveMesh(uint resolution, Vault.Vector3 color)
                 {
@@ -111,10 +112,9 @@ namespace SandWars
                     mParameters = new Vault.Render.Parameters();
                     mParameters["ringColor"] = new Vault.Render.Vector3Value(color);
                     mVertexBuffer = new Microsoft.Xna.Framework.Graphics.VertexBuffer(
-                        Arena.Renderer.Graphics.Device, typeof(ShockVertex), (int)mNumVertices,
+                        Arena.Renderer.Graphics.Device, new Microsoft.Xna.Framework.Graphics.VertexDeclaration(ShockVertex.Size, ShockVertex.Elements), (int)mNumVertices,
                         Microsoft.Xna.Framework.Graphics.BufferUsage.WriteOnly);
-                    mDecl = new Microsoft.Xna.Framework.Graphics.VertexDeclaration(
-                        Arena.Renderer.Graphics.Device, ShockVertex.Elements);
+                    mDecl = mVertexBuffer.VertexDeclaration;
 
                     ShockVertex[] vertices = new ShockVertex[mNumVertices];
                     vertices[0].Position = new Vault.Vector3(0, 0, 0);
@@ -131,6 +131,12 @@ namespace SandWars
                     }
 
                     mVertexBuffer.SetData(vertices);
+
+                    // the triangle fan as a triangle list: (0, i, i + 1)
+                    ushort[] fan = new ushort[3 * (mNumVertices - 2)];
+                    for (int k = 0; k < fan.Length; ++k) fan[k] = (ushort)(k % 3 == 0 ? 0 : k / 3 + k % 3);
+                    mIndexBuffer = new Microsoft.Xna.Framework.Graphics.IndexBuffer(Arena.Renderer.Graphics.Device, Microsoft.Xna.Framework.Graphics.IndexElementSize.SixteenBits, fan.Length, Microsoft.Xna.Framework.Graphics.BufferUsage.WriteOnly);
+                    mIndexBuffer.SetData(fan);
                 }
 
                 public int GetMaterial()
@@ -145,9 +151,9 @@ namespace SandWars
                 public void Draw()
                 {
                     Microsoft.Xna.Framework.Graphics.GraphicsDevice device = Arena.Renderer.Graphics.Device;
-                    device.VertexDeclaration = mDecl;
-                    device.Vertices[0].SetSource(mVertexBuffer, 0, ShockVertex.Size);
-                    device.DrawPrimitives(Microsoft.Xna.Framework.Graphics.PrimitiveType.TriangleFan, 0, (int)(mNumVertices - 2));
+                    device.SetVertexBuffer(mVertexBuffer);
+                    device.Indices = mIndexBuffer;
+                    device.DrawIndexedPrimitives(Microsoft.Xna.Framework.Graphics.PrimitiveType.TriangleList, 0, 0, (int)(mNumVertices - 2));
                 }
 
                 public Vault.Render.Parameters RenderParameters

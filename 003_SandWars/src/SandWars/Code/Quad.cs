@@ -63,9 +63,9 @@ namespace SandWars
             material = Arena.Renderer.Path.GetMaterial("ParticleInstancing");
             renderParameters = new Vault.Render.Parameters();
 
-            vertexBuffer = new VertexBuffer(Arena.Renderer.Graphics.Device, 4 * QuadVertex.Size, BufferUsage.WriteOnly);
+            vertexBuffer = new VertexBuffer(Arena.Renderer.Graphics.Device, new VertexDeclaration(QuadVertex.Size, vertexDeclarationElements), 4, BufferUsage.WriteOnly);
             graphicsDevice = Arena.Renderer.Graphics.Device;
-            vertexDeclaration = new VertexDeclaration(Arena.Renderer.Graphics.Device, vertexDeclarationElements);
+            vertexDeclaration = vertexBuffer.VertexDeclaration;
 
             vertices[0] = new QuadVertex(
                  new Vault.Vector3(x, y, 2), // coordinates
@@ -85,7 +85,7 @@ namespace SandWars
 
             vertexBuffer.SetData(vertices);
 
-            indexBuffer = new IndexBuffer(Arena.Renderer.Graphics.Device, sizeof(ushort) * 6, BufferUsage.WriteOnly, IndexElementSize.SixteenBits);
+            indexBuffer = new IndexBuffer(Arena.Renderer.Graphics.Device, IndexElementSize.SixteenBits, 6, BufferUsage.WriteOnly);
             ushort[] indices = { 0, 3, 1, 2, 1, 3 };
             indexBuffer.SetData(indices);
         }
@@ -112,19 +112,14 @@ namespace SandWars
             effect.Parameters["WorldViewProjection"].SetValue(view * projection);
             effect.Parameters["ambientColor"].SetValue(1.0f);
             effect.Parameters["xTexture0"].SetValue(texture);
-            effect.Begin();
-
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
 
                 graphicsDevice.Indices = indexBuffer;
-                graphicsDevice.Vertices[0].SetSource(vertexBuffer, 0, QuadVertex.Size);
-                graphicsDevice.VertexDeclaration = vertexDeclaration;
-                graphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, 4, 0, 2);
-                pass.End();
+                graphicsDevice.SetVertexBuffer(vertexBuffer);
+                graphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, 2);
             }
-            effect.End();
         }
     }
 }

@@ -64,7 +64,7 @@ namespace SandWars
                 new VertexElement(2 * sizeof(float), VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0)
             };
             // Create the declaration.
-            declaration = new VertexDeclaration(device, vertexElements);
+            declaration = new VertexDeclaration(4 * sizeof(float), vertexElements);
         }
 
         /// <summary>

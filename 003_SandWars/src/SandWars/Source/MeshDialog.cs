@@ -17,14 +17,14 @@ namespace SandWars
                 vertices = Int32.MaxValue;
 
             // Create a vertex buffer.
-            VertexBuffer vBuffer = new VertexBuffer(device, vertices * DialogVertex.SizeInBytes,
+            VertexBuffer vBuffer = new VertexBuffer(device, DialogDeclaration.GetDeclaration(), vertices,
                 BufferUsage.WriteOnly);
 
             BuildVertices(ref vBuffer,x,y,width,height,vertices);
 
             // Create an index buffer.
-            IndexBuffer iBuffer = new IndexBuffer(device, (vertices - 2) * 6 * 2,
-                BufferUsage.WriteOnly, IndexElementSize.SixteenBits);
+            IndexBuffer iBuffer = new IndexBuffer(device, IndexElementSize.SixteenBits, (vertices - 2) * 6,
+                BufferUsage.WriteOnly);
             BuildIndices(ref iBuffer,vertices);
 
             return new DialogMesh(vBuffer, iBuffer, (vertices - 2), vertices, DialogDeclaration.GetDeclaration(),DialogVertex.SizeInBytes) ;

@@ -221,7 +221,6 @@ namespace SandWars
             Arena.Renderer.Render(camera, Arena.Scene);
 
             // disable the alpha test before drawing the in-game gui.
-            Arena.Renderer.Graphics.Device.RenderState.AlphaTestEnable = false;
             Arena.InGameGui.Draw(fps);
         }
     }

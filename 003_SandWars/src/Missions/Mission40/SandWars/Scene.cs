@@ -111,7 +111,7 @@ namespace SandWars
             public Mesh(Manager graphics)
             {
                 this.graphics = graphics;
-                this.vertexDeclaration = new VertexDeclaration(graphics.Device,
+                this.vertexDeclaration = new VertexDeclaration(4 * sizeof(float),
                     new VertexElement(0, VertexElementFormat.Vector3, 
                         Microsoft.Xna.Framework.Graphics.VertexElementUsage.Position, 0),
                     new VertexElement(3 * sizeof(float), VertexElementFormat.Single, 
@@ -122,8 +122,7 @@ namespace SandWars
             {
                 if (vertexCount > 3)
                 {
-                    graphics.Device.VertexDeclaration = vertexDeclaration;
-                    graphics.Device.DrawUserIndexedPrimitives(Microsoft.Xna.Framework.Graphics.PrimitiveType.TriangleList, vertices, 0, vertexCount, indices, 0, indexCount / 3);
+                    graphics.Device.DrawUserIndexedPrimitives(Microsoft.Xna.Framework.Graphics.PrimitiveType.TriangleList, vertices, 0, vertexCount, indices, 0, indexCount / 3, vertexDeclaration);
                 }
             }
 

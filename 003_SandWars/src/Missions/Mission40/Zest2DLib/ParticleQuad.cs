@@ -29,10 +29,10 @@ namespace SandWars
 
         public ParticleQuad(Microsoft.Xna.Framework.Graphics.GraphicsDevice device)
         {
-            VertexBuffer = new VertexBuffer(device, 4 * Vertex.Size, BufferUsage.WriteOnly);
-            IndexBuffer = new IndexBuffer(device, sizeof(short) * 6, BufferUsage.WriteOnly, IndexElementSize.SixteenBits);
+            VertexBuffer = new VertexBuffer(device, new VertexDeclaration(Vertex.Size, Vertex.Elements), 4, BufferUsage.WriteOnly);
+            IndexBuffer = new IndexBuffer(device, IndexElementSize.SixteenBits, 6, BufferUsage.WriteOnly);
 
-            VertexBufferIndices = new VertexBuffer(device, 6 * sizeof(float), BufferUsage.WriteOnly);
+            VertexBufferIndices = new VertexBuffer(device, new VertexDeclaration(sizeof(float), new VertexElement(0, VertexElementFormat.Single, VertexElementUsage.Position, 1)), 4, BufferUsage.WriteOnly); // corner ids, drawn through IndexBuffer per instance
 
             Vertex[] Vertices = {	new Vertex(new Vector2(-0.5f, -0.5f)),
 											new Vertex(new Vector2(-0.5f, 0.5f)),
@@ -41,7 +41,7 @@ namespace SandWars
 										};
 
             short[] Indices = { 0, 1, 3, 3, 1, 2 };
-            float[] Index = { 0, 1, 3, 3, 1, 2 }; 
+            float[] Index = { 0, 1, 2, 3 }; 
 
 
             VertexBufferIndices.SetData(Index);

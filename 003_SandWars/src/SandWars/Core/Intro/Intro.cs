@@ -51,15 +51,14 @@ namespace SandWars
             travelingUp = 0f;
             fadeOut = false;
             fadeTimer = 0f;
-            renderTarget = new RenderTarget2D(Arena.Renderer.Graphics.Device, Arena.Draw.FullWindow.Width, Arena.Draw.FullWindow.Height, 0, SurfaceFormat.Color);
+            renderTarget = new RenderTarget2D(Arena.Renderer.Graphics.Device, Arena.Draw.FullWindow.Width, Arena.Draw.FullWindow.Height, false, SurfaceFormat.Color, DepthFormat.None);
             Arena.SoundManager.PlaySound(SoundCue.IntroMusic, false);
         }
 
         public void Unload()
         {
             Arena.SoundManager.StopSound(SoundCue.IntroMusic);
-            Arena.Renderer.Graphics.Device.RenderState.AlphaBlendEnable = false;
-            Arena.Renderer.Graphics.Device.RenderState.DestinationBlend = Blend.Zero;
+            Arena.Renderer.Graphics.Device.BlendState = BlendState.Opaque;
         }
 
         public GameState Update(float elapsed)
@@ -94,8 +93,7 @@ namespace SandWars
             Arena.Draw.SetFullWindow();
             Vault.Vector2 screen = new Vault.Vector2(Arena.Draw.FullWindow.Width, Arena.Draw.FullWindow.Height);
             
-            Arena.Renderer.Graphics.Device.RenderState.AlphaBlendEnable = true;        
-            Arena.Renderer.Graphics.Device.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            Arena.Renderer.Graphics.Device.BlendState = BlendState.NonPremultiplied;
             Arena.Renderer.Graphics.Device.SetRenderTarget(renderTarget);
             Arena.Renderer.Graphics.Device.Clear(new Color(0, 0, 0, 0));
             Arena.Renderer.Gui.Begin();

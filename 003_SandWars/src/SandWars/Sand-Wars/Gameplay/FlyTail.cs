@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DalbeNo.Graphics;
 using Microsoft.Xna.Framework.Graphics;
+using Color = Microsoft.Xna.Framework.Color;
 using Vault;
 using Vault.Render;
 using Vault.Scene;
@@ -182,7 +183,7 @@ namespace SandWars
                 mBufferNumPoints = 0;
                 mBuffer = new TailMeshVertex[BufferMaxPoints];
                 mRelevantLinePoints = new Vector3[RelevantLineMaxPoints];
-                mVertexDecl = new VertexDeclaration(mRenderer.Graphics.GraphicsDevice, TailMeshVertex.mElements);
+                mVertexDecl = new VertexDeclaration(TailMeshVertex.mSize, TailMeshVertex.mElements);
 
                 mRenderParameters = new Parameters();
                 mRenderParameters["gFadeTime"].Set(mFadeTime);
@@ -231,8 +232,7 @@ namespace SandWars
                 {
                     GraphicsDevice device = mRenderer.Graphics.GraphicsDevice;
 
-                    device.VertexDeclaration = mVertexDecl;
-                    device.DrawUserPrimitives(PrimitiveType.TriangleStrip, mBuffer, mBufferNumDead, PrimitiveCount);
+                    device.DrawUserPrimitives(PrimitiveType.TriangleStrip, mBuffer, mBufferNumDead, PrimitiveCount, mVertexDecl);
                 }
             }
             /// <summary>

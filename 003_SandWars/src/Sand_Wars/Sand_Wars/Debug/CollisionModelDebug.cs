@@ -54,7 +54,7 @@ namespace SandWars
             public Mesh( Renderer renderer )
             {
                 this.device = renderer.Graphics.Device;
-                this.declaration = new Microsoft.Xna.Framework.Graphics.VertexDeclaration(device, new VertexElement[] {
+                this.declaration = new Microsoft.Xna.Framework.Graphics.VertexDeclaration(8, new VertexElement[] {
                     new VertexElement(0, VertexElementFormat.Vector2, VertexElementUsage.Position, 0) });
                 this.material = renderer.Path.GetMaterial("Lines");
                 this.parameters = new Parameters();
@@ -117,7 +117,7 @@ namespace SandWars
                     normals[i * 2] = mesh.points[i] + p / 2;
                     normals[i * 2 + 1] = normals[i * 2] + p.Perpendicular().Normalize() * NormalLength;
                 }
-                device.DrawUserPrimitives(PrimitiveType.LineList, normals, 0, normals.Length / 2);
+                device.DrawUserPrimitives(PrimitiveType.LineList, normals, 0, normals.Length / 2, declaration);
             }
 
             private void DrawNoSpawnCircles()
@@ -191,8 +191,7 @@ namespace SandWars
 
             private void Draw(Vault.Vector2[] points)
             {
-                device.VertexDeclaration = declaration;
-                device.DrawUserPrimitives<Vault.Vector2>(PrimitiveType.LineStrip, points, 0, points.Length - 1);
+                device.DrawUserPrimitives<Vault.Vector2>(PrimitiveType.LineStrip, points, 0, points.Length - 1, declaration);
             }
         }
     }

@@ -6,6 +6,7 @@ using Vault.Sheet;
 using EnemyLevel;
 using Vault.Disk.Animation;
 using Microsoft.Xna.Framework.Graphics;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace SandWars
 {

@@ -2,6 +2,7 @@ using System;
 using static DalbeNo.Collide;
 using Vault;
 using Microsoft.Xna.Framework.Graphics;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace SandWars
 {

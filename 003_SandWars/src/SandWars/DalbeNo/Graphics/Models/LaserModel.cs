@@ -60,8 +60,8 @@ namespace SandWars
             public Mesh(Renderer renderer, float width, Vault.Vector4 color)
             {
                 this.renderer = renderer;
-                this.vertexDeclaration = new VertexDeclaration(renderer.Graphics.Device, Vertex.Elements);
-                this.vertexBuffer = BuildMesh(renderer.Graphics.Device, width);
+                this.vertexDeclaration = new VertexDeclaration(Vertex.Size, Vertex.Elements);
+                this.vertexBuffer = BuildMesh(renderer.Graphics.Device, this.vertexDeclaration, width);
                 this.material = renderer.Path.GetMaterial("Bullet");
                 this.parameters["World"] = this.worldValue;
                 this.parameters["Length"] = this.lengthValue;
@@ -74,7 +74,7 @@ namespace SandWars
                 }
             }
             
-            private static VertexBuffer BuildMesh(GraphicsDevice device, float width)
+            private static VertexBuffer BuildMesh(GraphicsDevice device, VertexDeclaration declaration, float width)
             {
                 Vertex[] data = new Vertex[4];
                 data[0].position = new Vector3(-1f, -width, 0f);
@@ -85,7 +85,7 @@ namespace SandWars
                 data[2].alpha = 1f;
                 data[3].position = new Vector3(-0.5f, width * 2f, 0f);
                 data[3].alpha = 1f;
-                VertexBuffer vertexBuffer = new VertexBuffer(device, 64, BufferUsage.None);
+                VertexBuffer vertexBuffer = new VertexBuffer(device, declaration, 4, BufferUsage.None);
                 vertexBuffer.SetData<Vertex>(data);
                 return vertexBuffer;
             }
@@ -93,8 +93,7 @@ namespace SandWars
             public void Draw()
             {
                 GraphicsDevice device = this.renderer.Graphics.Device;
-                device.VertexDeclaration = this.vertexDeclaration;
-                device.Vertices[0].SetSource(this.vertexBuffer, 0, Vertex.Size);
+                device.SetVertexBuffer(this.vertexBuffer);
                 foreach (BulletEntry bullet in this.bullets)
                 {
                     ((Vault.Render.ValueImplementation<Vault.Matrix4x4>)(Vault.Render.MatrixValue)this.worldValue).value = Vault.Matrix4x4.Rotation(bullet.angle, 0f, 0f, 1f) * Vault.Matrix4x4.Translation(bullet.position);

@@ -57,7 +57,7 @@ namespace SandWars
                 new VertexElement(24, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0),
             };
 
-            declaration = new VertexDeclaration(device, elements);
+            declaration = new VertexDeclaration(32, elements);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace SandWars
             public Mesh(Manager graphics)
             {
                 this.graphics = graphics;
-                this.vertexDeclaration = new VertexDeclaration(graphics.Device, new[]
+                this.vertexDeclaration = new VertexDeclaration(16, new[]
 			    {
 				    new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
 				    new VertexElement(12, VertexElementFormat.Single, VertexElementUsage.TextureCoordinate, 0),
@@ -43,8 +43,7 @@ namespace SandWars
             {
                 if (this.vertexCount > 3)
                 {
-                    graphics.Device.VertexDeclaration = this.vertexDeclaration;
-                    graphics.Device.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, this.vertices, 0, this.vertexCount, this.indices, 0, this.indexCount / 3);
+                    graphics.Device.DrawUserIndexedPrimitives(PrimitiveType.TriangleList, this.vertices, 0, this.vertexCount, this.indices, 0, this.indexCount / 3, this.vertexDeclaration);
                 }
             }
 
