@@ -59,10 +59,12 @@ namespace SandWars
 
             pauseMenu = new PauseDialog("Pause");
             failedMenu = new FailedDialog("Failed");
+            if (Arena.LoadThread != System.Threading.Thread.CurrentThread) return; // signed out: load aborted
 
             Arena.AssetManager.ObjectiveManager.FindNecessaryAssets(manager.CurrentLevel);
             manager.LoadIntroSequence();
             Arena.AssetManager.LoadContent();
+            if (Arena.LoadThread != System.Threading.Thread.CurrentThread) return;
 
             mCharacterScreen.IsBackgroundLoading = false;
             Arena.LoadThread = null;

@@ -28,7 +28,7 @@ namespace SandWars
             timer = 1.0f;
 
             if (Arena.LoadThread != null)
-                Arena.LoadThread.Abort();
+                Arena.LoadThread = null; // ends the loader at its next step (Thread.Abort throws on .NET)
 
             Menu.MenuState = MenuState.TitleScreen;
 

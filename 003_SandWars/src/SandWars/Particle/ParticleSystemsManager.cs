@@ -245,8 +245,6 @@ namespace SandWars
 
         private void Update()
         {
-            updateThread.SetProcessorAffinity(4);
-
             while (true)
             {
                 updateEvent.WaitOne();
