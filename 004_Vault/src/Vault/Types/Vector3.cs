@@ -144,7 +144,7 @@ namespace Vault
             return Math.Abs(a.x - b.x) <= epsilon && Math.Abs(a.y - b.y) <= epsilon && Math.Abs(a.z - b.z) <= epsilon;
         }
 
-        public static explicit operator Microsoft.Xna.Framework.Vector3(Vector3 a)
+        public static implicit operator Microsoft.Xna.Framework.Vector3(Vector3 a)
         {
             return new Microsoft.Xna.Framework.Vector3(a.x, a.y, a.z);
         }
