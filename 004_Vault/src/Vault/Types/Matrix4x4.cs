@@ -113,7 +113,7 @@ namespace Vault
                 (left + right) / (left - right), (bottom + top) / (bottom - top), near / (near - far), 1);
         }
 
-        public static explicit operator XnaMatrix(Matrix4x4 m)
+        public static implicit operator XnaMatrix(Matrix4x4 m)
         {
             return new XnaMatrix(
                 m.m11, m.m12, m.m13, m.m14,

@@ -22,6 +22,19 @@ namespace SandWars
             count = 0;
         }
 
+        /// <summary>
+        /// Adds value unless the array already holds it.
+        /// </summary>
+        public void Insert( T value )
+        {
+            for ( int i = 0; i < count; ++i )
+            {
+                if ( data[i].Equals( value ) )
+                    return;
+            }
+            data[count++] = value;
+        }
+
         public int Count
         {
             get { return count; }
