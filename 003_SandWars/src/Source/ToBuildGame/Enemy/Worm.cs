@@ -3,6 +3,7 @@ using Vault;
 using DalbeNo.Graphics;
 using Vault.Sheet;
 using Microsoft.Xna.Framework.Graphics;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace SandWars
 {
