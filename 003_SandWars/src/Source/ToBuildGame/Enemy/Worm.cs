@@ -37,7 +37,7 @@ namespace SandWars
         }
 
         
-        public Scene.Group BeakGroup { get; private set; }
+        public Vault.Scene.Group BeakGroup { get; private set; }
         public void Submerged(bool submerge)
         {
             submerged = submerge;
