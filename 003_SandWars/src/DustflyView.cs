@@ -3,6 +3,7 @@ using DalbeNo;
 using DalbeNo.Graphics;
 using Vault;
 using Vault.Scene;
+using Math = System.Math;
 
 
 namespace SandWars
@@ -25,7 +26,7 @@ namespace SandWars
         DustflyPlayer player1;
         DustflyPlayer player2;
 
-        Camera camera;
+        Vault.Scene.Camera camera;
         Root root;
 
         DirectionalLight light;
@@ -43,7 +44,7 @@ namespace SandWars
 				new Vector3(0f, 0f, 4f),
 				new Vector3(0f, 0f, 1f)
 				);
-            camera = new Camera("ShopCamera");
+            camera = new Vault.Scene.Camera("ShopCamera");
             camera.projection = Matrix4x4.Perspective(45.0f * (float)Math.PI / 180.0f, 16.0f / 9.0f, 10.0f, 25.0f);
 			cameraTransform.Add(camera);
 
@@ -336,7 +337,7 @@ namespace SandWars
 
         //Getter methods for drawing functions and cameras.
 
-        public Camera DustflyCamera
+        public Vault.Scene.Camera DustflyCamera
         {
             get 
             {

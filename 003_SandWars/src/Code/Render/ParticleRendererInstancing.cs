@@ -72,7 +72,7 @@ namespace SandWars
             List<Vault.Render.Path.DrawSequence> list = Arena.Renderer.Path.GetDrawSequences(material);
 
             // Create a draw command for this mesh.
-            DalbeNo.Graphics.DrawCall call = new DalbeNo.Graphics.DrawCall(mesh, list[0].shader, Arena.Renderer.Context, list[0].index | Flag.DynamicProperties);
+            DalbeNo.Graphics.DrawCall call = new DalbeNo.Graphics.DrawCall(mesh, list[0].shader, Arena.Renderer.Context, list[0].index | 1);
 
             renderPackages.Add(new RenderPackage { DrawCall = call, Mesh = mesh });
         }

@@ -1,6 +1,7 @@
 using System;
 using DalbeNo;
 using Vault;
+using EnemyUpgrade = SandWars.EnemyLevel.EnemyUpgrade;
 using DalbeNo.Graphics;
 using static DalbeNo.Collide;
 

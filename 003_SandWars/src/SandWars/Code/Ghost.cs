@@ -55,7 +55,7 @@ namespace SandWars
 
                 foreach (var draw in draws)
                 {
-                    mDrawCalls.Add(new DalbeNo.Graphics.DrawCall(mMesh, draw.shader, Arena.Renderer.Context, draw.index | (uint)1));
+                    mDrawCalls.Add(new DalbeNo.Graphics.DrawCall(mMesh, draw.shader, Arena.Renderer.Context, draw.index | 1));
                 }
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Vault;
+using Math = System.Math;
 using static DalbeNo.Collide;
 
 namespace SandWars

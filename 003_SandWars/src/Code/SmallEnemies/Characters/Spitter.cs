@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 
 using Vault;
+using EnemyUpgrade = SandWars.EnemyLevel.EnemyUpgrade;
 
 namespace SandWars
 {

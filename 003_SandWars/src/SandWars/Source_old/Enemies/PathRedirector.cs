@@ -75,8 +75,8 @@ namespace SandWars
             Vector2 outside = position + steer;
             Vector2 inside = position - steer;
 
-            Vector2 outsideGoal = targetPos + steer * ((Circle)target.Shape()).radius;
-            Vector2 insideGoal = targetPos - steer * ((Circle)target.Shape()).radius;
+            Vector2 outsideGoal = targetPos + steer * ((DalbeNo.Collide.Circle)target.Shape()).radius;
+            Vector2 insideGoal = targetPos - steer * ((DalbeNo.Collide.Circle)target.Shape()).radius;
 
             //do line checks
             Segment lineRayPredicted;

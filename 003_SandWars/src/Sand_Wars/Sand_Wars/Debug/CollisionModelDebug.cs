@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Vault;
 using Vault.Render;
+using static Vault.Render.Path;
 using Vault.Scene;
 using DalbeNo.Graphics;
 using static DalbeNo.Collide;

@@ -1,5 +1,6 @@
 using System;
 using Vault;
+using EnemyUpgrade = SandWars.EnemyLevel.EnemyUpgrade;
 using DalbeNo.Graphics;
 using Vault.Sheet;
 using Microsoft.Xna.Framework.Graphics;
@@ -117,9 +118,9 @@ namespace SandWars
             
             fsm = FsmHelper.FSMFetch(type, this);
 
-            Vault.Scene.Find.ForEach(model, "joint9", (node) => { BeakGroup = node as Scene.Group; });
+            Vault.Scene.Find.ForEach(model, "joint9", (node) => { BeakGroup = node as Vault.Scene.Group; });
             damageParticles = new ParticleSystemPackage();
-            damageParticles.ParticleData = new DalbeNo.Engine.ParticleData(200);
+            damageParticles.ParticleData = new ParticleData(200);
             damageParticles.ParticleTexture = Arena.Content.Load<Texture2D>("ParticleTexture\\bloodparticle");
             damageParticles.ParticleEmitter = new PointEmitter(
                 new Microsoft.Xna.Framework.Vector3(0,0,0),
@@ -274,7 +275,7 @@ namespace SandWars
                 if (canSpawnSound < 0f)
                 {
                     canSpawnSound = 0.4f;
-                    Arena.SoundManager.PlaySound(SoundCue.WormIsHit);
+                    Arena.SoundManager.PlaySound(SoundCue.WormIsHit, false);
                 }
 
                 ParticleEmitterModifier modifier = new ParticleEmitterModifier();
@@ -299,7 +300,7 @@ namespace SandWars
                 if (canSpawnSound < 0f)
                 {
                     canSpawnSound = 0.4f;
-                    Arena.SoundManager.PlaySound(SoundCue.WormIsHit);
+                    Arena.SoundManager.PlaySound(SoundCue.WormIsHit, false);
                 }
 
                 modifier.Normal = -bullet.Velocity().Normalize();

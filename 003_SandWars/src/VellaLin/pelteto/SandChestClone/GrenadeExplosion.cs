@@ -25,7 +25,7 @@ namespace SandWars
                 packages[i].Package[0].ParticleData = new ParticleData(100);
                 packages[i].Package[0].ParticleTexture = Arena.Content.Load<Texture2D>("ParticleTexture\\Smoke");
                 packages[i].Package[0].ParticleEmitter = new
-                    Vault.PlanarSpreadEmitter(
+                    PlanarSpreadEmitter(
                     new Vector3(0, 0, 0),
                     new Vector3(0, 0, 1),
                     90, 20,
@@ -46,7 +46,7 @@ namespace SandWars
                 packages[i].Package[1].ParticleData = new ParticleData(100);
                 packages[i].Package[1].ParticleTexture = Arena.Content.Load<Texture2D>("WeaponTextures\\FlameTexture");
                 packages[i].Package[1].ParticleEmitter = new
-                    RadialEmitter(
+                    RandomDirectionEmitter(
                     new Vector3(0, 0, 2), 7, 2,
                     delegate(ref Particle particle, ref Random random)
                     {

@@ -69,14 +69,14 @@ namespace SandWars
             {
                 if(i == 0)
                 {
-                    Find.ForEach(Arena.DustflyView.Player1.Model, "weaponDummy", node=>{weaponTag[i] = node as Group;});
+                    Vault.Scene.Find.ForEach(Arena.DustflyView.Player1.Model, "weaponDummy", node=>{weaponTag[i] = node as Group;});
                     while(weaponTag[i].Children.Count != 0)
                         weaponTag[i].Remove(weaponTag[i].Children[0]);
                 }
 
                 if(i == 1)
                 {
-                    Find.ForEach(Arena.DustflyView.Player2.Model, "weaponDummy", node => { weaponTag[i] = node as Group; });
+                    Vault.Scene.Find.ForEach(Arena.DustflyView.Player2.Model, "weaponDummy", node => { weaponTag[i] = node as Group; });
                     while (weaponTag[i].Children.Count != 0)
                         weaponTag[i].Remove(weaponTag[i].Children[0]);
                 }

@@ -9,7 +9,7 @@ namespace SandWars
     public class Submerge : FSMState
     {
         public Submerge(SubmergableEnemy Actor, float underground)
-            : base(Actor)
+            : base((AiEnemy)Actor)
         {
             this.sandBurstTimer = 0.3f;
             this.calculateNewSpawn = true;

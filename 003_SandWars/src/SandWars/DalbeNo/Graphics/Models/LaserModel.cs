@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
 using Vault;
 using Vault.Render;
+using static Vault.Render.Path;
 using System.Runtime.InteropServices;
 using Vault.Scene;
 using DalbeNo.Graphics;

@@ -28,10 +28,10 @@ namespace SandWars
         {
             numberSpawned = 0;
             spawnEnemiesTimer = ResetSpawnTimer;
-            ((SandWars.SubmergableEnemy)Actor).Submerged(false);
+            ((SubmergableEnemy)Actor).Submerged(false);
             ((BossCharacter)Actor).SetBossFlag(BossStates.HasFired, false);
             
-            var actor = ((SandWars.Worm)Actor);
+            var actor = ((Worm)Actor);
             actor.PlayAnimationUntil("Take 001", 100);
 
             checkOnce = true;
@@ -50,7 +50,7 @@ namespace SandWars
                 }
             }
 
-            var actor = ((SandWars.Worm)Actor);
+            var actor = ((Worm)Actor);
             
             spawnEnemiesTimer -= deltaTime;
             if (spawnEnemiesTimer < 0)
@@ -58,7 +58,7 @@ namespace SandWars
                  Arena.SoundManager.PlaySound(SoundCue.BossSpawnEnemy, false);
                 spawnEnemiesTimer = ResetSpawnTimer;
                 int n = Arena.Random.Next(SpawnableEnemies.Length);
-                Arena.EnemyManager.SpawnBossHelper((SandWars.EnemyTypes)SpawnableEnemies[n]);
+                Arena.EnemyManager.SpawnBossHelper((EnemyTypes)SpawnableEnemies[n]);
                 numberSpawned++;
 
                 if (numberSpawned >= NumberToSpawn)
@@ -70,7 +70,7 @@ namespace SandWars
 
         public override void OnExit()
         {
-            var actor = ((SandWars.Worm)Actor);
+            var actor = ((Worm)Actor);
             actor.NoAnimationConstraint();
             actor.PlayAnimation("Default");
         }

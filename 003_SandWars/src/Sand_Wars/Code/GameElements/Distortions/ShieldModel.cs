@@ -3,6 +3,7 @@ using DalbeNo.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 using Vault;
 using Vault.Render;
+using static Vault.Render.Path;
 using Vault.Scene;
 
 namespace SandWars

@@ -130,7 +130,7 @@ namespace SandWars
 
             // attach the drill to the node called Dummy01 of the animation
             string nodename = @"Dummy01";
-            Find.ForEach(animationGroup, nodename, delegate(Node node)   // Needed for animations
+            Vault.Scene.Find.ForEach(animationGroup, nodename, delegate(Node node)   // Needed for animations
             {
                 (node as Group).Add(group);
             }
@@ -400,7 +400,7 @@ namespace SandWars
                 // and put in the array of emitter groups.
                 string name = @"Emit" + i.ToString(Arena.Culture);
 
-                Find.ForEach(Model, name, delegate(Node node)
+                Vault.Scene.Find.ForEach(Model, name, delegate(Node node)
                 {
                     dummyEmitters[i] = node as Group;
                 }

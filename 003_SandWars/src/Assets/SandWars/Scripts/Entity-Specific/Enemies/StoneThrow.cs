@@ -115,7 +115,7 @@ namespace SandWars
             FbxGroup fbxStone = stone[0].Model;
             for (int i = 0; i < creationCount; ++i)
             {
-                Find.ForEach(fbxStone, "Rock0" + (i).ToString(Arena.Culture), node => { stoneModels[counter] = node; counter++; });                
+                Vault.Scene.Find.ForEach(fbxStone, "Rock0" + (i).ToString(Arena.Culture), node => { stoneModels[counter] = node; counter++; });                
             }
 
 
@@ -145,7 +145,7 @@ namespace SandWars
             {
                 for (int i = 0; i < 8; ++i)
                 {
-                    Find.ForEach(fbxStone[j], "Rock0" + (i).ToString(Arena.Culture), node => { stoneRisingModels[counter] = node; counter++; });
+                    Vault.Scene.Find.ForEach(fbxStone[j], "Rock0" + (i).ToString(Arena.Culture), node => { stoneRisingModels[counter] = node; counter++; });
                     if (counter == creationCount)
                         break;
                 }

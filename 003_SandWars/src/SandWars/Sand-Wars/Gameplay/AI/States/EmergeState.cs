@@ -11,7 +11,7 @@ namespace SandWars
         /// <summary>
         /// Creates a new EmergeState for the specified actor
         /// </summary>
-        public EmergeState(SubmergableEnemy Actor) : base(Actor)
+        public EmergeState(SubmergableEnemy Actor) : base((AiEnemy)Actor)
         {
         }
 
