@@ -33,7 +33,7 @@ namespace DalbeNo.Graphics
             vertexBuffer = new VertexBuffer(device, new VertexDeclaration(vertexSize, vertices[0].Elements()), vertexCount, BufferUsage.WriteOnly);
             vertexBuffer.SetData(vertices);
 
-            indexBuffer = new IndexBuffer(device, typeof(ushort), indexCount, BufferUsage.WriteOnly);
+            indexBuffer = new IndexBuffer(device, IndexElementSize.SixteenBits, indexCount, BufferUsage.WriteOnly);
             indexBuffer.SetData(indices);
 
             vertexDeclaration = vertexBuffer.VertexDeclaration;
