@@ -33,9 +33,9 @@ namespace ContentBuilder
 			Save(root, "Copy", copy.Technique("Copy", copy.Shader(true, quadVs),
 				copy.Shader(false, "varying vec2 uv; void main() { gl_FragColor = texture2D(Image, uv) * Factor; }\n"), post));
 
-			// SSAO/GaussianBlur.cs: 9 taps along 2 * HalfTexelOffset, Weights[i] for distance i.
+			// SSAO/GaussianBlur.cs: 9 taps along 2 * HalfTexelOffset, Weights[i] for distance i (the code sets all 9).
 			var blur = new Mgfx().Param("HalfTexelOffset", "float2").Param("Image", "texture").Param("TargetOffset", "float2")
-				.Param("Weights", "float[5]");
+				.Param("Weights", "float[9]");
 			Save(root, "GaussianBlur", blur.Technique("GaussianBlur", blur.Shader(true, quadVs), blur.Shader(false,
 				"varying vec2 uv;\nvoid main() {\n\tvec4 c = texture2D(Image, uv) * Weights(0);\n" +
 				"\tfor (int i = 1; i < 5; i++) {\n\t\tvec2 d = 2.0 * float(i) * HalfTexelOffset;\n" +
