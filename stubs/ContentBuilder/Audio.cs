@@ -77,15 +77,15 @@ namespace ContentBuilder
             foreach (string name in names) { w.Write(Encoding.ASCII.GetBytes(name)); w.Write((byte)0); }
         }
 
-        // Global settings: categories Global, Default, Music; per-cue variables for Cue.SetVariable/Apply3D.
+        // Global settings: categories Global, Default, Music; per-cue variables for Cue.SetVariable/Apply3D (shipSpeed: engine cues).
         static byte[] Settings()
         {
             return Build(w =>
             {
                 w.Write(Encoding.ASCII.GetBytes("XGSF"));
                 w.Write((ushort)46); w.Write((ushort)42); w.Write((ushort)0); w.Write(0L); w.Write((byte)1);
-                w.Write((ushort)3); w.Write((ushort)2); w.Write(0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
-                int categories = 77, variables = categories + 3 * 10, categoryNames = variables + 2 * 13;
+                w.Write((ushort)3); w.Write((ushort)3); w.Write(0); w.Write((ushort)0); w.Write((ushort)0); w.Write((ushort)0);
+                int categories = 77, variables = categories + 3 * 10, categoryNames = variables + 3 * 13;
                 int variableNames = categoryNames + "Global0Default0Music0".Length;
                 w.Write(categories); w.Write(variables); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
                 w.Write(categoryNames); w.Write(variableNames); w.Write(0); w.Write(0); w.Write(0);
@@ -94,12 +94,12 @@ namespace ContentBuilder
                     w.Write((byte)255); w.Write((ushort)0); w.Write((ushort)0); w.Write((byte)0);
                     w.Write((ushort)parent); w.Write(ZeroDb); w.Write((byte)visibility);
                 }
-                foreach (float max in new[] { 1000000f, 180f })
+                foreach (float max in new[] { 1000000f, 180f, 1000f })
                 {
                     w.Write((byte)5); w.Write(0f); w.Write(0f); w.Write(max);   // public, per-cue
                 }
                 Names(w, "Global", "Default", "Music");
-                Names(w, "Distance", "OrientationAngle");
+                Names(w, "Distance", "OrientationAngle", "shipSpeed");
             });
         }
 
