@@ -107,7 +107,7 @@ namespace ContentBuilder
 				"\tvec4 p = vec4(POSITION0.xyz, 1.0) * WorldViewProjection;\n" +
 				"\tp.xy += corner * PSIZE0.x * vec2(Projection[0][0], Projection[1][1]);\n\tOUT(p);\n}\n"),
 				fx.Shader(false, "varying vec4 c; varying vec2 uv; void main() { gl_FragColor = texture2D(SpriteTexture, uv) * c; }\n"), blend);
-			// Bounds pass (B key): green wire boxes over the finished picture
+			// Bounds pass (B key): green wire boxes and the collision-model lines over the finished picture
 			fx.Technique("Bounds", posVs, fx.Shader(false, "void main() { gl_FragColor = vec4(0.0, 1.0, 0.0, 1.0); }\n"),
 				new States { Blend = Blend.Opaque, Depth = Depth.None, Wireframe = true });
 			Save(root, "sm2Shaders", fx);
@@ -126,12 +126,12 @@ namespace ContentBuilder
 				// passes: name, state shader, phases: name, state shader, draw sequences: materials, shader
 				var passes = new (string, string, (string[], string)[])[]
 				{
-					("Light", "Solid", new[] { (new[] { "PhongOpaque", "Opaque", "Skin" }, "Lit"), (new[] { "Lines" }, "Lines"),
+					("Light", "Solid", new[] { (new[] { "PhongOpaque", "Opaque", "Skin" }, "Lit"),
 						(new[] { "HeightmapDebug" }, "HeightmapDebug"), (new[] { "TransparentPhong" }, "LitAlpha") }),
 					("Effects", "Blended", new[] { (new[] { "Bullet" }, "Laser"), (new[] { "FlyTail" }, "FlyTail"),
 						(new[] { "Shockwave" }, "Shockwave"), (new[] { "DustDevil" }, "DustDevil"), (new[] { "ParticleInstancing" }, "Particle") }),
 					("ShadowMap", "Solid", new[] { (new[] { "PhongOpaque", "Opaque", "Skin" }, "ShadowDepth") }),
-					("Bounds", "Overlay", new[] { (new[] { "Bounds" }, "Bounds") }),
+					("Bounds", "Overlay", new[] { (new[] { "Bounds" }, "Bounds"), (new[] { "Lines" }, "Lines") }),
 				};
 				w.Write(passes.Length);
 				foreach ((string name, string shader, (string[], string)[] sequences) in passes)

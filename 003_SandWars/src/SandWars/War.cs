@@ -324,7 +324,7 @@ namespace SandWars
 
             WarState next = manager.Update(elapsed);
             
-            return next;
+            return enableDebug ? UpdateDebug(next) : next;
         }
         private WarState UpdateDebug(WarState state)
         {
@@ -416,6 +416,7 @@ namespace SandWars
                     Arena.Camera.ChangeImplementation(new PerCamera());
 
                 }
+                hasPerCamera = !hasPerCamera;
             }
             return state;
         }
