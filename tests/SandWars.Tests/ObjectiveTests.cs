@@ -13,6 +13,7 @@ namespace SandWars.Tests
 
         internal static War War { get { return (War)((IGameState[])typeof(global::SandWars.SandWars).GetField("states", Any).GetValue(GameDriver.Game))[(int)GameState.WarZone]; } }
         internal static WarZoneManager Zones { get { return (WarZoneManager)typeof(War).GetField("manager", Any).GetValue(War); } }
+        static readonly FieldInfo introFinished = typeof(WarZoneLevel).GetField("introFinished", Any);
         internal static WarState WarNow { get { return (WarState)typeof(War).GetField("updateState", Any).GetValue(War); } }
         internal static ObjectiveManager Objectives { get { return Arena.AssetManager.ObjectiveManager; } }
 
@@ -20,12 +21,18 @@ namespace SandWars.Tests
         /// (RunOneFrame does not, the game's own loop does).</summary>
         internal static void Until(Func<bool> condition, string what, double seconds = 300)
         {
-            GameDriver.StepUntil(() => { uiQueue.Invoke(null, null); return condition(); }, seconds, what);
+            GameDriver.StepUntil(() =>
+            {
+                var end = DateTime.UtcNow.AddMilliseconds(50);
+                do uiQueue.Invoke(null, null); while (Arena.LoadThread != null && DateTime.UtcNow < end);
+                return condition();
+            }, seconds, what);
         }
 
         internal static void Press(Buttons button, Func<bool> until, string what)
         {
-            Until(() => { GameDriver.Tap(button); return until(); }, what);
+            // Tapped only once a fade has ended: a fade begun while the last one still fades in never switches the war's state.
+            Until(() => { if (!Arena.Renderer.Fade.Fading) GameDriver.Tap(button); return until(); }, what);
         }
 
         /// <summary>Title menu -> Campaign -> Start Game -> briefing -> Continue, until zone 1 runs.</summary>
@@ -33,6 +40,7 @@ namespace SandWars.Tests
         {
             GameDriver.ToTitleMenu();
             Press(Buttons.A, () => GameDriver.State == GameState.WarZone && WarNow == WarState.War, "the war");
+            Until(() => (bool)introFinished.GetValue(Arena.WarZone), "the zone's intro to end");
         }
 
         internal static void QuitToTitle()
