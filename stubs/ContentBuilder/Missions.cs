@@ -75,6 +75,9 @@ namespace ContentBuilder
                 ("AllowedDustArea", -Inside, -Inside, Inside, Inside),
             };
             foreach (var (tag, x, y) in caves) events.Add((tag, x - 8, y - 8, x + 8, y + 8));
+            // The events the spawners leave are respawn points: Connector.SearchSpawnPoint puts a dead fly at the nearest min.
+            foreach (var (x, y) in new[] { (0f, -60f), (60f, 0f), (0f, 60f), (-60f, 0f) })
+                events.Add(("PlayerSpawn", x, y, x + 10, y + 10));
             if (zone == 4)
             {
                 // The worm resurfaces at a SpawnBoss area's min (exactly four: SpawnCoordinator reads all four) and

@@ -42,7 +42,27 @@ namespace SandWars.Tests
         public static void Step(int frames = 1)
         {
             for (int i = 0; i < frames; i++)
+            {
                 Game.RunOneFrame();
+                RunUiThreadWork();
+            }
+        }
+
+        static readonly MethodInfo threadingRun = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Static | BindingFlags.NonPublic);
+
+        /// <summary>
+        /// Runs the GPU work other threads queue for the UI thread, as MonoGame's run loop does after each frame
+        /// (RunOneFrame doesn't): War.AsyncLoad's loading thread creates its buffers and textures so. While that
+        /// thread lives, keeps running it for a while so a zone loads in few frames.
+        /// </summary>
+        static void RunUiThreadWork()
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(50);
+            do
+            {
+                threadingRun.Invoke(null, null);
+                System.Threading.Thread.Yield();
+            } while (global::SandWars.Arena.LoadThread != null && DateTime.UtcNow < end);
         }
 
         /// <summary>Steps until the condition holds; fails after the given seconds of stepping.</summary>
@@ -63,6 +83,35 @@ namespace SandWars.Tests
             Step(2);
             VirtualGamePad.Release(button);
             Step(2);
+        }
+
+        static readonly FieldInfo states = typeof(global::SandWars.SandWars).GetField("states", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo warUpdateState = typeof(War).GetField("updateState", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo introFinished = typeof(WarZoneLevel).GetField("introFinished", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        public static War War { get { return (War)((IGameState[])states.GetValue(Game))[(int)GameState.WarZone]; } }
+
+        /// <summary>The war's own state (CharacterScreen, War, Pause, Fade, ...).</summary>
+        public static WarState WarState { get { return (WarState)warUpdateState.GetValue(War); } }
+
+        /// <summary>True once the zone's intro has played and the players steer.</summary>
+        public static bool InPlay { get { return State == GameState.WarZone && WarState == WarState.War && (bool)introFinished.GetValue(Arena.WarZone); } }
+
+        /// <summary>From the title menu as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
+        public static void ToWar()
+        {
+            StepUntil(() => { Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign || State == GameState.WarZone; }, 20, "the lobby");
+            StepUntil(() => { Tap(Buttons.A); return State == GameState.WarZone; }, 60, "the briefing");
+            StepUntil(() => { Tap(Buttons.A); return WarState != WarState.CharacterScreen; }, 120, "the briefing to load");
+            StepUntil(() => InPlay, 60, "zone 1");
+        }
+
+        /// <summary>From the war in play: pause, Y quits to the title menu.</summary>
+        public static void QuitWar()
+        {
+            StepUntil(() => { Tap(Buttons.Start); return WarState == WarState.Pause; }, 10, "the pause dialog");
+            StepUntil(() => { Tap(Buttons.Y); return State == GameState.Menu; }, 20, "the title menu");
+            StepUntil(() => Menu.MenuState == MenuState.TitleScreen, 10, "the title menu");
         }
 
         /// <summary>From wherever the game is after start-up, through the start states to the title menu.</summary>
