@@ -37,12 +37,19 @@ namespace SandWars.Tests
             }
         }
 
+        // MonoGame's run loop runs the work other threads queue for the UI thread (the war's load thread makes its
+        // graphics there) after each frame; RunOneFrame alone does not.
+        static readonly MethodInfo runQueued = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+
         public static GameState State { get { return (GameState)current.GetValue(Game); } }
 
         public static void Step(int frames = 1)
         {
             for (int i = 0; i < frames; i++)
+            {
                 Game.RunOneFrame();
+                runQueued.Invoke(null, null);
+            }
         }
 
         /// <summary>Steps until the condition holds; fails after the given seconds of stepping.</summary>
