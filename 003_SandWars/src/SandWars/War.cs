@@ -40,7 +40,7 @@ namespace SandWars
             mCharacterScreen.IsBackgroundLoading = true;
             
             
-            Arena.LoadThread = new System.Threading.Thread(AsyncLoad);
+            Arena.LoadThread = new System.Threading.Thread(() => { try { AsyncLoad(); } catch (Exception) when (Arena.LoadThread != System.Threading.Thread.CurrentThread) { } }); // a fault after a sign-out ends the loader, as Thread.Abort did
             Arena.LoadThread.Start();
 
             if (Arena.SoundManager.soundCues[(int)SoundCue.GameMusic].IsPlaying == true)

@@ -1,0 +1,54 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace SandWars.Tests
+{
+    /// <summary>Issue 20: the signed-in gamer signs out during the game; SignedOut screen, then PRESS START again.</summary>
+    public class SignOutTests
+    {
+        [Fact]
+        public void SignOutAtTheTitleMenuGoesThroughSignedOutToPressStartAndSignsInAgain()
+        {
+            GameDriver.ToTitleMenu();
+            SignedInGamer.SignOut(PlayerIndex.One);
+            GameDriver.Step(2);
+            Assert.Equal(GameState.SignedOut, GameDriver.State);
+            Assert.Equal(0, Arena.Players.PlayerInfo.NumPlayers);
+
+            float shown = 0; // game time the SignedOut screen stays (a second)
+            GameDriver.StepUntil(() => { shown += Arena.Elapsed; return GameDriver.State != GameState.SignedOut; }, 30, "the end of the SignedOut screen");
+            Assert.Equal(GameState.StartGame, GameDriver.State);
+            Assert.InRange(shown, 0.9f, 1.1f);
+            Assert.False(Arena.Players.PlayerInfo.SignedOut);
+            Assert.Empty(Gamer.SignedInGamers);
+
+            // PRESS START stays until a player presses: the first Start signs in, the next one is taken.
+            GameDriver.Step(30);
+            Assert.Equal(GameState.StartGame, GameDriver.State);
+            GameDriver.ToTitleMenu();
+            Assert.Single(Gamer.SignedInGamers);
+            Assert.Same(Gamer.SignedInGamers[0], Arena.Players.PlayerInfo.Container[0].Gamer);
+            Assert.Equal(MenuState.TitleScreen, Menu.MenuState);
+        }
+
+        static readonly System.Reflection.MethodInfo uiWork = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
+            .GetMethod("Run", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+
+        [Fact]
+        public void SignOutWhileTheWarLoadsEndsTheLoaderAndReturnsToPressStart()
+        {
+            GameDriver.ToTitleMenu();
+            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return GameDriver.State == GameState.WarZone; }, 60, "the war");
+            System.Threading.Thread loader = Arena.LoadThread;
+            Assert.NotNull(loader);
+            SignedInGamer.SignOut(PlayerIndex.One);
+            GameDriver.StepUntil(() => GameDriver.State == GameState.StartGame, 5, "PRESS START");
+            // The loader makes its GPU resources through work queued for the game's thread, which Game.Run's loop runs.
+            GameDriver.StepUntil(() => { uiWork.Invoke(null, null); return !loader.IsAlive; }, 60, "the loader's end");
+            Assert.Null(Arena.LoadThread);
+            GameDriver.ToTitleMenu();
+        }
+    }
+}
