@@ -124,9 +124,12 @@ namespace SandWars.Tests
                     case GameState.StartupScreen: Tap(Buttons.Back); break;
                     case GameState.StartGame: Tap(Buttons.Start); break;
                     case GameState.Intro: Tap(Buttons.B); break;
+                    // A test that failed in the war or a screen leaves the game there: quit as a player would.
+                    case GameState.WarZone: Tap(WarState == WarState.Pause || WarState == WarState.GameEnding ? Buttons.Y : WarState == WarState.Failed ? Buttons.B : Buttons.Start); break;
+                    case GameState.Menu: if (Menu.MenuState != MenuState.TitleScreen) Tap(Buttons.B); break;
                 }
                 return State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen;
-            }, 60, "the title menu");
+            }, 120, "the title menu");
         }
     }
 }
