@@ -1,7 +1,8 @@
 // Stand-in for XNA 3.1's Microsoft.Xna.Framework.GamerServices (the Xbox LIVE guide and gamer profiles), which MonoGame
 // does not have. Only the members the game calls: sign-in gives a local profile (gamertag = user name) for the pressing
 // PlayerIndex, message boxes and the storage selector complete at once, the game is unpaid (IsTrialMode) and the
-// marketplace buys nothing. Test hooks: Guide.SimulateTrialMode (set false = bought), SignedInGamer.SignOut(PlayerIndex).
+// marketplace buys nothing. Test hooks: Guide.SimulateTrialMode (set false = bought), SignedInGamer.SignOut(PlayerIndex),
+// Guide.SimulateNoStorageDevice (the player cancels the storage selector), Guide.SimulateMessageBoxButton (the button picked).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -81,6 +82,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static bool IsTrialMode { get { return SimulateTrialMode; } }
 
+        /// <summary>Test hook: true makes the storage selector complete with no device, as when the player cancels it.</summary>
+        public static bool SimulateNoStorageDevice { get; set; }
+
+        /// <summary>Test hook: the button the player picks in a message box; null (the default) picks its focus button.</summary>
+        public static int? SimulateMessageBoxButton { get; set; }
+
         /// <summary>The guide never stays on screen: everything it shows completes at once.</summary>
         public static bool IsVisible { get { return false; } }
 
@@ -104,7 +111,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons, int focusButton,
             MessageBoxIcon icon, AsyncCallback callback, object state)
         {
-            return new Done(focusButton, callback, state);
+            return new Done(SimulateMessageBoxButton ?? focusButton, callback, state);
         }
 
         public static int? EndShowMessageBox(IAsyncResult result)
@@ -114,7 +121,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            return new Done(new StorageDevice(), callback, state);
+            return new Done(SimulateNoStorageDevice ? null : new StorageDevice(), callback, state);
         }
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)
