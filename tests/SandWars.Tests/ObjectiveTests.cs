@@ -8,25 +8,15 @@ namespace SandWars.Tests
     /// <summary>Zone objectives (ObjectiveManager/ObjectiveSettings): the win, Next and Failed branches, and pickups.</summary>
     public class ObjectiveTests
     {
-        const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
-        static readonly MethodInfo uiQueue = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-
-        internal static War War { get { return (War)((IGameState[])typeof(global::SandWars.SandWars).GetField("states", Any).GetValue(GameDriver.Game))[(int)GameState.WarZone]; } }
-        internal static WarZoneManager Zones { get { return (WarZoneManager)typeof(War).GetField("manager", Any).GetValue(War); } }
-        static readonly FieldInfo introFinished = typeof(WarZoneLevel).GetField("introFinished", Any);
-        internal static WarState WarNow { get { return (WarState)typeof(War).GetField("updateState", Any).GetValue(War); } }
+        static readonly FieldInfo manager = typeof(War).GetField("manager", BindingFlags.NonPublic | BindingFlags.Instance);
+        internal static WarZoneManager Zones { get { return (WarZoneManager)manager.GetValue(GameDriver.War); } }
+        internal static WarState WarNow { get { return GameDriver.WarState; } }
         internal static ObjectiveManager Objectives { get { return Arena.AssetManager.ObjectiveManager; } }
 
-        /// <summary>Steps until the condition holds, running the work the war's load thread queues for the UI thread
-        /// (RunOneFrame does not, the game's own loop does).</summary>
+        /// <summary>GameDriver.StepUntil with room for a loaded machine.</summary>
         internal static void Until(Func<bool> condition, string what, double seconds = 300)
         {
-            GameDriver.StepUntil(() =>
-            {
-                var end = DateTime.UtcNow.AddMilliseconds(50);
-                do uiQueue.Invoke(null, null); while (Arena.LoadThread != null && DateTime.UtcNow < end);
-                return condition();
-            }, seconds, what);
+            GameDriver.StepUntil(condition, seconds, what);
         }
 
         internal static void Press(Buttons button, Func<bool> until, string what)
@@ -40,7 +30,7 @@ namespace SandWars.Tests
         {
             GameDriver.ToTitleMenu();
             Press(Buttons.A, () => GameDriver.State == GameState.WarZone && WarNow == WarState.War, "the war");
-            Until(() => (bool)introFinished.GetValue(Arena.WarZone), "the zone's intro to end");
+            Until(() => GameDriver.InPlay, "the zone's intro to end");
         }
 
         internal static void QuitToTitle()
