@@ -51,7 +51,8 @@ namespace SandWars.Tests
             Assert.False(players.SignedOut);
             players.SetPlayerOne(null);
             Assert.Equal(0, players.NumPlayers);
-            GameDriver.ToTitleMenu();                                 // the game saw the sign-out too
+            GameDriver.Step(2);                                       // the game saw the sign-out too: SignedOut,
+            GameDriver.ToTitleMenu();                                 // PRESS START, back to the menu
         }
 
         [Fact]
