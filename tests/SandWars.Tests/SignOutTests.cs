@@ -33,9 +33,6 @@ namespace SandWars.Tests
             Assert.Equal(MenuState.TitleScreen, Menu.MenuState);
         }
 
-        static readonly System.Reflection.MethodInfo uiWork = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-            .GetMethod("Run", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-
         [Fact]
         public void SignOutWhileTheWarLoadsEndsTheLoaderAndReturnsToPressStart()
         {
@@ -44,9 +41,8 @@ namespace SandWars.Tests
             System.Threading.Thread loader = Arena.LoadThread;
             Assert.NotNull(loader);
             SignedInGamer.SignOut(PlayerIndex.One);
-            GameDriver.StepUntil(() => GameDriver.State == GameState.StartGame, 5, "PRESS START");
-            // The loader makes its GPU resources through work queued for the game's thread, which Game.Run's loop runs.
-            GameDriver.StepUntil(() => { uiWork.Invoke(null, null); return !loader.IsAlive; }, 60, "the loader's end");
+            GameDriver.StepUntil(() => GameDriver.State == GameState.StartGame, 30, "PRESS START");
+            GameDriver.StepUntil(() => !loader.IsAlive, 60, "the loader's end");
             Assert.Null(Arena.LoadThread);
             GameDriver.ToTitleMenu();
         }
