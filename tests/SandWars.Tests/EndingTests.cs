@@ -13,13 +13,6 @@ namespace SandWars.Tests
 
         static object Field(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
         static void SetField(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
-        static War War { get { return (War)((IGameState[])Field(GameDriver.Game, "states"))[(int)GameState.WarZone]; } }
-        static WarState WarUpdateState { get { return (WarState)Field(War, "updateState"); } }
-
-        static readonly MethodInfo runQueued = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
-
-        /// <summary>Steps a frame and then, as MonoGame's run loop does after each tick, runs what the load thread queued for this thread.</summary>
-        static void Step() { GameDriver.Step(); runQueued.Invoke(null, null); }
 
         /// <summary>(name, score) pairs of a high-score page as Highscore saves it.</summary>
         static Tuple<string, long>[] Page(string file)
@@ -32,40 +25,26 @@ namespace SandWars.Tests
             return page;
         }
 
-        /// <summary>Title menu -> Campaign -> Start Game -> the briefing -> Continue: zone 1 of a one-player war.</summary>
-        static void ToWar()
-        {
-            GameDriver.ToTitleMenu();
-            T(); GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign; }, 40, "the lobby");
-            T(); GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return GameDriver.State == GameState.WarZone; }, 40, "the war");
-            T(); GameDriver.StepUntil(() =>
-            {
-                Step();
-                if (!((CharacterScreen)Field(War, "mCharacterScreen")).IsBackgroundLoading) GameDriver.Tap(Buttons.A);
-                return WarUpdateState == WarState.War;
-            }, 300, "zone 1");
-        }
-
-        static DateTime t0 = DateTime.Now; static void T([System.Runtime.CompilerServices.CallerLineNumber] int l = 0) { Console.Error.WriteLine("DBG " + l + " " + (DateTime.Now - t0).TotalSeconds); }
         [Fact]
         public void FinishedWarShowsTheEndingThenEntersTheScoreAndSavesTheTrophies()
         {
-            ToWar();
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
             string gamertag = Arena.Players.PlayerInfo.Container[0].Name;
-            Tuple<string, long>[] multiBefore = Page("MultiPlayerHighscore");
+            string multiBefore = string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0]);
             Arena.Players.Player(0).Score = 8;
             Highscore.HighscoreSave = 0;
 
-            // zone 4 is done: the war's Next finds no further mission
-            SetField(Field(War, "manager"), "currentLevel", 3);
-            SetField(War, "updateState", WarState.Next);
-            T(); GameDriver.StepUntil(() => WarUpdateState == WarState.GameEnding, 20, "the ending");
+            // in zone 4, the debug key N (pad: DPadRight) ends the zone: the war's Next finds no further mission
+            SetField(Field(GameDriver.War, "manager"), "currentLevel", 3);
+            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.DPadRight); return GameDriver.WarState == WarState.GameEnding; }, 30, "the ending");
             GameDriver.Step(60);
             Assert.Equal(GameState.WarZone, GameDriver.State);
             Assert.Equal(1, Arena.Players.PlayerInfo.Container[0].acquiredTrophies[(int)TrophyCollection.FeelingThePain]);
+            Assert.NotEmpty((System.Collections.IList)Field(Arena.TrophyChecker.TrophyShow, "trophiesToShow")); // the popup
 
             GameDriver.Tap(Buttons.Y);
-            T(); GameDriver.StepUntil(() => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.HighScores, 40, "the high scores");
+            GameDriver.StepUntil(() => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.HighScores, 40, "the high scores");
             GameDriver.Step(5);
 
             Tuple<string, long>[] single = Page("SinglePlayerHighscore");
@@ -73,7 +52,7 @@ namespace SandWars.Tests
             Assert.True(at >= 0, "the score is on the single-player page");
             for (int i = 0; i < single.Length; i++)
                 Assert.True(i < at ? single[i].Item2 >= 8 : i == at || single[i].Item2 < 8, "page order at " + i);
-            Assert.Equal(multiBefore == null ? null : string.Join(",", multiBefore), Page("MultiPlayerHighscore") == null ? null : string.Join(",", Page("MultiPlayerHighscore")));
+            Assert.Equal(multiBefore, string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0])); // not the co-op page
 
             // read back for the same gamertag, as the title screen does on the next start
             var again = new PlayerActive.PlayerContainer(Arena.Players.PlayerInfo.Container[0].Gamer);
@@ -81,7 +60,7 @@ namespace SandWars.Tests
             Assert.Equal(1, again.acquiredTrophies[(int)TrophyCollection.FeelingThePain]);
 
             GameDriver.Tap(Buttons.B);
-            T(); GameDriver.StepUntil(() => Menu.MenuState == MenuState.TitleScreen, 40, "the title menu");
+            GameDriver.StepUntil(() => Menu.MenuState == MenuState.TitleScreen, 40, "the title menu");
         }
     }
 }
