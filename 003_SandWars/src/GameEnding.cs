@@ -142,7 +142,6 @@ namespace SandWars
 
         void ResetEnding()
         {
-            Arena.Players.PlayerInfo.SetPlayerTwo(null);
             Arena.ParticleSystemManager.KillAllSystems();
             ResetFlags();
 
