@@ -68,12 +68,65 @@ namespace SandWars.Tests
 
             // clear the rest of the wave as it comes; the wave master then starts the next
             GameDriver.StepUntil(() => { foreach (var e in Enemies()) e.InstaKill(); return waves.CurrentWave == 1; }, 120, "the second wave");
-            output.WriteLine("spawned " + EnemySpawn.SpawnCount);
-            Assert.Equal(12, EnemySpawn.SpawnCount);
+            // SpawnCount counts the spawned enemies not shot dead
+            Assert.Equal(12, EnemySpawn.SpawnCount + player.TotalKills + player.Kills);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
-            GameDriver.Tap(Buttons.Start);
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.Y); return GameDriver.State == GameState.Menu; }, 60, "the title menu");
+            Leave();
+        }
+
+        /// <summary>The worm (zone 4's boss, spawned here by code at a SpawnBoss area beside the fly): its FSM searches,
+        /// emerges and goes on to attack; enough damage immobilises it three times, and the third head hit kills it and
+        /// ends the war.</summary>
+        [Fact]
+        public void TheWormEmergesAttacksAndDiesToEnoughDamage()
+        {
+            ToWar();
+            var player = Arena.Players.Player(0);
+            var boss = Arena.EnemyManager.SpawnCoordinator.AllowedBossSpawnings;
+            for (int i = 0; i < boss.Length; i++)
+                boss[i] = new SpawnArea(player.Position() + new Vault.Vector3(35, 0, 0), player.Position() + new Vault.Vector3(45, 10, 0), "SpawnBoss");
+            Arena.EnemyManager.CreateEnemy(new Vault.Vector3(0, 0, 0), EnemyTypes.OlMightyBasterd, 0);
+            var worm = Enemies().OfType<Worm>().Single();
+
+            var seen = new System.Collections.Generic.List<string>();
+            GameDriver.StepUntil(() =>
+            {
+                if (!seen.Contains(worm.fsm.CurrentStateName)) seen.Add(worm.fsm.CurrentStateName);
+                return seen.Count > 3;
+            }, 90, "the worm's attack");
+            output.WriteLine(string.Join(" -> ", seen));
+            Assert.Equal(new[] { "Search", "EmergeBoss", "WormChoose" }, seen.Take(3));
+
+            GameDriver.StepUntil(() =>
+            {
+                if (!worm.IsSubmerged())
+                    for (int i = 0; i < 40; i++)
+                        worm.Hit(new AmmoStorageProjectile(null, player, 0, 0) { AmmoPosition = worm.Position(), AmmoVelocity = new Vault.Vector3(1, 0, 0) });
+                if (!seen.Contains(worm.fsm.CurrentStateName)) seen.Add(worm.fsm.CurrentStateName);
+                return !worm.Active();
+            }, 180, "the worm's death");
+            output.WriteLine(string.Join(" -> ", seen) + ", head hits " + worm.mBossHeadHits);
+            Assert.Contains("Immobilized", seen);
+            Assert.Equal(3, worm.mBossHeadHits);
+            Assert.False(Level.WarIsOn);
+            Leave();
+        }
+
+        /// <summary>Back to the title menu: pause and quit, or quit the failed dialog.</summary>
+        static void Leave()
+        {
+            GameDriver.StepUntil(() =>
+            {
+                switch (WarNow)
+                {
+                    case WarState.War: GameDriver.Tap(Buttons.Start); break;
+                    case WarState.Pause: GameDriver.Tap(Buttons.Y); break;
+                    case WarState.Failed: GameDriver.Tap(Buttons.B); break;
+                    default: GameDriver.Step(); break;
+                }
+                return GameDriver.State == GameState.Menu;
+            }, 60, "the title menu");
         }
     }
 }
