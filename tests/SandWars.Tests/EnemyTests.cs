@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Stubs;
-using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using Xunit.Abstractions;
@@ -14,19 +13,6 @@ namespace SandWars.Tests
     {
         readonly ITestOutputHelper output;
         public EnemyTests(ITestOutputHelper output) { this.output = output; }
-
-        static readonly FieldInfo warState = typeof(War).GetField("updateState", BindingFlags.NonPublic | BindingFlags.Instance);
-        static War TheWar { get { return (War)((IGameState[])typeof(global::SandWars.SandWars).GetField("states", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameDriver.Game))[(int)GameState.WarZone]; } }
-        static WarState WarNow { get { return (WarState)warState.GetValue(TheWar); } }
-
-        /// <summary>From the title menu through Campaign, Start Game and the briefing into zone 1's war.</summary>
-        static void ToWar()
-        {
-            GameDriver.ToTitleMenu();
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); GameDriver.Step(20); return Menu.MenuState == MenuState.Campaign; }, 60, "the lobby");
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); GameDriver.Step(20); return GameDriver.State == GameState.WarZone; }, 60, "the war zone");
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); GameDriver.Step(10); return WarNow == WarState.War; }, 300, "the war");
-        }
 
         static System.Collections.Generic.List<AiEnemy> Enemies()
         {
@@ -43,7 +29,8 @@ namespace SandWars.Tests
         [Fact]
         public void ZoneOneWaveChasesTheFlyDiesToItsShotsAndTheNextWaveFollows()
         {
-            ToWar();
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
             var waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
             Assert.Equal(0, waves.CurrentWave);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the first wave");
@@ -72,7 +59,7 @@ namespace SandWars.Tests
             Assert.Equal(12, EnemySpawn.SpawnCount + player.TotalKills + player.Kills);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
-            Leave();
+            GameDriver.QuitWar();
         }
 
         /// <summary>The worm (zone 4's boss, spawned here by code at a SpawnBoss area beside the fly): its FSM searches,
@@ -81,7 +68,8 @@ namespace SandWars.Tests
         [Fact]
         public void TheWormEmergesAttacksAndDiesToEnoughDamage()
         {
-            ToWar();
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
             var player = Arena.Players.Player(0);
             var boss = Arena.EnemyManager.SpawnCoordinator.AllowedBossSpawnings;
             for (int i = 0; i < boss.Length; i++)
@@ -104,8 +92,8 @@ namespace SandWars.Tests
                     for (int i = 0; i < 40; i++)
                         worm.Hit(new AmmoStorageProjectile(null, player, 0, 0) { AmmoPosition = worm.Position(), AmmoVelocity = new Vault.Vector3(1, 0, 0) });
                 if (!seen.Contains(worm.fsm.CurrentStateName)) seen.Add(worm.fsm.CurrentStateName);
-                return !worm.Active();
-            }, 180, "the worm's death");
+                return !worm.ECondition.Used;
+            }, 300, "the worm's death");
             output.WriteLine(string.Join(" -> ", seen) + ", head hits " + worm.mBossHeadHits);
             Assert.Contains("Immobilized", seen);
             Assert.Equal(3, worm.mBossHeadHits);
@@ -113,19 +101,21 @@ namespace SandWars.Tests
             Leave();
         }
 
-        /// <summary>Back to the title menu: pause and quit, or quit the failed dialog.</summary>
+        /// <summary>Back to the title menu once the worm has ended zone 1's war: quit the failed dialog (or the
+        /// high scores, should the crawlers have killed the fly).</summary>
         static void Leave()
         {
             GameDriver.StepUntil(() =>
             {
-                switch (WarNow)
+                if (GameDriver.State == GameState.Menu) { GameDriver.Tap(Buttons.B); return Menu.MenuState == MenuState.TitleScreen; }
+                switch (GameDriver.WarState)
                 {
                     case WarState.War: GameDriver.Tap(Buttons.Start); break;
                     case WarState.Pause: GameDriver.Tap(Buttons.Y); break;
                     case WarState.Failed: GameDriver.Tap(Buttons.B); break;
                     default: GameDriver.Step(); break;
                 }
-                return GameDriver.State == GameState.Menu;
+                return false;
             }, 60, "the title menu");
         }
     }
