@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Stubs;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -59,12 +58,12 @@ namespace SandWars.Tests
             Assert.Equal(12, EnemySpawn.SpawnCount + player.TotalKills + player.Kills);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
-            GameDriver.QuitWar();
+            GameDriver.ToTitleMenu();
         }
 
         /// <summary>The worm (zone 4's boss, spawned here by code at a SpawnBoss area beside the fly): its FSM searches,
-        /// emerges and goes on to attack; enough damage immobilises it three times, and the third head hit kills it and
-        /// ends the war.</summary>
+        /// emerges and goes on to attack; enough damage immobilises it three times, and the third head hit kills it (it
+        /// fades away and leaves the zone).</summary>
         [Fact]
         public void TheWormEmergesAttacksAndDiesToEnoughDamage()
         {
@@ -97,26 +96,7 @@ namespace SandWars.Tests
             output.WriteLine(string.Join(" -> ", seen) + ", head hits " + worm.mBossHeadHits);
             Assert.Contains("Immobilized", seen);
             Assert.Equal(3, worm.mBossHeadHits);
-            Assert.False(Level.WarIsOn);
-            Leave();
-        }
-
-        /// <summary>Back to the title menu once the worm has ended zone 1's war: quit the failed dialog (or the
-        /// high scores, should the crawlers have killed the fly).</summary>
-        static void Leave()
-        {
-            GameDriver.StepUntil(() =>
-            {
-                if (GameDriver.State == GameState.Menu) { GameDriver.Tap(Buttons.B); return Menu.MenuState == MenuState.TitleScreen; }
-                switch (GameDriver.WarState)
-                {
-                    case WarState.War: GameDriver.Tap(Buttons.Start); break;
-                    case WarState.Pause: GameDriver.Tap(Buttons.Y); break;
-                    case WarState.Failed: GameDriver.Tap(Buttons.B); break;
-                    default: GameDriver.Step(); break;
-                }
-                return false;
-            }, 60, "the title menu");
+            GameDriver.ToTitleMenu();
         }
     }
 }
