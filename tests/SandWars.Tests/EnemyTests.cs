@@ -96,6 +96,13 @@ namespace SandWars.Tests
             output.WriteLine(string.Join(" -> ", seen) + ", head hits " + worm.mBossHeadHits);
             Assert.Contains("Immobilized", seen);
             Assert.Equal(3, worm.mBossHeadHits);
+            // its death ends zone 1's war; should the game go on to the next briefing, continue there, then quit
+            GameDriver.StepUntil(() =>
+            {
+                if (GameDriver.State == GameState.WarZone && GameDriver.WarState == WarState.CharacterScreen) GameDriver.Tap(Microsoft.Xna.Framework.Input.Buttons.A); else GameDriver.Step();
+                return GameDriver.State != GameState.WarZone || GameDriver.InPlay || GameDriver.WarState == WarState.Failed;
+            }, 240, "the war after the worm");
+            output.WriteLine("after the worm: " + GameDriver.State + " " + GameDriver.WarState);
             GameDriver.ToTitleMenu();
         }
     }
