@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace SandWars.Tests
+{
+    /// <summary>The war's end: GameEnding (outro, credits, Y skips), the high-score entry and the saved trophies.</summary>
+    public class EndingTests
+    {
+        const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+
+        static object Field(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
+        static void SetField(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
+
+        /// <summary>(name, score) pairs of a high-score page as Highscore saves it.</summary>
+        static Tuple<string, long>[] Page(string file)
+        {
+            byte[] bytes = Arena.Storage.Read(file);
+            if (bytes == null || bytes.Length == 0) return null;
+            var reader = new BinaryReader(new MemoryStream(bytes));
+            var page = new Tuple<string, long>[10];
+            for (int i = 0; i < page.Length; i++) page[i] = Tuple.Create(reader.ReadString(), reader.ReadInt64());
+            return page;
+        }
+
+        [Fact]
+        public void FinishedWarShowsTheEndingThenEntersTheScoreAndSavesTheTrophies()
+        {
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
+            string gamertag = Arena.Players.PlayerInfo.Container[0].Name;
+            string multiBefore = string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0]);
+            Arena.Players.Player(0).Score = 8;
+            Highscore.HighscoreSave = 0;
+
+            // in zone 4, the debug key N (pad: DPadRight) ends the zone: the war's Next finds no further mission
+            SetField(Field(GameDriver.War, "manager"), "currentLevel", 3);
+            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.DPadRight); return GameDriver.WarState == WarState.GameEnding; }, 30, "the ending");
+            GameDriver.Step(60);
+            Assert.Equal(GameState.WarZone, GameDriver.State);
+            Assert.Equal(1, Arena.Players.PlayerInfo.Container[0].acquiredTrophies[(int)TrophyCollection.FeelingThePain]);
+            Assert.NotEmpty((System.Collections.IList)Field(Arena.TrophyChecker.TrophyShow, "trophiesToShow")); // the popup
+
+            GameDriver.Tap(Buttons.Y);
+            GameDriver.StepUntil(() => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.HighScores, 40, "the high scores");
+            GameDriver.Step(5);
+
+            Tuple<string, long>[] single = Page("SinglePlayerHighscore");
+            int at = Array.FindIndex(single, s => s.Item1 == gamertag && s.Item2 == 8);
+            Assert.True(at >= 0, "the score is on the single-player page");
+            for (int i = 0; i < single.Length; i++)
+                Assert.True(i < at ? single[i].Item2 >= 8 : i == at || single[i].Item2 < 8, "page order at " + i);
+            Assert.Equal(multiBefore, string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0])); // not the co-op page
+
+            // read back for the same gamertag, as the title screen does on the next start
+            var again = new PlayerActive.PlayerContainer(Arena.Players.PlayerInfo.Container[0].Gamer);
+            Assert.True(again.LoadTrophies(gamertag + "trophies"));
+            Assert.Equal(1, again.acquiredTrophies[(int)TrophyCollection.FeelingThePain]);
+
+            GameDriver.Tap(Buttons.B);
+            GameDriver.StepUntil(() => Menu.MenuState == MenuState.TitleScreen, 40, "the title menu");
+        }
+    }
+}
