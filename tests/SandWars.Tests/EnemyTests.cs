@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Stubs;
-using System.Reflection;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -14,19 +12,6 @@ namespace SandWars.Tests
     {
         readonly ITestOutputHelper output;
         public EnemyTests(ITestOutputHelper output) { this.output = output; }
-
-        static readonly FieldInfo warState = typeof(War).GetField("updateState", BindingFlags.NonPublic | BindingFlags.Instance);
-        static War TheWar { get { return (War)((IGameState[])typeof(global::SandWars.SandWars).GetField("states", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameDriver.Game))[(int)GameState.WarZone]; } }
-        static WarState WarNow { get { return (WarState)warState.GetValue(TheWar); } }
-
-        /// <summary>From the title menu through Campaign, Start Game and the briefing into zone 1's war.</summary>
-        static void ToWar()
-        {
-            GameDriver.ToTitleMenu();
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); GameDriver.Step(20); return Menu.MenuState == MenuState.Campaign; }, 60, "the lobby");
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); GameDriver.Step(20); return GameDriver.State == GameState.WarZone; }, 60, "the war zone");
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); GameDriver.Step(10); return WarNow == WarState.War; }, 300, "the war");
-        }
 
         static System.Collections.Generic.List<AiEnemy> Enemies()
         {
@@ -43,7 +28,8 @@ namespace SandWars.Tests
         [Fact]
         public void ZoneOneWaveChasesTheFlyDiesToItsShotsAndTheNextWaveFollows()
         {
-            ToWar();
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
             var waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
             Assert.Equal(0, waves.CurrentWave);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the first wave");
@@ -68,12 +54,56 @@ namespace SandWars.Tests
 
             // clear the rest of the wave as it comes; the wave master then starts the next
             GameDriver.StepUntil(() => { foreach (var e in Enemies()) e.InstaKill(); return waves.CurrentWave == 1; }, 120, "the second wave");
-            output.WriteLine("spawned " + EnemySpawn.SpawnCount);
-            Assert.Equal(12, EnemySpawn.SpawnCount);
+            // SpawnCount counts the spawned enemies not shot dead
+            Assert.Equal(12, EnemySpawn.SpawnCount + player.TotalKills + player.Kills);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
-            GameDriver.Tap(Buttons.Start);
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.Y); return GameDriver.State == GameState.Menu; }, 60, "the title menu");
+            GameDriver.ToTitleMenu();
+        }
+
+        /// <summary>The worm (zone 4's boss, spawned here by code at a SpawnBoss area beside the fly): its FSM searches,
+        /// emerges and goes on to attack; enough damage immobilises it three times, and the third head hit kills it (it
+        /// fades away and leaves the zone).</summary>
+        [Fact]
+        public void TheWormEmergesAttacksAndDiesToEnoughDamage()
+        {
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
+            var player = Arena.Players.Player(0);
+            var boss = Arena.EnemyManager.SpawnCoordinator.AllowedBossSpawnings;
+            for (int i = 0; i < boss.Length; i++)
+                boss[i] = new SpawnArea(player.Position() + new Vault.Vector3(35, 0, 0), player.Position() + new Vault.Vector3(45, 10, 0), "SpawnBoss");
+            Arena.EnemyManager.CreateEnemy(new Vault.Vector3(0, 0, 0), EnemyTypes.OlMightyBasterd, 0);
+            var worm = Enemies().OfType<Worm>().Single();
+
+            var seen = new System.Collections.Generic.List<string>();
+            GameDriver.StepUntil(() =>
+            {
+                if (!seen.Contains(worm.fsm.CurrentStateName)) seen.Add(worm.fsm.CurrentStateName);
+                return seen.Count > 3;
+            }, 90, "the worm's attack");
+            output.WriteLine(string.Join(" -> ", seen));
+            Assert.Equal(new[] { "Search", "EmergeBoss", "WormChoose" }, seen.Take(3));
+
+            GameDriver.StepUntil(() =>
+            {
+                if (!worm.IsSubmerged())
+                    for (int i = 0; i < 40; i++)
+                        worm.Hit(new AmmoStorageProjectile(null, player, 0, 0) { AmmoPosition = worm.Position(), AmmoVelocity = new Vault.Vector3(1, 0, 0) });
+                if (!seen.Contains(worm.fsm.CurrentStateName)) seen.Add(worm.fsm.CurrentStateName);
+                return !worm.ECondition.Used;
+            }, 300, "the worm's death");
+            output.WriteLine(string.Join(" -> ", seen) + ", head hits " + worm.mBossHeadHits);
+            Assert.Contains("Immobilized", seen);
+            Assert.Equal(3, worm.mBossHeadHits);
+            // its death ends zone 1's war; should the game go on to the next briefing, continue there, then quit
+            GameDriver.StepUntil(() =>
+            {
+                if (GameDriver.State == GameState.WarZone && GameDriver.WarState == WarState.CharacterScreen) GameDriver.Tap(Microsoft.Xna.Framework.Input.Buttons.A); else GameDriver.Step();
+                return GameDriver.State != GameState.WarZone || GameDriver.InPlay || GameDriver.WarState == WarState.Failed;
+            }, 240, "the war after the worm");
+            output.WriteLine("after the worm: " + GameDriver.State + " " + GameDriver.WarState);
+            GameDriver.ToTitleMenu();
         }
     }
 }
