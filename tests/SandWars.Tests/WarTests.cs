@@ -1,0 +1,76 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Stubs;
+using Xunit;
+
+namespace SandWars.Tests
+{
+    /// <summary>The war loop (War, WarZoneLevel, PlayerConnector, Gun, God's responses) and its debug keys.</summary>
+    public class WarTests
+    {
+        static System.Collections.Generic.IEnumerable<Entity> Dynamic()
+        {
+            for (var e = God.DynamicEntities; e != null; e = e.Next)
+                yield return e.Data;
+        }
+
+        [Fact]
+        public void ZoneOneSteersFiresLosesALifeAndPauses()
+        {
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
+            Player p = Arena.Players.Player(0);
+
+            // the left stick steers (screen right is world -x, as Hover turns it)
+            Vault.Vector3 start = p.Position();
+            VirtualGamePad.SetSticks(new Vector2(1, 0), Vector2.Zero);
+            GameDriver.Step(2);
+            VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
+            Assert.True(p.Position().x < start.x - 0.01f, "steering moved " + start.x + " -> " + p.Position().x);
+
+            // the right stick aims and fires: a laser of the player's flies and hurts a crawler through BulletEnemy
+            AiEnemy enemy = null;
+            GameDriver.StepUntil(() => (enemy = Dynamic().OfType<AiEnemy>().FirstOrDefault()) != null, 60, "a crawler");
+            float life = enemy.ESettings.Life;
+            bool shot = false;
+            GameDriver.StepUntil(() =>
+            {
+                Vault.Vector3 d = enemy.Position() - p.Position();
+                VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Normalize(new Vector2(-d.x, d.y)));
+                GameDriver.Step();
+                shot |= Dynamic().OfType<Projectile>().Any(b => b.Owner == p);
+                return enemy.ESettings.Life < life;
+            }, 60, "a shot to hit the crawler");
+            VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
+            Assert.True(shot);
+
+            // no health costs a life; about 3 s later the fly respawns whole at a spawn point
+            int lives = p.Lives;
+            p.Health = 0;
+            GameDriver.Step(2);
+            Assert.Equal(lives - 1, p.Lives);
+            GameDriver.StepUntil(() => p.Health == 100, 30, "the respawn");
+            Assert.False(p.IsDead);
+            Assert.NotEqual(0f, p.Position().x * p.Position().x + p.Position().y * p.Position().y);
+
+            // Start pauses, B resumes, Start and Y quit to the title menu
+            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.Start); return GameDriver.WarState == WarState.Pause; }, 10, "the pause dialog");
+            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.B); return GameDriver.WarState == WarState.War; }, 10, "the war to resume");
+            GameDriver.QuitWar();
+            Assert.Equal(GameState.Menu, GameDriver.State);
+        }
+
+        [Fact]
+        public void DebugRightShoulderBringsTheNextWave()
+        {
+            GameDriver.ToTitleMenu();
+            GameDriver.ToWar();
+            WaveMaster waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
+            int wave = waves.CurrentWave;
+            GameDriver.Tap(Buttons.RightShoulder);
+            Assert.Equal(wave + 1, waves.CurrentWave);
+            GameDriver.QuitWar();
+        }
+    }
+}
