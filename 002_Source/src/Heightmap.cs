@@ -12,6 +12,7 @@ namespace DalbeNo
         private int textureWidth;
         private int textureHeight;
         private float[] heights;
+        private float[] samples; // as read (0..1): a level loaded again initializes from these, not from its heights
 
         private Vector2 worldOffset;
         private Vector2 worldToTexture;
@@ -33,7 +34,7 @@ namespace DalbeNo
                 for (int x = 0; x < textureWidth; x++)
                 {
                     var index = y * textureWidth + x;
-                    heights[index] = (1.0f - heights[index]) * (farClip - nearClip) + nearClip;
+                    heights[index] = (1.0f - samples[index]) * (farClip - nearClip) + nearClip;
                 }
             }
         }
@@ -146,7 +147,8 @@ namespace DalbeNo
                 {
                     textureWidth = width,
                     textureHeight = height,
-                    heights = allHeights,
+                    heights = new float[count],
+                    samples = allHeights,
                     texture = texture
                 };
             }

@@ -1,5 +1,6 @@
 // Stands in for the XNA content pipeline's texture processor: writes a flat placeholder Texture2D XNB
-// (SurfaceFormat Color, one mip level) for every texture the game loads, sized so the layouts work.
+// (SurfaceFormat Color, one mip level) for every texture the game loads, sized so the layouts work;
+// the HUD's digit pictures get plain seven-segment glyphs so the numbers read.
 using System.Collections.Generic;
 
 namespace ContentBuilder
@@ -78,23 +79,37 @@ namespace ContentBuilder
             foreach (string weapon in new[] { "Laser", "Flamer", "Grenade" })
                 for (int level = 1; level <= 3; level++)
                     all.Add((@"ShopTextures\shop-" + weapon + level + "Box", 256, 128, Panel));
-            foreach (var (colour, rgba) in new[] { ("Red", 0xC04040A0u), ("Green", 0x40C040A0u), ("Blue", 0x4080E0A0u) })
+            foreach (var (colour, rgba) in new[] { ("Red", 0xE05050FFu), ("Green", 0x50E050FFu), ("Blue", 0x60A0FFFFu) })
             {
                 for (int digit = 0; digit <= 9; digit++)
-                    all.Add((@"Numbers\Number" + digit + colour, 25, 40, rgba));
-                all.Add((@"Numbers\Slash" + colour, 25, 40, rgba));
+                {
+                    int segments = Segments[digit];
+                    Write(root, @"Numbers\Number" + digit + colour, 25, 40, rgba, (x, y) => Lit(segments, x, y));
+                }
+                Write(root, @"Numbers\Slash" + colour, 25, 40, rgba, (x, y) => System.Math.Abs(x - (22 - y / 2)) < 2);
             }
             foreach (var t in all)
                 Write(root, t.Name, t.Width, t.Height, t.Rgba);
         }
 
-        static void Write(string root, string asset, int width, int height, uint rgba)
+        // The HUD's numbers (NumberBuilder) are pictures of digits: plain seven-segment glyphs, segments a-g as bits 0-6.
+        static readonly int[] Segments = { 0x3F, 0x06, 0x5B, 0x4F, 0x66, 0x6D, 0x7D, 0x07, 0x7F, 0x6F };
+
+        static bool Lit(int s, int x, int y)
+        {
+            bool across = x >= 5 && x <= 19, left = x >= 3 && x <= 6, right = x >= 18 && x <= 21, top = y >= 4 && y <= 19, bottom = y >= 21 && y <= 36;
+            return (s & 1) != 0 && across && y >= 2 && y <= 5 || (s & 2) != 0 && right && top || (s & 4) != 0 && right && bottom
+                || (s & 8) != 0 && across && y >= 35 && y <= 38 || (s & 16) != 0 && left && bottom || (s & 32) != 0 && left && top
+                || (s & 64) != 0 && across && y >= 18 && y <= 21;
+        }
+
+        static void Write(string root, string asset, int width, int height, uint rgba, System.Func<int, int, bool> shape = null)
         {
             uint a = rgba & 0xFF;
             byte[] texel = { (byte)((rgba >> 24) * a / 255), (byte)((rgba >> 16 & 0xFF) * a / 255), (byte)((rgba >> 8 & 0xFF) * a / 255), (byte)a };
             var pixels = new byte[width * height * 4];
             for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = texel[i & 3];
+                pixels[i] = shape == null || shape(i / 4 % width, i / 4 / width) ? texel[i & 3] : (byte)0;
             Xnb.Write(root, asset, new[] { "Microsoft.Xna.Framework.Content.Texture2DReader" }, w =>
             {
                 w.Write(0);          // SurfaceFormat.Color

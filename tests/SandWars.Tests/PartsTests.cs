@@ -136,7 +136,12 @@ namespace SandWars.Tests
             heightmap.Initialize(spec.DepthMap.size, spec.DepthMap.size, spec.DepthMap.nearClip, spec.DepthMap.farClip,
                 spec.DepthMap.offset.x, spec.DepthMap.offset.y);
             Assert.True(spec.DepthMap.farClip > spec.DepthMap.nearClip);
-            Assert.InRange(heightmap[mission.mPlayerData.StartPosition.x, mission.mPlayerData.StartPosition.y], spec.DepthMap.nearClip, spec.DepthMap.farClip);
+            float ground = heightmap[mission.mPlayerData.StartPosition.x, mission.mPlayerData.StartPosition.y];
+            Assert.InRange(ground, spec.DepthMap.nearClip, spec.DepthMap.farClip);
+            // the zone played again: Level initializes the cached heightmap once more, and the ground stays put
+            heightmap.Initialize(spec.DepthMap.size, spec.DepthMap.size, spec.DepthMap.nearClip, spec.DepthMap.farClip,
+                spec.DepthMap.offset.x, spec.DepthMap.offset.y);
+            Assert.Equal(ground, heightmap[mission.mPlayerData.StartPosition.x, mission.mPlayerData.StartPosition.y]);
             Assert.NotEmpty(content.Load<DalbeNo.CollisionModel>(spec.CMMap).meshes);
             Assert.Contains(mission.mEventData.Events, e => e.Tag == "AllowedSpawnArea");
             Assert.Contains(mission.mItemData.Items, i => i.Type == "DrillStart");   // zone 1's objective: the drill
