@@ -32,10 +32,15 @@ namespace SandWars.Tests
             GameDriver.ToWar();
             var waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
             Assert.Equal(0, waves.CurrentWave);
-            GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the first wave");
+            // count the enemies as EnemyManager.AddToScene counts them: each entry into the scene (EnemySpawn.SpawnCount
+            // itself also drops on each further hit of a dying enemy, so it can't be summed with the kills)
+            var inScene = new System.Collections.Generic.List<AiEnemy>();
+            int spawned = 0;
+            Func<int> watch = () => { var now = Enemies(); spawned += now.Count(e => !inScene.Contains(e)); inScene = now; return now.Count; };
+            GameDriver.StepUntil(() => watch() > 0, 60, "the first wave");
             var first = Enemies()[0];
             float before = Distance(first);
-            GameDriver.Step(60);
+            for (int i = 0; i < 60; i++) { GameDriver.Step(); watch(); }
             output.WriteLine("chase " + before + " -> " + Distance(first) + " at " + first.Position() + " fly " + Arena.Players.Player(0).Position());
             Assert.True(Distance(first) < before, "the crawler comes at the fly");
 
@@ -48,14 +53,14 @@ namespace SandWars.Tests
                     var d = near.Position() - player.Position();
                     VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Normalize(new Vector2(d.x, d.y)));
                 }
+                watch();
                 return player.TotalKills + player.Kills > 0;
             }, 90, "a kill by the fly's shots");
             VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
 
             // clear the rest of the wave as it comes; the wave master then starts the next
-            GameDriver.StepUntil(() => { foreach (var e in Enemies()) e.InstaKill(); return waves.CurrentWave == 1; }, 120, "the second wave");
-            // SpawnCount counts the spawned enemies not shot dead
-            Assert.Equal(12, EnemySpawn.SpawnCount + player.TotalKills + player.Kills);
+            GameDriver.StepUntil(() => { watch(); foreach (var e in Enemies()) e.InstaKill(); return waves.CurrentWave == 1; }, 120, "the second wave");
+            Assert.Equal(12, spawned);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
             GameDriver.ToTitleMenu();
