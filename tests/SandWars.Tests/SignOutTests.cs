@@ -38,8 +38,8 @@ namespace SandWars.Tests
         {
             GameDriver.ToTitleMenu();
             GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return GameDriver.State == GameState.WarZone; }, 60, "the war");
+            GameDriver.StepUntil(() => Arena.LoadThread != null, 10, "the loader");   // War.Load runs on the frame after the switch
             System.Threading.Thread loader = Arena.LoadThread;
-            Assert.NotNull(loader);
             SignedInGamer.SignOut(PlayerIndex.One);
             GameDriver.StepUntil(() => GameDriver.State == GameState.StartGame, 30, "PRESS START");
             GameDriver.StepUntil(() => !loader.IsAlive, 60, "the loader's end");
