@@ -125,7 +125,7 @@ namespace SandWars.Tests
                     case GameState.StartGame: Tap(Buttons.Start); break;
                     case GameState.Intro: Tap(Buttons.B); break;
                     // A test that failed in the war or a screen leaves the game there: quit as a player would.
-                    case GameState.WarZone: Tap(WarState == WarState.Pause || WarState == WarState.GameEnding ? Buttons.Y : WarState == WarState.Failed ? Buttons.B : Buttons.Start); break;
+                    case GameState.WarZone: Tap(WarState == WarState.Pause || WarState == WarState.GameEnding ? Buttons.Y : WarState == WarState.Failed ? Buttons.B : WarState == WarState.CharacterScreen ? Buttons.A : Buttons.Start); break;
                     case GameState.Menu: if (Menu.MenuState != MenuState.TitleScreen) Tap(Buttons.B); break;
                 }
                 return State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen;
