@@ -32,7 +32,10 @@ namespace SandWars.Tests
             GameDriver.ToWar();
             string gamertag = Arena.Players.PlayerInfo.Container[0].Name;
             string multiBefore = string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0]);
-            Arena.Players.Player(0).Score = 8;
+            // a score that makes the page whatever earlier tests saved there
+            Tuple<string, long>[] before = Page("SinglePlayerHighscore");
+            long score = (before == null ? 0 : System.Linq.Enumerable.Max(before, s => s.Item2)) + 8;
+            Arena.Players.Player(0).Score = score;
             Highscore.HighscoreSave = 0;
 
             // in zone 4, the debug key N (pad: DPadRight) ends the zone: the war's Next finds no further mission
@@ -48,10 +51,10 @@ namespace SandWars.Tests
             GameDriver.Step(5);
 
             Tuple<string, long>[] single = Page("SinglePlayerHighscore");
-            int at = Array.FindIndex(single, s => s.Item1 == gamertag && s.Item2 == 8);
+            int at = Array.FindIndex(single, s => s.Item1 == gamertag && s.Item2 == score);
             Assert.True(at >= 0, "the score is on the single-player page");
             for (int i = 0; i < single.Length; i++)
-                Assert.True(i < at ? single[i].Item2 >= 8 : i == at || single[i].Item2 < 8, "page order at " + i);
+                Assert.True(i < at ? single[i].Item2 >= score : i == at || single[i].Item2 < score, "page order at " + i);
             Assert.Equal(multiBefore, string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0])); // not the co-op page
 
             // read back for the same gamertag, as the title screen does on the next start
