@@ -37,8 +37,11 @@ namespace SandWars.Tests
         public void SignOutWhileTheWarLoadsEndsTheLoaderAndReturnsToPressStart()
         {
             GameDriver.ToTitleMenu();
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return GameDriver.State == GameState.WarZone; }, 60, "the war");
-            GameDriver.StepUntil(() => Arena.LoadThread != null, 10, "the loader");   // War.Load runs on the frame after the switch
+            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign; }, 60, "the lobby");
+            // Start Game, a frame at a time, until War.Load has started its loader: sign out while it loads
+            Stubs.VirtualGamePad.Press(Buttons.A);
+            GameDriver.StepUntil(() => Arena.LoadThread != null, 30, "the loader");
+            Stubs.VirtualGamePad.Release(Buttons.A);
             System.Threading.Thread loader = Arena.LoadThread;
             SignedInGamer.SignOut(PlayerIndex.One);
             GameDriver.StepUntil(() => GameDriver.State == GameState.StartGame, 30, "PRESS START");
