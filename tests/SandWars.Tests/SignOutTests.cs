@@ -39,9 +39,14 @@ namespace SandWars.Tests
             GameDriver.ToTitleMenu();
             GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign; }, 60, "the lobby");
             // Start Game, a frame at a time, until War.Load has started its loader: sign out while it loads
-            Stubs.VirtualGamePad.Press(Buttons.A);
-            GameDriver.StepUntil(() => Arena.LoadThread != null, 30, "the loader");
-            Stubs.VirtualGamePad.Release(Buttons.A);
+            GameDriver.StepUntil(() =>
+            {
+                Stubs.VirtualGamePad.Press(Buttons.A);
+                for (int i = 0; i < 8 && Arena.LoadThread == null; i++) GameDriver.Step();
+                Stubs.VirtualGamePad.Release(Buttons.A);
+                for (int i = 0; i < 2 && Arena.LoadThread == null; i++) GameDriver.Step();
+                return Arena.LoadThread != null;
+            }, 60, "the loader");
             System.Threading.Thread loader = Arena.LoadThread;
             SignedInGamer.SignOut(PlayerIndex.One);
             GameDriver.StepUntil(() => GameDriver.State == GameState.StartGame, 30, "PRESS START");
