@@ -11,7 +11,7 @@ namespace ContentBuilder
     static class Audio
     {
         const int Rate = 22050;
-        const byte ZeroDb = 180;    // XACT volume code for 0 dB
+        const byte ZeroDb = 178;    // XACT volume code just under 0 dB (MonoGame reads 180 as +0.04 dB, a gain over 1 that instance volumes refuse)
 
         static readonly string[] effects =
         {
