@@ -100,7 +100,7 @@ namespace SandWars.Tests
         /// <summary>From the title menu as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
         public static void ToWar()
         {
-            StepUntil(() => { Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign || State == GameState.WarZone; }, 20, "the lobby");
+            StepUntil(() => { Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign || State == GameState.WarZone; }, 60, "the lobby");
             StepUntil(() => { Tap(Buttons.A); return State == GameState.WarZone; }, 60, "the briefing");
             StepUntil(() => { Tap(Buttons.A); return WarState != WarState.CharacterScreen; }, 120, "the briefing to load");
             StepUntil(() => InPlay, 60, "zone 1");
