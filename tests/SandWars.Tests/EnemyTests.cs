@@ -59,7 +59,7 @@ namespace SandWars.Tests
             VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
 
             // clear the rest of the wave as it comes; the wave master then starts the next
-            GameDriver.StepUntil(() => { watch(); foreach (var e in Enemies()) e.InstaKill(); return waves.CurrentWave == 1; }, 120, "the second wave");
+            GameDriver.StepUntil(() => { watch(); foreach (var e in Enemies()) { e.InstaKill(); inScene.Remove(e); } return waves.CurrentWave == 1; }, 120, "the second wave");   // a killed enemy's object is reused for the next spawn: count it again
             Assert.Equal(12, spawned);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
