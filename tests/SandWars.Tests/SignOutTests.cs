@@ -42,9 +42,9 @@ namespace SandWars.Tests
             GameDriver.StepUntil(() =>
             {
                 Stubs.VirtualGamePad.Press(Buttons.A);
-                for (int i = 0; i < 8 && Arena.LoadThread == null; i++) GameDriver.Step();
+                for (int i = 0; i < 8 && Arena.LoadThread == null; i++) GameDriver.Game.RunOneFrame();   // the loader then waits for the UI thread
                 Stubs.VirtualGamePad.Release(Buttons.A);
-                for (int i = 0; i < 2 && Arena.LoadThread == null; i++) GameDriver.Step();
+                for (int i = 0; i < 2 && Arena.LoadThread == null; i++) GameDriver.Game.RunOneFrame();
                 return Arena.LoadThread != null;
             }, 60, "the loader");
             System.Threading.Thread loader = Arena.LoadThread;
