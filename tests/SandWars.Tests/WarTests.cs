@@ -48,8 +48,8 @@ namespace SandWars.Tests
             // no health costs a life; about 3 s later the fly respawns whole at a spawn point
             GameDriver.StepUntil(() => !p.IsDead, 30, "the fly alive");   // the crawlers may have killed it meanwhile
             int lives = p.Lives;
-            p.Health = 0;
-            GameDriver.StepUntil(() => p.Lives == lives - 1, 5, "a life lost");
+            GameDriver.StepUntil(() => { if (!p.IsDead) p.Health = 0; return p.Lives < lives; }, 30, "a life lost");
+            Assert.Equal(lives - 1, p.Lives);
             GameDriver.StepUntil(() => p.Health == 100, 30, "the respawn");
             Assert.False(p.IsDead);
             Assert.NotEqual(0f, p.Position().x * p.Position().x + p.Position().y * p.Position().y);
