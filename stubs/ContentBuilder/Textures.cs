@@ -48,9 +48,9 @@ namespace ContentBuilder
             (@"Gui\Multiplier4Green", 64, 32, Green), (@"Gui\Multiplier8Green", 64, 32, Green),
             (@"ShopTextures\shop-BlueDot", 24, 24, 0x3090F0FF),
             (@"ShopTextures\shopBakgrund", 320, 180, Backdrop),
-            (@"ShopTextures\shop-transparentBox", 256, 128, 0xFFFFFF30),
-            (@"ShopTextures\shop-NoWeaponBox", 256, 128, Panel),
-            (@"ShopTextures\shop-UpgradesAllOutBox", 256, 128, Panel),
+            (@"ShopTextures\shop-transparentBox", 96, 96, 0xFFFFFF30),  // shop boxes: 100 px apart, 140 px from the right edge
+            (@"ShopTextures\shop-NoWeaponBox", 96, 96, Panel),
+            (@"ShopTextures\shop-UpgradesAllOutBox", 96, 96, Panel),
             (@"Buttons\A", 40, 40, 0x30A030FF),
             (@"Buttons\B", 40, 40, 0xB03030FF),
             (@"Buttons\X", 40, 40, 0x3050C0FF),
@@ -78,7 +78,7 @@ namespace ContentBuilder
             var all = new List<(string Name, int Width, int Height, uint Rgba)>(table);
             foreach (string weapon in new[] { "Laser", "Flamer", "Grenade" })
                 for (int level = 1; level <= 3; level++)
-                    all.Add((@"ShopTextures\shop-" + weapon + level + "Box", 256, 128, Panel));
+                    all.Add((@"ShopTextures\shop-" + weapon + level + "Box", 96, 96, Panel));
             foreach (var (colour, rgba) in new[] { ("Red", 0xE05050FFu), ("Green", 0x50E050FFu), ("Blue", 0x60A0FFFFu) })
             {
                 for (int digit = 0; digit <= 9; digit++)

@@ -28,7 +28,6 @@ namespace SandWars.Tests
         [Fact]
         public void FinishedWarShowsTheEndingThenEntersTheScoreAndSavesTheTrophies()
         {
-            GameDriver.ToTitleMenu();
             GameDriver.ToWar();
             string gamertag = Arena.Players.PlayerInfo.Container[0].Name;
             string multiBefore = string.Join(",", (object[])Page("MultiPlayerHighscore") ?? new object[0]);

@@ -28,7 +28,6 @@ namespace SandWars.Tests
         [Fact]
         public void ZoneOneWaveChasesTheFlyDiesToItsShotsAndTheNextWaveFollows()
         {
-            GameDriver.ToTitleMenu();
             GameDriver.ToWar();
             var waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
             Assert.Equal(0, waves.CurrentWave);
@@ -72,7 +71,6 @@ namespace SandWars.Tests
         [Fact]
         public void TheWormEmergesAttacksAndDiesToEnoughDamage()
         {
-            GameDriver.ToTitleMenu();
             GameDriver.ToWar();
             var player = Arena.Players.Player(0);
             var boss = Arena.EnemyManager.SpawnCoordinator.AllowedBossSpawnings;

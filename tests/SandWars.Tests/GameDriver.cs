@@ -97,21 +97,28 @@ namespace SandWars.Tests
         /// <summary>True once the zone's intro has played and the players steer.</summary>
         public static bool InPlay { get { return State == GameState.WarZone && WarState == WarState.War && (bool)introFinished.GetValue(Arena.WarZone); } }
 
-        /// <summary>From the title menu as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
+        /// <summary>
+        /// Taps the button until the condition holds (allowing for a loaded machine), only once a fade has ended:
+        /// a fade begun while the last one still fades in never switches the war's state.
+        /// </summary>
+        public static void Press(Buttons button, Func<bool> until, string what, double seconds = 300)
+        {
+            StepUntil(() => { if (!Arena.Renderer.Fade.Fading) Tap(button); return until(); }, seconds, what);
+        }
+
+        /// <summary>From wherever the game is, to the title menu, then as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
         public static void ToWar()
         {
-            StepUntil(() => { Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign || State == GameState.WarZone; }, 60, "the lobby");
-            StepUntil(() => { Tap(Buttons.A); return State == GameState.WarZone; }, 60, "the briefing");
-            StepUntil(() => { Tap(Buttons.A); return WarState != WarState.CharacterScreen; }, 120, "the briefing to load");
-            StepUntil(() => InPlay, 60, "zone 1");
+            ToTitleMenu();
+            Press(Buttons.A, () => State == GameState.WarZone && WarState == WarState.War, "the war");
+            StepUntil(() => InPlay, 300, "the zone's intro to end");
         }
 
         /// <summary>From the war in play: pause, Y quits to the title menu.</summary>
         public static void QuitWar()
         {
-            StepUntil(() => { Tap(Buttons.Start); return WarState == WarState.Pause; }, 10, "the pause dialog");
-            StepUntil(() => { Tap(Buttons.Y); return State == GameState.Menu; }, 20, "the title menu");
-            StepUntil(() => Menu.MenuState == MenuState.TitleScreen, 10, "the title menu");
+            Press(Buttons.Start, () => WarState == WarState.Pause, "the pause dialog");
+            Press(Buttons.Y, () => State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen, "the title menu");
         }
 
         /// <summary>From wherever the game is after start-up, through the start states to the title menu.</summary>

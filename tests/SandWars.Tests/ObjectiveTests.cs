@@ -1,4 +1,3 @@
-using System;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -13,61 +12,35 @@ namespace SandWars.Tests
         internal static WarState WarNow { get { return GameDriver.WarState; } }
         internal static ObjectiveManager Objectives { get { return Arena.AssetManager.ObjectiveManager; } }
 
-        /// <summary>GameDriver.StepUntil with room for a loaded machine.</summary>
-        internal static void Until(Func<bool> condition, string what, double seconds = 300)
-        {
-            GameDriver.StepUntil(condition, seconds, what);
-        }
-
-        internal static void Press(Buttons button, Func<bool> until, string what)
-        {
-            // Tapped only once a fade has ended: a fade begun while the last one still fades in never switches the war's state.
-            Until(() => { if (!Arena.Renderer.Fade.Fading) GameDriver.Tap(button); return until(); }, what);
-        }
-
-        /// <summary>Title menu -> Campaign -> Start Game -> briefing -> Continue, until zone 1 runs.</summary>
-        internal static void EnterWar()
-        {
-            GameDriver.ToTitleMenu();
-            Press(Buttons.A, () => GameDriver.State == GameState.WarZone && WarNow == WarState.War, "the war");
-            Until(() => GameDriver.InPlay, "the zone's intro to end");
-        }
-
-        internal static void QuitToTitle()
-        {
-            Press(Buttons.Start, () => WarNow == WarState.Pause, "the pause dialog");
-            Press(Buttons.Y, () => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen, "the title menu");
-        }
-
         [Fact]
         public void Zone1EndsWithTheDrillStandingAndTheNextBriefingFollows()
         {
-            EnterWar();
+            GameDriver.ToWar();
             Assert.True(Objectives.Drill.ActiveItem);
             Level.WarIsOn = false;          // what WaveMaster does when the last wave is cleared
-            Until(() => WarNow == WarState.CharacterScreen, "the zone 2 briefing");
+            GameDriver.StepUntil(() => WarNow == WarState.CharacterScreen, 300, "the zone 2 briefing");
             Assert.Equal(1, Zones.CurrentLevel);
             Assert.Equal(ObjectiveSettings.Objective.Survivors, Objectives.Current);
-            Press(Buttons.A, () => WarNow == WarState.War, "zone 2");
-            QuitToTitle();
+            GameDriver.Press(Buttons.A, () => WarNow == WarState.War, "zone 2");
+            GameDriver.QuitWar();
         }
 
         [Fact]
         public void LosingTheDrillOpensFailed_AReplaysTheZoneWithALifeLess_BQuits()
         {
-            EnterWar();
+            GameDriver.ToWar();
             int lives = Arena.Players.Player(0).Lives;
             Objectives.Drill.KillInstant();     // the end of the drill's death explosion
-            Until(() => WarNow == WarState.Failed, "the Failed dialog");
+            GameDriver.StepUntil(() => WarNow == WarState.Failed, 300, "the Failed dialog");
             Assert.Equal("Drill \n was destroyed", Objectives.FailedWithWhat());
-            Press(Buttons.A, () => WarNow == WarState.War, "the restarted zone");
+            GameDriver.Press(Buttons.A, () => WarNow == WarState.War, "the restarted zone");
             Assert.Equal(lives - 1, Arena.Players.Player(0).Lives);
             Assert.True(Objectives.Drill.ActiveItem);
             Assert.Equal(0, Zones.CurrentLevel);
 
             Objectives.Drill.KillInstant();
-            Until(() => WarNow == WarState.Failed, "the Failed dialog again");
-            Press(Buttons.B, () => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen, "the title menu");
+            GameDriver.StepUntil(() => WarNow == WarState.Failed, 300, "the Failed dialog again");
+            GameDriver.Press(Buttons.B, () => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen, "the title menu");
         }
 
         [Fact]
@@ -97,19 +70,19 @@ namespace SandWars.Tests
         [Fact]
         public void FlyingOverPickupsPaysOutAndTheMultiplierClimbsWithKillsAndDropsWhenHit()
         {
-            EnterWar();
+            GameDriver.ToWar();
             Player fly = Arena.Players.Player(0);
             long crystals = fly.Crystals, score = fly.Score;
             Item crystal = Arena.AssetManager.LevelItems.Find(i => i is Crystal);
             crystal.Position(fly.Position());
-            Until(() => !crystal.ActiveItem, "the crystal picked up", 60);
+            GameDriver.StepUntil(() => !crystal.ActiveItem, 60, "the crystal picked up");
             Assert.Equal(crystals + 10, fly.Crystals);
             Assert.Equal(score + 500, fly.Score);
 
             fly.Health = 50;
             Arena.AssetManager.SpawnChosenItem(AllItems.CashOrb, fly.Position());
             Arena.AssetManager.SpawnChosenItem(AllItems.HealthOrb, fly.Position());
-            Until(() => fly.Health == 60 && fly.Crystals == crystals + 11, "both orbs picked up", 60);
+            GameDriver.StepUntil(() => fly.Health == 60 && fly.Crystals == crystals + 11, 60, "both orbs picked up");
             Assert.Equal(score + 520, fly.Score);
 
             foreach (var (kills, multiplier) in new[] { (4, 1), (5, 2), (8, 4), (15, 8) })
@@ -121,7 +94,7 @@ namespace SandWars.Tests
             fly.IsHit = true;
             GameDriver.Step(2);
             Assert.Equal(1, fly.Multiplier);
-            QuitToTitle();
+            GameDriver.QuitWar();
         }
     }
 }

@@ -10,11 +10,11 @@ namespace SandWars.Tests
         [Fact]
         public void AShopWaveLeadsToTheShopWhereLevelsAreBoughtDeniedAndEquipped()
         {
-            EnterWar();
+            GameDriver.ToWar();
             Player fly = Arena.Players.Player(0);
             fly.Crystals = 40;
             Level.ShopLevel = true;         // what WaveMaster does when a shop wave is next
-            Until(() => WarNow == WarState.Shop, "the shop");
+            GameDriver.StepUntil(() => WarNow == WarState.Shop, 300, "the shop");
             var shop = Arena.Shop.ShopUpgrade;
             Assert.Equal(PlayerShopUpgrade.ShopSelectPositions.BuyLaser, shop.CurrentSelect);
 
@@ -42,9 +42,9 @@ namespace SandWars.Tests
             GameDriver.Tap(Buttons.DPadDown);
             GameDriver.Tap(Buttons.DPadDown);
             Assert.Equal(PlayerShopUpgrade.ShopSelectPositions.ExitShop, shop.CurrentSelect);
-            Press(Buttons.A, () => WarNow == WarState.War, "the war again");
+            GameDriver.Press(Buttons.A, () => WarNow == WarState.War, "the war again");
             Assert.Equal(Weapons.Flamer, fly.Gun.CurrentWeapon);
-            QuitToTitle();
+            GameDriver.QuitWar();
         }
     }
 }

@@ -18,7 +18,6 @@ namespace SandWars.Tests
         [Fact]
         public void ZoneOneSteersFiresLosesALifeAndPauses()
         {
-            GameDriver.ToTitleMenu();
             GameDriver.ToWar();
             Player p = Arena.Players.Player(0);
 
@@ -64,7 +63,6 @@ namespace SandWars.Tests
         [Fact]
         public void DebugRightShoulderBringsTheNextWave()
         {
-            GameDriver.ToTitleMenu();
             GameDriver.ToWar();
             WaveMaster waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
             int wave = waves.CurrentWave;
