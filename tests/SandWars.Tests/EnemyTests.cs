@@ -13,7 +13,7 @@ namespace SandWars.Tests
         readonly ITestOutputHelper output;
         public EnemyTests(ITestOutputHelper output) { this.output = output; }
 
-        static System.Collections.Generic.List<AiEnemy> Enemies()
+        internal static System.Collections.Generic.List<AiEnemy> Enemies()
         {
             var list = new System.Collections.Generic.List<AiEnemy>();
             for (var e = Arena.Connect.DynamicEntities; e != null; e = e.Next)

@@ -11,10 +11,20 @@ namespace SandWars.Tests
         public void AShopWaveLeadsToTheShopWhereLevelsAreBoughtDeniedAndEquipped()
         {
             GameDriver.ToWar();
+            // zone 3, whose third wave is a shop wave: DPadRight skips a zone and RightShoulder a wave (the developer keys)
+            for (int zone = 2; zone <= 3; zone++)
+            {
+                GameDriver.Press(Buttons.DPadRight, () => WarNow == WarState.CharacterScreen, "the zone " + zone + " briefing");
+                GameDriver.Press(Buttons.A, () => GameDriver.InPlay, "zone " + zone);
+            }
+            var waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
+            GameDriver.Tap(Buttons.RightShoulder);
+            Assert.Equal(1, waves.CurrentWave);
+            // clear the second wave as it comes: the wave master then opens the shop
+            GameDriver.StepUntil(() => { foreach (var e in EnemyTests.Enemies()) e.InstaKill(); return WarNow == WarState.Shop; }, 300, "the shop");
+            Assert.Equal(2, waves.CurrentWave);
             Player fly = Arena.Players.Player(0);
             fly.Crystals = 40;
-            Level.ShopLevel = true;         // what WaveMaster does when a shop wave is next
-            GameDriver.StepUntil(() => WarNow == WarState.Shop, 300, "the shop");
             var shop = Arena.Shop.ShopUpgrade;
             Assert.Equal(PlayerShopUpgrade.ShopSelectPositions.BuyLaser, shop.CurrentSelect);
 
