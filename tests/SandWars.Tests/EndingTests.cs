@@ -39,7 +39,7 @@ namespace SandWars.Tests
 
             // in zone 4, the debug key N (pad: DPadRight) ends the zone: the war's Next finds no further mission
             SetField(Field(GameDriver.War, "manager"), "currentLevel", 3);
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.DPadRight); return GameDriver.WarState == WarState.GameEnding; }, 30, "the ending");
+            GameDriver.Press(Buttons.DPadRight, () => GameDriver.WarState == WarState.GameEnding, "the ending", 30);
             GameDriver.Step(60);
             Assert.Equal(GameState.WarZone, GameDriver.State);
             Assert.Equal(1, Arena.Players.PlayerInfo.Container[0].acquiredTrophies[(int)TrophyCollection.FeelingThePain]);

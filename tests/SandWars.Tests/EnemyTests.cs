@@ -15,10 +15,7 @@ namespace SandWars.Tests
 
         internal static System.Collections.Generic.List<AiEnemy> Enemies()
         {
-            var list = new System.Collections.Generic.List<AiEnemy>();
-            for (var e = Arena.Connect.DynamicEntities; e != null; e = e.Next)
-                if (e.Data.Type() == EntityType.Enemy) list.Add((AiEnemy)e.Data);
-            return list;
+            return GameDriver.Dynamic().Where(e => e.Type() == EntityType.Enemy).Cast<AiEnemy>().ToList();
         }
 
         static float Distance(AiEnemy enemy) { return (enemy.Position() - Arena.Players.Player(0).Position()).Norm(); }

@@ -76,6 +76,13 @@ namespace SandWars.Tests
             }
         }
 
+        /// <summary>The scene's moving entities (the flies, enemies and shots), as God updates them.</summary>
+        public static System.Collections.Generic.IEnumerable<Entity> Dynamic()
+        {
+            for (var e = Arena.Connect.DynamicEntities; e != null; e = e.Next)
+                yield return e.Data;
+        }
+
         /// <summary>Presses and releases a pad button over a few frames, as a player taps it.</summary>
         public static void Tap(Buttons button)
         {

@@ -37,7 +37,7 @@ namespace SandWars.Tests
         public void SignOutWhileTheWarLoadsEndsTheLoaderAndReturnsToPressStart()
         {
             GameDriver.ToTitleMenu();
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.A); return Menu.MenuState == MenuState.Campaign; }, 60, "the lobby");
+            GameDriver.Press(Buttons.A, () => Menu.MenuState == MenuState.Campaign, "the lobby", 60);
             // Start Game, a frame at a time, until War.Load has started its loader: sign out while it loads
             GameDriver.StepUntil(() =>
             {

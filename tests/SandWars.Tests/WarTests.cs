@@ -9,12 +9,6 @@ namespace SandWars.Tests
     /// <summary>The war loop (War, WarZoneLevel, PlayerConnector, Gun, God's responses) and its debug keys.</summary>
     public class WarTests
     {
-        static System.Collections.Generic.IEnumerable<Entity> Dynamic()
-        {
-            for (var e = God.DynamicEntities; e != null; e = e.Next)
-                yield return e.Data;
-        }
-
         [Fact]
         public void ZoneOneSteersFiresLosesALifeAndPauses()
         {
@@ -30,7 +24,7 @@ namespace SandWars.Tests
 
             // the right stick aims and fires: a laser of the player's flies and hurts a crawler through BulletEnemy
             AiEnemy enemy = null;
-            GameDriver.StepUntil(() => (enemy = Dynamic().OfType<AiEnemy>().FirstOrDefault()) != null, 60, "a crawler");
+            GameDriver.StepUntil(() => (enemy = GameDriver.Dynamic().OfType<AiEnemy>().FirstOrDefault()) != null, 60, "a crawler");
             float life = enemy.ESettings.Life;
             bool shot = false;
             GameDriver.StepUntil(() =>
@@ -38,7 +32,7 @@ namespace SandWars.Tests
                 Vault.Vector3 d = enemy.Position() - p.Position();
                 VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Normalize(new Vector2(-d.x, d.y)));
                 GameDriver.Step();
-                shot |= Dynamic().OfType<Projectile>().Any(b => b.Owner == p);
+                shot |= GameDriver.Dynamic().OfType<Projectile>().Any(b => b.Owner == p);
                 return enemy.ESettings.Life < life;
             }, 60, "a shot to hit the crawler");
             VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
@@ -54,8 +48,8 @@ namespace SandWars.Tests
             Assert.NotEqual(0f, p.Position().x * p.Position().x + p.Position().y * p.Position().y);
 
             // Start pauses, B resumes, Start and Y quit to the title menu
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.Start); return GameDriver.WarState == WarState.Pause; }, 10, "the pause dialog");
-            GameDriver.StepUntil(() => { GameDriver.Tap(Buttons.B); return GameDriver.WarState == WarState.War; }, 10, "the war to resume");
+            GameDriver.Press(Buttons.Start, () => GameDriver.WarState == WarState.Pause, "the pause dialog", 10);
+            GameDriver.Press(Buttons.B, () => GameDriver.WarState == WarState.War, "the war to resume", 10);
             GameDriver.QuitWar();
             Assert.Equal(GameState.Menu, GameDriver.State);
         }
