@@ -1,8 +1,9 @@
 // Stand-in for XNA 3.1's Microsoft.Xna.Framework.GamerServices (the Xbox LIVE guide and gamer profiles), which MonoGame
-// does not have. Only the members the game calls: sign-in gives a local profile (gamertag = user name) for the pressing
-// PlayerIndex, message boxes and the storage selector complete at once, the game is unpaid (IsTrialMode) and the
-// marketplace buys nothing. Test hooks: Guide.SimulateTrialMode (set false = bought), SignedInGamer.SignOut(PlayerIndex),
-// Guide.SimulateNoStorageDevice (the player cancels the storage selector), Guide.SimulateMessageBoxButton (the button picked).
+// does not have. Only the members the game calls: sign-in gives the pressing PlayerIndex its own local profile (gamertag:
+// the user name for PlayerIndex.One, the user name and the pad's number for the others), message boxes and the storage
+// selector complete at once, the game is unpaid (IsTrialMode) and the marketplace buys nothing. Test hooks:
+// Guide.SimulateTrialMode (set false = bought), SignedInGamer.SignOut(PlayerIndex), Guide.SimulateNoStorageDevice (the
+// player cancels the storage selector), Guide.SimulateMessageBoxButton (the button picked).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -31,7 +32,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         internal SignedInGamer(PlayerIndex playerIndex)
         {
             PlayerIndex = playerIndex;
-            Gamertag = Environment.UserName;
+            Gamertag = playerIndex == PlayerIndex.One ? Environment.UserName : Environment.UserName + ((int)playerIndex + 1);
         }
 
         public PlayerIndex PlayerIndex { get; private set; }

@@ -1,6 +1,7 @@
 // Stand-in for a real gamepad (machines here have none): an SDL2 virtual game controller, attached through the
 // libSDL2 that MonoGame loaded. Attach() after the Game constructor (SDL_Init) and before Run()/RunOneFrame(); MonoGame
-// then sees a connected, idle controller for PlayerIndex.One. Tests press its buttons and move its sticks and triggers.
+// then sees a connected, idle controller for PlayerIndex.One (Attach(2): and a second one for PlayerIndex.Two, for co-op
+// tests). Tests press their buttons and move the first one's sticks and triggers.
 using System;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
@@ -36,31 +37,31 @@ namespace Stubs
             Buttons.Start, Buttons.LeftStick, Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder,
             Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
 
-        static IntPtr joystick;
+        static readonly IntPtr[] joysticks = new IntPtr[2];
 
-        /// <summary>Attaches the controller (once per SDL session) and opens it; input also reaches an unfocused window.</summary>
-        public static void Attach()
+        /// <summary>Attaches the controllers (once per SDL session) and opens them; input also reaches an unfocused window.</summary>
+        public static void Attach(int pads = 1)
         {
             SDL_SetHintWithPriority("SDL_JOYSTICK_ALLOW_BACKGROUND_EVENTS", "1", 2); // SDL_HINT_OVERRIDE
-            int device = -1;
-            for (int i = 0; i < SDL_NumJoysticks() && device < 0; i++)
+            int pad = 0;
+            for (int i = 0; i < SDL_NumJoysticks() && pad < pads; i++)
                 if (SDL_JoystickIsVirtual(i) != 0)
-                    device = i;
-            if (device < 0)
+                    joysticks[pad++] = SDL_JoystickOpen(i);
+            for (; pad < pads; pad++)
             {
                 Desc desc = new Desc { version = 1, type = 1, naxes = 6, nbuttons = 15, button_mask = 0x7FFF, axis_mask = 0x3F };
-                device = SDL_JoystickAttachVirtualEx(ref desc);
+                int device = SDL_JoystickAttachVirtualEx(ref desc);
+                joysticks[pad] = device < 0 ? IntPtr.Zero : SDL_JoystickOpen(device);
+                if (joysticks[pad] == IntPtr.Zero)
+                    throw new InvalidOperationException("SDL virtual gamepad: " + Marshal.PtrToStringAnsi(SDL_GetError()));
             }
-            joystick = device < 0 ? IntPtr.Zero : SDL_JoystickOpen(device);
-            if (joystick == IntPtr.Zero)
-                throw new InvalidOperationException("SDL virtual gamepad: " + Marshal.PtrToStringAnsi(SDL_GetError()));
         }
 
-        /// <summary>Holds the given buttons down (flags may be combined).</summary>
-        public static void Press(Buttons buttons) { SetButtons(buttons, 1); }
+        /// <summary>Holds the given buttons down (flags may be combined) on player one's controller, or the given player's.</summary>
+        public static void Press(Buttons buttons, PlayerIndex player = PlayerIndex.One) { SetButtons(joysticks[(int)player], buttons, 1); }
 
         /// <summary>Lets the given buttons go.</summary>
-        public static void Release(Buttons buttons) { SetButtons(buttons, 0); }
+        public static void Release(Buttons buttons, PlayerIndex player = PlayerIndex.One) { SetButtons(joysticks[(int)player], buttons, 0); }
 
         /// <summary>Sets both thumbsticks, -1..1 each, Y up as in GamePadState.</summary>
         public static void SetSticks(Vector2 left, Vector2 right)
@@ -80,7 +81,7 @@ namespace Stubs
             SDL_JoystickUpdate();
         }
 
-        static void SetButtons(Buttons buttons, byte value)
+        static void SetButtons(IntPtr joystick, Buttons buttons, byte value)
         {
             for (int i = 0; i < buttonOrder.Length; i++)
                 if ((buttons & buttonOrder[i]) != 0)
@@ -90,7 +91,7 @@ namespace Stubs
 
         static void SetAxis(int axis, float value)
         {
-            SDL_JoystickSetVirtualAxis(joystick, axis, (short)MathHelper.Clamp(value * (value < 0 ? 32768f : 32767f), -32768f, 32767f));
+            SDL_JoystickSetVirtualAxis(joysticks[0], axis, (short)MathHelper.Clamp(value * (value < 0 ? 32768f : 32767f), -32768f, 32767f));
         }
     }
 }

@@ -11,11 +11,11 @@ namespace SandWars.Tests
     {
         const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
 
-        static object Field(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
-        static void SetField(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
+        internal static object Field(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
+        internal static void SetField(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
 
         /// <summary>(name, score) pairs of a high-score page as Highscore saves it.</summary>
-        static Tuple<string, long>[] Page(string file)
+        internal static Tuple<string, long>[] Page(string file)
         {
             byte[] bytes = Arena.Storage.Read(file);
             if (bytes == null || bytes.Length == 0) return null;

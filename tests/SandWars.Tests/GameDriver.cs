@@ -20,7 +20,11 @@ namespace SandWars.Tests
         static global::SandWars.SandWars game;
         static readonly FieldInfo current = typeof(global::SandWars.SandWars).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance);
 
-        /// <summary>The game, created and initialised on first use; storage goes to a fresh temporary folder.</summary>
+        /// <summary>
+        /// The game, created and initialised on first use; storage goes to a fresh temporary folder. A second pad is
+        /// attached for the co-op test (stepped with RunOneFrame, MonoGame only takes in pads attached before the first
+        /// frame); it stays idle otherwise.
+        /// </summary>
         public static global::SandWars.SandWars Game
         {
             get
@@ -30,7 +34,7 @@ namespace SandWars.Tests
                     Environment.SetEnvironmentVariable("SANDWARS_STORAGE", Path.Combine(Path.GetTempPath(), "sandwars-tests-" + Environment.ProcessId));
                     Directory.SetCurrentDirectory(AppContext.BaseDirectory);
                     game = new global::SandWars.SandWars();
-                    VirtualGamePad.Attach();
+                    VirtualGamePad.Attach(2);
                     game.RunOneFrame();
                 }
                 return game;
@@ -84,11 +88,11 @@ namespace SandWars.Tests
         }
 
         /// <summary>Presses and releases a pad button over a few frames, as a player taps it.</summary>
-        public static void Tap(Buttons button)
+        public static void Tap(Buttons button, PlayerIndex pad = PlayerIndex.One)
         {
-            VirtualGamePad.Press(button);
+            VirtualGamePad.Press(button, pad);
             Step(2);
-            VirtualGamePad.Release(button);
+            VirtualGamePad.Release(button, pad);
             Step(2);
         }
 
@@ -108,9 +112,9 @@ namespace SandWars.Tests
         /// Taps the button until the condition holds (allowing for a loaded machine), only once a fade has ended:
         /// a fade begun while the last one still fades in never switches the war's state.
         /// </summary>
-        public static void Press(Buttons button, Func<bool> until, string what, double seconds = 300)
+        public static void Press(Buttons button, Func<bool> until, string what, double seconds = 300, PlayerIndex pad = PlayerIndex.One)
         {
-            StepUntil(() => { if (!Arena.Renderer.Fade.Fading) Tap(button); return until(); }, seconds, what);
+            StepUntil(() => { if (!Arena.Renderer.Fade.Fading) Tap(button, pad); return until(); }, seconds, what);
         }
 
         /// <summary>From wherever the game is, to the title menu, then as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
