@@ -53,11 +53,10 @@ namespace SandWars.Tests
                 Assert.Equal(player == two ? 1 : 0, again.acquiredTrophies[(int)TrophyCollection.Techguy]);
             }
 
-            // back to the title menu; through the lobby (B there drops player two), and player two's pad signs out
-            GameDriver.Tap(Buttons.B);
-            GameDriver.StepUntil(() => Menu.MenuState == MenuState.TitleScreen, 40, "the title menu");
+            // back to the title menu, through the lobby (B there drops player two); player two's pad signs out
+            GameDriver.ToTitleMenu();
             GameDriver.Press(Buttons.A, () => Menu.MenuState == MenuState.Campaign, "the lobby", 60);
-            GameDriver.Press(Buttons.B, () => Menu.MenuState == MenuState.TitleScreen, "the title menu", 60);
+            GameDriver.ToTitleMenu();
             SignedInGamer.SignOut(PlayerIndex.Two);
             GameDriver.Step(2);
             Assert.Equal(1, Arena.Players.PlayerInfo.NumPlayers);

@@ -132,7 +132,10 @@ namespace SandWars.Tests
             Press(Buttons.Y, () => State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen, "the title menu");
         }
 
-        /// <summary>From wherever the game is after start-up, through the start states to the title menu.</summary>
+        /// <summary>
+        /// From wherever the game is after start-up, through the start states to the title menu, its fade ended (the menu
+        /// left mid-fade, as by a sign-out, never takes input again).
+        /// </summary>
         public static void ToTitleMenu()
         {
             StepUntil(() =>
@@ -146,7 +149,7 @@ namespace SandWars.Tests
                     case GameState.WarZone: Tap(WarState == WarState.Pause || WarState == WarState.GameEnding ? Buttons.Y : WarState == WarState.Failed ? Buttons.B : WarState == WarState.CharacterScreen ? Buttons.A : Buttons.Start); break;
                     case GameState.Menu: if (Menu.MenuState != MenuState.TitleScreen) Tap(Buttons.B); break;
                 }
-                return State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen;
+                return State == GameState.Menu && Menu.MenuState == MenuState.TitleScreen && !Arena.Renderer.Fade.Fading;
             }, 120, "the title menu");
         }
     }
