@@ -43,6 +43,7 @@ namespace SandWars.Tests
             Func<string, string> trim = name => name.Substring(0, Math.Min(10, name.Length)); // as Highscore shows a name
             Assert.Contains(EndingTests.Page("MultiPlayerHighscore"), s => s.Item1 == trim(one.Name) + "/" + trim(two.Name) && s.Item2 == 360);
             Assert.Equal(single, string.Join(",", (object[])EndingTests.Page("SinglePlayerHighscore") ?? new object[0]));
+            GameDriver.Tap(Buttons.A); // turns the high scores, shown on the co-op page, back to the single page they open on
 
             // each player's trophies, read back from the file named after their own gamertag
             foreach (var player in new[] { one, two })
