@@ -20,12 +20,11 @@ namespace SandWars.Tests
             Assert.Equal(PlayerIndex.Two, two.Index);
             Assert.NotEqual(one.Name, two.Name);
 
-            GameDriver.Press(Buttons.A, () => GameDriver.State == GameState.WarZone && GameDriver.WarState == WarState.War, "the war");
-            GameDriver.StepUntil(() => GameDriver.InPlay, 300, "the zone's intro to end");
+            GameDriver.StartWar();
             Assert.Contains(Arena.Players.Player(0), GameDriver.Dynamic());
             Assert.Contains(Arena.Players.Player(1), GameDriver.Dynamic());
 
-            string single = string.Join(",", (object[])EndingTests.Page("SinglePlayerHighscore") ?? new object[0]);
+            string single = EndingTests.PageText("SinglePlayerHighscore");
             Arena.Players.Player(0).Score = 160;
             Arena.Players.Player(1).Score = 200;
             // player two holds every weapon at its top level, so the ending gives Tech Guy to player two alone
@@ -33,16 +32,12 @@ namespace SandWars.Tests
                 Arena.Players.Player(1).Upgrades.SetLevel(weapon, 3);
 
             // the war ends as in EndingTests: zone 4, DPadRight, Y skips the ending
-            EndingTests.SetField(EndingTests.Field(GameDriver.War, "manager"), "currentLevel", 3);
-            GameDriver.Press(Buttons.DPadRight, () => GameDriver.WarState == WarState.GameEnding, "the ending", 30);
-            GameDriver.Step(60);
-            GameDriver.Tap(Buttons.Y);
-            GameDriver.StepUntil(() => GameDriver.State == GameState.Menu && Menu.MenuState == MenuState.HighScores, 40, "the high scores");
-            GameDriver.Step(5);
+            EndingTests.EndWar();
+            EndingTests.SkipToHighScores();
 
             Func<string, string> trim = name => name.Substring(0, Math.Min(10, name.Length)); // as Highscore shows a name
             Assert.Contains(EndingTests.Page("MultiPlayerHighscore"), s => s.Item1 == trim(one.Name) + "/" + trim(two.Name) && s.Item2 == 360);
-            Assert.Equal(single, string.Join(",", (object[])EndingTests.Page("SinglePlayerHighscore") ?? new object[0]));
+            Assert.Equal(single, EndingTests.PageText("SinglePlayerHighscore"));
             GameDriver.Tap(Buttons.A); // turns the high scores, shown on the co-op page, back to the single page they open on
 
             // each player's trophies, read back from the file named after their own gamertag

@@ -117,10 +117,16 @@ namespace SandWars.Tests
             StepUntil(() => { if (!Arena.Renderer.Fade.Fading) Tap(button, pad); return until(); }, seconds, what);
         }
 
-        /// <summary>From wherever the game is, to the title menu, then as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
+        /// <summary>From wherever the game is, to the title menu, then into the war (StartWar).</summary>
         public static void ToWar()
         {
             ToTitleMenu();
+            StartWar();
+        }
+
+        /// <summary>From the title menu or the campaign lobby, as player one: Campaign, Start Game, the briefing loads, A continues, the zone's intro plays.</summary>
+        public static void StartWar()
+        {
             Press(Buttons.A, () => State == GameState.WarZone && WarState == WarState.War, "the war");
             StepUntil(() => InPlay, 300, "the zone's intro to end");
         }
