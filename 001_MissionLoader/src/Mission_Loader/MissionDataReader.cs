@@ -115,8 +115,8 @@ namespace MissionTester
                 }
                 else
                 {
-                    mMin = min;
-                    mMax = max;
+                    mMin = max;
+                    mMax = min;
                 }
             }
 
@@ -385,6 +385,7 @@ namespace MissionTester
             ReadCircles(input, ref mission);
             #endregion
 
+            missionData = new MissionData();
             missionData.mission = mission;
 
             return missionData;
