@@ -295,7 +295,7 @@ namespace DalbeNo.Graphics
                 Single y = Vault.Math.Sin(delta);
                 Single r = Vault.Math.Cos(delta);
 
-                Single v = (Single)cur / (Single)numstacks;
+                Single v = (Single)cur / (Single)(numstacks - 1);
 
                 for (Int32 i = 0; i <= segments; ++ i)
                 {
