@@ -55,7 +55,7 @@ namespace DalbeNo.Graphics
 			int width = 0, height = 0;
 			width = graphics.GraphicsDevice.PresentationParameters.BackBufferWidth;
 			height = graphics.GraphicsDevice.PresentationParameters.BackBufferHeight;
-			colorTarget = new RenderTarget2D(graphics.GraphicsDevice, width, height, false, SurfaceFormat.Color, DepthFormat.Depth24Stencil8);
+			colorTarget = new RenderTarget2D(graphics.GraphicsDevice, width, height, false, SurfaceFormat.Color, DepthFormat.Depth24Stencil8, 0, RenderTargetUsage.PreserveContents);
 
 			glowTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, false, SurfaceFormat.Color, DepthFormat.None);
 			pingTarget = new RenderTarget2D(graphics.Device, width / 4, height / 4, false, SurfaceFormat.Color, DepthFormat.None);
@@ -82,6 +82,7 @@ namespace DalbeNo.Graphics
 				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.Transparent.ToVector4(), 1.0f, 0);
 			}
 
+			bool firstLight = true;
 			foreach (Light light in scene.Lights)
 			{
 				path.SwapBuckets();
@@ -93,11 +94,15 @@ namespace DalbeNo.Graphics
 				context.Projection = camera.projection;
 
 				graphics.GraphicsDevice.SetRenderTarget(colorTarget);
-				graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.Transparent.ToVector4(), 1.0f, 0);
+				if (firstLight)
+				{
+					graphics.Device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer | ClearOptions.Stencil, Color.Transparent.ToVector4(), 1.0f, 0);
 
-				gui.Blend = NoAlphaWrite;
-				gui.DrawBackground();
-				gui.Blend = BlendState.NonPremultiplied;
+					gui.Blend = NoAlphaWrite;
+					gui.DrawBackground();
+					gui.Blend = BlendState.NonPremultiplied;
+					firstLight = false;
+				}
 
 				path.RenderPass(null, path.GetPass("Light"));
 			}
