@@ -162,6 +162,13 @@ namespace DalbeNo.Graphics
 
 			SetLightParameters(light.World.Inverse(), Matrix4x4.Orthographic(pair.first.x, pair.second.x, pair.first.y, pair.second.y, pair.first.z, pair.second.z), pair.first.z, pair.second.z);
 
+			shadowFrustum.Set(renderer.Context.View * renderer.Context.Projection);
+
+			renderer.Path.Clear();
+
+			foreach (Model model in models)
+				model.Render(shadowFrustum);
+
 			RenderShadow();
 			BlurShadow();
 
