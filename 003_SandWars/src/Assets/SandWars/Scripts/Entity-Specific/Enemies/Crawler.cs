@@ -66,8 +66,8 @@ namespace SandWars
         private static void ChangeTexture(Mesh<FbxVertex> mesh, Texture texture)
         {
             int index = mesh.material.parameters.Find("DiffuseMap");
-            TextureValue val = mesh.material.parameters.Values[index].value as TextureValue;
-            if (index >= 0 && val.value.Name.StartsWith("crawler-texture", StringComparison.CurrentCultureIgnoreCase))
+            TextureValue val = index >= 0 ? mesh.material.parameters.Values[index].value as TextureValue : null;
+            if (val != null && val.value.Name.StartsWith("crawler-texture", StringComparison.CurrentCultureIgnoreCase))
             {
                 mesh.material.parameters["DiffuseMap"] = new TextureValue(texture);
             }
