@@ -45,7 +45,10 @@ namespace SandWars
                     new Vector3(position.x, position.y, baseHeight - i),
                     new Vector3(0, 0, 1),
                     owner);
-                attackStones.Add(risingStones[currentStone]);
+                if (!attackStones.Contains(risingStones[currentStone]))
+                {
+                    attackStones.Add(risingStones[currentStone]);
+                }
                 currentStone++;
                 if (currentStone >= DifferentStonesRise)
                 {
@@ -75,7 +78,10 @@ namespace SandWars
                                                     position + velocity * speed,
                                                     new Vector3(0, 0, 1),
                                                     owner);
-                attackStones.Add(throwStones[currentStoneCounter]);
+                if (!attackStones.Contains(throwStones[currentStoneCounter]))
+                {
+                    attackStones.Add(throwStones[currentStoneCounter]);
+                }
                 currentStoneCounter++;
                 if (currentStoneCounter >= DifferentStonesFall - 1)
                 {
