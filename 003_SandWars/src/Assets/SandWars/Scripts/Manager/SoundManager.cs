@@ -154,7 +154,11 @@ namespace SandWars
 
         public void StopSound(String fileName)
         {            
-            GetCue(fileName).Stop(AudioStopOptions.Immediate);
+            for (int i = 0; i < soundCues.Length; i++)
+            {
+                if (soundCues[i] != null && soundCues[i].Name == fileName)
+                    soundCues[i].Stop(AudioStopOptions.Immediate);
+            }
         }
 
         public void StopSound(SoundCue cue)
@@ -207,7 +211,11 @@ namespace SandWars
 
         public void PauseSound(string fileName)
         {
-            GetCue(fileName).Pause();
+            for (int i = 0; i < soundCues.Length; i++)
+            {
+                if (soundCues[i] != null && soundCues[i].Name == fileName && soundCues[i].IsPlaying)
+                    soundCues[i].Pause();
+            }
         }
 
         public Cue GetCue(String fileName)
@@ -226,9 +234,9 @@ namespace SandWars
             }
             else
             {
-                musicCategory.SetVolume(1.0f);
-                defaultCategory.SetVolume(1.0f);
-                soundEffectManager.SetVolume(1.0f);
+                musicCategory.SetVolume(musicVolume);
+                defaultCategory.SetVolume(soundVolume);
+                soundEffectManager.SetVolume(soundVolume);
                 muteON = false;
             }
         }
