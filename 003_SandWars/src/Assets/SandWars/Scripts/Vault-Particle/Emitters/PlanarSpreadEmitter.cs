@@ -40,6 +40,7 @@ namespace SandWars
             if(modifier.IsNormalSet) 
             {
                 this.normal = modifier.Normal;
+                this.GenerateTangents(this.normal, out tangent, out biNormal);
             }
 
             if (modifier.IsOffsetSet)
