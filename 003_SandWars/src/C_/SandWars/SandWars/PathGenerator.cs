@@ -84,13 +84,22 @@ namespace SandWars
             int parentID;
             SearchNode result = new SearchNode();
             
-            while (true)
+            bool found = false;
+
+            while (this.openNodes.Count > 0)
             {
                 result = this.openNodes.Dequeue();
+
+                // already searched from this node in this direction
+                if (this.IsClosed(result))
+                {
+                    continue;
+                }
                 
                 // no obstructions?
                 if (Arena.Connect.CollisionRay(result.PathNode.Position, targetPosition, out segment, out endID) >= 1)
                 {
+                    found = true;
                     break;
                 }
                 // Add to closed and get the index
@@ -114,6 +123,11 @@ namespace SandWars
                     PathFinding.PathNode node = Arena.Connect.PathFinding.FetchNextNode(objectID, result.PathNode.NodeID + result.SearchDirection);
                     this.openNodes.Enqueue(new SearchNode(node, result.SearchDirection, parentID));
                 }
+            }
+
+            if (!found)
+            {
+                return;
             }
 
             this.Path.Add(result.PathNode.Position);
@@ -145,6 +159,22 @@ namespace SandWars
                 this.hasPath = true;
             }
         }
+        // Checks whether the node was already searched in the same direction
+        private bool IsClosed(SearchNode node)
+        {
+            for (int i = 0; i < this.closedNodes.Count; i++)
+            {
+                SearchNode closed = this.closedNodes[i];
+                if (closed.PathNode.ObjectID == node.PathNode.ObjectID &&
+                    closed.PathNode.NodeID == node.PathNode.NodeID &&
+                    closed.SearchDirection == node.SearchDirection)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         // Get if the Generator has a path
         public bool HasPath
         {
