@@ -49,7 +49,7 @@ namespace SandWars
         {
             Matrix3x3 transform = Rotation(heading, side);
 
-            transform = Translate(transform, new Vector3(position.x, position.y, 0));
+            transform = Translate(transform, new Vector3(position.x, position.y, position.z));
 
             return TransformVector2D(transform, point);
         }
