@@ -48,7 +48,7 @@ namespace SandWars
                                 }
                                 else
                                 {
-                                    break;
+                                    continue;
                                 }
                             }
                         }
