@@ -31,6 +31,7 @@ namespace SandWars
             this.TotalKills = totalKills + kills;
             this.Crystal = crystals;
             this.Score = score;
+            this.Lives = lives;
             this.Kills = 0;
             this.Weapon = current;
             LeftSide = left;
