@@ -407,7 +407,7 @@ namespace SandWars
             {
                 time += (int)(elapsed * 1200);
 
-                if (time >= take.end)
+                if (time >= take.end - take.start)
                 {
                     time = take.end;
                     take.Update(take.end, animationGroup.nodes);
