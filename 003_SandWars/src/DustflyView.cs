@@ -131,13 +131,13 @@ namespace SandWars
                     showPlayer2 = false;
                 }
 
-                for (int i = 0; i < root.Children.Count; i++) 
+                for (int i = root.Children.Count - 1; i >= 0; i--) 
 		        {
 			        if (showPlayer1 == true && root.Children[i].Name == "DustFlyTransformPlayer1")
 			        {
                         root.Remove(player1.DustflyTransform);
 			        }
-			        if (showPlayer2 == true && root.Children[i].Name == "DustFlyTransformPlayer2")
+			        else if (showPlayer2 == true && root.Children[i].Name == "DustFlyTransformPlayer2")
 			        {
                         root.Remove(player2.DustflyTransform);
 			        }
