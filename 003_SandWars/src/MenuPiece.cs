@@ -121,19 +121,19 @@ namespace SandWars
 				int player = (int)Arena.Players.PlayerInfo.Container[i].Index;
 				if (Arena.Input.Pressed(player,  Buttons.A))
 				{
-					return PressEnter((PlayerIndex)i);
+					return PressEnter((PlayerIndex)player);
 				}
-				if (Arena.Input.Pressed(player, Buttons.DPadUp) || (Arena.Input.LeftAnalogPress(Buttons.LeftThumbstickUp, i)))
+				if (Arena.Input.Pressed(player, Buttons.DPadUp) || (Arena.Input.LeftAnalogPress(Buttons.LeftThumbstickUp, player)))
 				{
-					PressUp((PlayerIndex)i);
+					PressUp((PlayerIndex)player);
 				}
-				if (Arena.Input.Pressed(player, Buttons.DPadDown) || (Arena.Input.LeftAnalogPress(Buttons.LeftThumbstickDown, i)))
+				if (Arena.Input.Pressed(player, Buttons.DPadDown) || (Arena.Input.LeftAnalogPress(Buttons.LeftThumbstickDown, player)))
 				{
-					PressDown((PlayerIndex)i);
+					PressDown((PlayerIndex)player);
 				}
 				if (Arena.Input.Pressed(player,  Buttons.Back) || Arena.Input.Pressed(player,  Buttons.B))
 				{
-					PressBack((PlayerIndex)i);
+					PressBack((PlayerIndex)player);
 				}
 				if (Arena.Input.Pressed(player, Buttons.DPadLeft) || (Arena.Input.LeftAnalogPress(Buttons.LeftThumbstickLeft, player)) || Arena.Input.Pressed(Keys.Left))
 				{
