@@ -136,7 +136,7 @@ namespace SandWars
                 Vault.Vector2 steerResult = new Vault.Vector2();
 
                 UpdateGamePad(i, ref mouseResult, ref steerResult);
-                result = GamepadConnected(i);
+                if (GamepadConnected(i) == WarState.Pause) result = WarState.Pause;
                 UpdateKeyboard(ref mouseResult, ref steerResult); //only overright if entries exist
 
                 Player(i).Steer(steerResult); //movement
