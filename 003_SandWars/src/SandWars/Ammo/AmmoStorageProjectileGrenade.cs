@@ -37,6 +37,7 @@ namespace SandWars
 			
 			hasBeenRemoved = false;
 			exploded = false;
+			this.hits = 0;
             this.ppExplode.ParticleEmitter.EndEmit();
             this.ppExplode.ParticleEmitter.Emit();
             Arena.ParticleSystemManager.Play(ppExplode, ParticleSystemID.NoOp);
