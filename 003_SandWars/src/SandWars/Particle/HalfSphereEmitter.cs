@@ -73,17 +73,23 @@ namespace SandWars
 
         public override void SpawnParticle(ref Particle particle)
         {
-            float rand1 = ((float)random.NextDouble() * 2 - 1);
-            float rand2 = ((float)random.NextDouble() * 2 - 1);
-            float product = rand1 * rand2;
-            float scale = Vault.Math.Sqrt(1.0f - product);
+            float rand1, rand2, product;
+            do
+            {
+                rand1 = ((float)random.NextDouble() * 2 - 1);
+                rand2 = ((float)random.NextDouble() * 2 - 1);
+                product = rand1 * rand1 + rand2 * rand2;
+            } while (product >= 1.0f);
+            float scale = 2.0f * Vault.Math.Sqrt(1.0f - product);
 
             Vector3 randomHalfSphere = new Vector3(rand1 * scale, rand2 * scale, 1.0f - 2.0f * product);
+            if (Vector3.Dot(randomHalfSphere, transformedNormal) < 0)
+                randomHalfSphere = -randomHalfSphere;
             
             // Initialize the particle
             initializer.Invoke(ref particle, ref random);
 
-            particle.Position = transformedOffset;
+            particle.Position = transformedOffset + radius * randomHalfSphere;
             particle.Velocity = (speed + ((float)random.NextDouble() * 2 - 1) * speedVariance) * randomHalfSphere;
         }
     }
