@@ -221,10 +221,13 @@ namespace SandWars
         
         public void Play(ParticleSystemPackage package, ParticleSystemID id)
         {
-            particleSystems[(int)id].Connect(package.ParticleEmitter, package.ParticleData, idRef);
-            packages.AddLast(new InnerParticleSystemPackage() { ID = idRef, Package = package });
-            package.ParticleEmitter.IsConnected = true;
-            idRef++;
+            lock (interlock)
+            {
+                particleSystems[(int)id].Connect(package.ParticleEmitter, package.ParticleData, idRef);
+                packages.AddLast(new InnerParticleSystemPackage() { ID = idRef, Package = package });
+                package.ParticleEmitter.IsConnected = true;
+                idRef++;
+            }
         }
 
         public int TotalActiveParticles
