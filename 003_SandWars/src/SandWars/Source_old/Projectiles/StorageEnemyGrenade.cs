@@ -57,6 +57,7 @@ namespace SandWars
             AmmoShape.radius = Radius;
             hasBeenRemoved = false;
             exploded = false;
+            collision = 0.1f;
             Removed = false;
             Damage = 0.0f;
             AmmoTimeToLive = TIMETOLIVE;
