@@ -113,6 +113,7 @@ namespace SandWars
                     currentState.state.OnExit();
                     currentState = currentState.connections[i].to;
                     currentState.state.OnEnter();
+                    break;
                 }
             }
         }
