@@ -11,6 +11,7 @@ namespace SandWars
 		string[] mSelectables;
 		List<int> mNonSelectables = new List<int>();
 		int mSavedSelected;
+		int mDirection;
 		int mSelected;
 		int mLast;
 
@@ -35,6 +36,7 @@ namespace SandWars
 			int max = mLast;
 			Arena.SoundManager.PlaySound(SoundCue.MenuJump, false);
 			mSavedSelected = mSelected;
+			mDirection = direction;
 			// So that it can also move up
 			mSelected = (mSelected + direction + max) % max;
 			CheckWrong();
@@ -90,12 +92,12 @@ namespace SandWars
 		{
 			for (int i = 0; i < mNonSelectables.Count; ++i) {
 				if (mSelected == mNonSelectables[i]) {
-					if (mSelected > mSavedSelected) {
-						++mSelected;
+					if (mDirection > 0) {
+						mSelected = (mSelected + 1) % mLast;
 						CheckWrong();
 					}
 					else {
-						--mSelected;
+						mSelected = (mSelected - 1 + mLast) % mLast;
 						CheckWrong();
 					}
 				}
