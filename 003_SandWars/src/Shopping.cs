@@ -269,6 +269,7 @@ namespace SandWars
 
                 case ShopSelectPositions.SelectLaser:
                     int laserLevelForSelect = Arena.Players.Player(buyer).Upgrades.GetWeaponLevel(SelectableUpgrades.Laser);
+                    if (laserLevelForSelect == 0) return emptyBox;
 
                     return shopBoxes[0, laserLevelForSelect-1];
                 default:
