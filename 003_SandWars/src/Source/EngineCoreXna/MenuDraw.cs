@@ -233,14 +233,14 @@ namespace SandWars
         {
             Texture2D sprite = menuTextures[names[(int)textureName]];
 
-            Arena.Renderer.Gui.DrawImage(sprite, destination, null, color);
+            Arena.Renderer.Gui.DrawImage(sprite, destination, source, color);
         }
 
         public void DrawSpriteRotation(MenuTextures textureName, Rectangle destination, Rectangle? source, Vector4 color, float angle, Vector2 origin)
         {
             Texture2D sprite = menuTextures[names[(int)textureName]];
 
-            Arena.Renderer.Gui.DrawImage(sprite, destination, null, color, angle, origin);
+            Arena.Renderer.Gui.DrawImage(sprite, destination, source, color, angle, origin);
         }
 
         public void DrawSpriteFade(MenuTextures textureName, Vector2 position, Vector4 color)
