@@ -67,6 +67,11 @@ namespace SandWars
             Position(new Vector3(-150f, 0f, -60f));
             mBossHeadHits = 0;
             this.Level = 1;
+            Array.Clear(bossAttacks, 0, bossAttacks.Length);
+            numberOfBeaks = 3;
+            mHits = 0;
+            mHitsImmobilized = 25;
+            HitGround = false;
         }
 
         private ParticleSystemPackage damageParticles;
