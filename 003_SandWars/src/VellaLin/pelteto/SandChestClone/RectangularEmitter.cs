@@ -38,8 +38,8 @@ namespace SandWars
         {
             if (modifier.IsNormalSet)
             {
-                normal = modifier.Normal;
-                return;
+                normal = Vector3.Normalize(modifier.Normal);
+                GenerateTangents(normal, out biTangent, out biNormal);
             }
 
             if (modifier.IsOffsetSet)
@@ -102,8 +102,8 @@ namespace SandWars
 
         public override void SpawnParticle(ref Particle particle)
         {
-            Vector3 startPosition = ((float)random.NextDouble() * 2 - 1) * width * biTangent;
-            Vector3 startHeight = ((float)random.NextDouble() * 2 - 1) * height * biNormal;
+            Vector3 startPosition = ((float)random.NextDouble() * 2 - 1) * width * transformedBiTangent;
+            Vector3 startHeight = ((float)random.NextDouble() * 2 - 1) * height * transformedBiNormal;
             float velocityRandom = ((float)random.NextDouble() * 2 - 1);
 
             if (initializer == null)
@@ -121,7 +121,7 @@ namespace SandWars
 
             // choose a random offset on the rectangle with the direction vectors
             particle.Position = transformedOffset + startPosition + startHeight;
-            particle.Velocity = normal * (speed + speedVariance * velocityRandom);
+            particle.Velocity = transformedNormal * (speed + speedVariance * velocityRandom);
         }
     }
 }
