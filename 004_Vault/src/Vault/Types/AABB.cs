@@ -89,8 +89,8 @@ namespace Vault
         /// <param name="angle">The angle used to determine which corner to return.</param>
         public Vector2 FindClosestCorner(float angle)
         {
-            var x = (angle > ((3.0 * Math.Pi) / 2) || angle < ((Math.Pi) / 2.0)) ? X + halfWidth : X - halfWidth;
-            var y = (angle >= 0 && angle <= Math.Pi) ? Y + halfHeight : Y - halfHeight;
+            var x = (angle > ((3.0 * Math.Pi) / 2) || angle < ((Math.Pi) / 2.0)) ? X + Width : X;
+            var y = (angle >= 0 && angle <= Math.Pi) ? Y + Height : Y;
             return new Vector2(x, y);
         }
 
@@ -99,8 +99,8 @@ namespace Vault
         /// </summary>
         public bool IsPointInsideBox(Vector2 point)
         {
-            if (point.x < Width && point.x > X &&
-                point.y < Height && point.y > Y)
+            if (point.x < X + Width && point.x > X &&
+                point.y < Y + Height && point.y > Y)
             {
                 return true;
             }
