@@ -134,6 +134,17 @@ namespace Vault.Sheet
 			Vector2 d = path.end - path.start;
 			float a = d.Dot(d);
 			float radiusSqr = circle.radius * circle.radius;
+
+			if (a <= 0.0f)
+			{
+				// not moving: only a hit if already touching
+				if (p.Dot(p) > radiusSqr)
+				{
+					return false;
+				}
+				time = 0.0f;
+				return true;
+			}
 			
 			// (pos + vel*t - point.pos) * (pos + vel*t - point.pos) = circle.radius^2
 			// (p + d*t)^2 = radiusSqr
