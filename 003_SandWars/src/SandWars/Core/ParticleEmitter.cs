@@ -122,7 +122,7 @@ namespace SandWars
             if (modifier.IsOffsetSet)
             { offset = modifier.Offset; }
             if (modifier.IsNormalSet)
-            { normal = modifier.Normal; }
+            { normal = modifier.Normal; GenerateTangents(normal, out tangent, out biNormal); }
             if (modifier.IsSpreadSet)
             { spread = modifier.Spread; }
             if (modifier.IsSpeedSet)

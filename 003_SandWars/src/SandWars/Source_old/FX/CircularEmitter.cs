@@ -120,6 +120,7 @@ namespace SandWars
             if (modifier.IsNormalSet)
             {
                 this.normal = modifier.Normal;
+                GenerateTangents(this.normal, out tangent, out binormal);
             }
 
             if (modifier.IsOffsetSet)
