@@ -118,8 +118,8 @@ namespace SandWars
                 return true;
             }
 
-            float D_x = circle.Position.x - box.X;
-            float D_y = circle.Position.y - box.Y;
+            float D_x = circle.Position.x - (box.X + box.Width / 2.0f);
+            float D_y = circle.Position.y - (box.Y + box.Height / 2.0f);
 
             float angle = Vault.Math.Atan2(D_y, D_x);
             if (angle < 0)
