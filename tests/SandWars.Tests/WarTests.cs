@@ -1,5 +1,6 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Stubs;
 using Xunit;
@@ -38,6 +39,20 @@ namespace SandWars.Tests
             VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
             Assert.True(shot);
 
+            // a grenade of the launcher's pool, fired as Gun fires it: its sixth hit ends its explosion, and fired again,
+            // its first hit starts a whole one
+            var grenade = (StorageGrenade)Arena.AmmoStorage.FetchBullet(AmmoStorage.ProjectileTypes.Grenade);
+            for (int fired = 0; fired < 2; fired++)
+            {
+                grenade.Reset(p.Position(), new Vault.Vector3(100, 0, 0), p.Position() + new Vault.Vector3(40, 0, 0), p, 10);
+                God.Add(grenade, CollisionType.Dynamic);
+                for (int hit = 1; hit <= 6; hit++)
+                {
+                    grenade.Kill();
+                    Assert.Equal(hit < 6, GameDriver.Dynamic().Contains(grenade));
+                }
+            }
+
             // no health costs a life; about 3 s later the fly respawns whole at a spawn point
             GameDriver.StepUntil(() => !p.IsDead, 30, "the fly alive");   // the crawlers may have killed it meanwhile
             int lives = p.Lives;
@@ -55,13 +70,22 @@ namespace SandWars.Tests
         }
 
         [Fact]
-        public void DebugRightShoulderBringsTheNextWave()
+        public void DebugShouldersBringTheNextWaveAndMuteUntilPressedAgain()
         {
             GameDriver.ToWar();
             WaveMaster waves = Arena.EnemyManager.SpawnCoordinator.WaveMaster;
             int wave = waves.CurrentWave;
             GameDriver.Tap(Buttons.RightShoulder);
             Assert.Equal(wave + 1, waves.CurrentWave);
+
+            // the left shoulder mutes; pressed again, the sound comes back at the volume the options set
+            float volume = Arena.SoundManager.GetSoundVolume();
+            Arena.SoundManager.SetSoundVolume(0.3f);
+            GameDriver.Tap(Buttons.LeftShoulder);
+            Assert.Equal(0f, SoundEffect.MasterVolume);
+            GameDriver.Tap(Buttons.LeftShoulder);
+            Assert.Equal(0.3f, SoundEffect.MasterVolume, 3);
+            Arena.SoundManager.SetSoundVolume(volume);
             GameDriver.QuitWar();
         }
     }
