@@ -59,6 +59,21 @@ namespace SandWars.Tests
             Assert.Equal(12, spawned);
             GameDriver.StepUntil(() => Enemies().Count > 0, 60, "the second wave's enemies");
 
+            // an enemy's spit from the pool, thrown as FireAtTarget throws it: it bursts at its target and hurts for a
+            // tenth of a second, each time it is thrown
+            var spit = (StorageEnemyGrenade)Arena.AmmoStorage.FetchBullet(AmmoStorage.ProjectileTypes.EnemyGrenade);
+            for (int thrown = 0; thrown < 2; thrown++)
+            {
+                spit.Reset(player.Position(), new Vault.Vector3(0, 0, 0), player.Position(), Enemies()[0]);
+                God.Add(spit, CollisionType.Dynamic);
+                spit.Commit(0.01f);
+                Assert.Equal(10f, spit.Damage);
+                spit.Commit(0.05f);
+                Assert.Contains(spit, GameDriver.Dynamic());
+                spit.Commit(0.06f);
+                Assert.DoesNotContain(spit, GameDriver.Dynamic());
+            }
+
             GameDriver.ToTitleMenu();
         }
 
