@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SandWars.Tests
 {
-    /// <summary>Issue 25, co-op: a second pad joins in the lobby under its own profile; the team's score and each player's trophies.</summary>
+    /// <summary>Co-op: a second pad joins in the lobby under its own profile; the team's score and each player's trophies.</summary>
     public class CoopTests
     {
         [Fact]

@@ -9,8 +9,8 @@ using Xunit;
 
 namespace SandWars.Tests
 {
-    /// <summary>The parts as the game joins them: storage and sign-in (issue 5), the GUI's drawing (4), sound and menu
-    /// content (10), the renderer and its fade (11), the missions and models (12).</summary>
+    /// <summary>The parts as the game joins them: storage and sign-in, the GUI's drawing, sound and menu content, the
+    /// renderer and its fade, the missions and models.</summary>
     public class PartsTests
     {
         [Fact]

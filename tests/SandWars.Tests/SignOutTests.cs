@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SandWars.Tests
 {
-    /// <summary>Issue 20: the signed-in gamer signs out during the game; SignedOut screen, then PRESS START again.</summary>
+    /// <summary>The signed-in gamer signs out during the game; SignedOut screen, then PRESS START again.</summary>
     public class SignOutTests
     {
         [Fact]
