@@ -541,7 +541,7 @@ namespace SandWars
         public int CollectedTrophies()
         {
             int trophies = 0;
-            for (int a = 0; a < 10; a++)
+            for (int a = 0; a < (int)TrophyCollection.Count; a++)
             {
                 if (Arena.Players.PlayerInfo.Container[Left ? 0 : 1].acquiredTrophies[a] == 1)
                     trophies++;

@@ -41,7 +41,7 @@ namespace SandWars
             soundEffectManager = new SoundEffectManager(soundVolume);
             
 
-            assetNames = new string[34];
+            assetNames = new string[(int)SoundCue.Count];
 
             assetNames[(int)SoundCue.NextPlayer] = "NextPlayer";
             assetNames[(int)SoundCue.DustflyInitiated] = "DustflySystemsInit";
@@ -89,7 +89,7 @@ namespace SandWars
             assetNames[(int)SoundCue.Denied] = "Denied";
             assetNames[(int)SoundCue.GetTrophy] = "GetTrophy";
 
-            soundCues = new Cue[34];
+            soundCues = new Cue[(int)SoundCue.Count];
 
             for (int i = 0; i < assetNames.Length; i++)
             {
@@ -168,7 +168,7 @@ namespace SandWars
 
         public void StopAllSoundsIncludingMusic()
         {
-            for (int i = 0; i < 34; i++)
+            for (int i = 0; i < (int)SoundCue.Count; i++)
             {
                 if (soundCues[i].IsPlaying)
                     soundCues[i].Stop(AudioStopOptions.Immediate);
@@ -178,7 +178,7 @@ namespace SandWars
 
         public void StopAllSounds()
         {
-            for (int i = 0; i < 34; i++)
+            for (int i = 0; i < (int)SoundCue.Count; i++)
             {
                 if (soundCues[i].Name != "RedPlanetSolitaire_short" && soundCues[i].Name != "DD StressfulSituation" && i != (int)SoundCue.GameMusic && soundCues[i].IsPlaying)
                     soundCues[i].Stop(AudioStopOptions.Immediate);
@@ -188,7 +188,7 @@ namespace SandWars
 
         public void PauseAllSounds()
         {
-            for (int i = 0; i < 34; i++)
+            for (int i = 0; i < (int)SoundCue.Count; i++)
             {
                 if (i != (int)SoundCue.MenuMusic && soundCues[i].IsPlaying)
                     soundCues[i].Pause();
@@ -198,7 +198,7 @@ namespace SandWars
 
         public void UnPauseAllSounds()
         {
-            for (int i = 0; i < 34; i++)
+            for (int i = 0; i < (int)SoundCue.Count; i++)
             {
                 if(soundCues[i] != null)
                 {
