@@ -103,6 +103,6 @@ namespace SandWars
         {
             base.UpgradeEachLevel();
         }
-        private static SoundFoo hopperWalkingSound = new SoundFoo("Hopper_2_walking", 5);
+        private static CuePool hopperWalkingSound = new CuePool("Hopper_2_walking", 5);
     }
 }

@@ -43,7 +43,7 @@ namespace SandWars
         {
             CollisionCounter = GodEntityCounter = 0;
 
-            SoundFoo.Update();
+            CuePool.Update();
 
             for (var entity = Arena.Connect.StaticEntities; entity != null; entity = entity.Next)
             {

@@ -22,7 +22,7 @@ namespace SandWars
             Die,
         }
 
-        static SoundFoo crawlerWalkingSound = new SoundFoo ( "Crawler_1_walking" , 5 ) ;
+        static CuePool crawlerWalkingSound = new CuePool ( "Crawler_1_walking" , 5 ) ;
         ParticleSystemPackage ppEnemyWalk;
 
         public Crawler(Vault.Vector3 position, EnemyTypes type, int worth, float radius)

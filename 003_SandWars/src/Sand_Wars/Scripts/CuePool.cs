@@ -4,11 +4,11 @@ using Microsoft.Xna.Framework.Audio;
 
 namespace SandWars
 {
-    public class SoundFoo
+    public class CuePool
     {
         public static void Update()
         {
-            foreach (var foo in foos) foo.Begin();
+            foreach (var pool in pools) pool.Begin();
         }
 
         private struct MyCue
@@ -18,7 +18,7 @@ namespace SandWars
             public Cue cue;
         }
 
-        public SoundFoo(string name, int count)
+        public CuePool(string name, int count)
         {
             this.name = name;
             this.acquired = new MyCue[count + 1];
@@ -33,7 +33,7 @@ namespace SandWars
             this.freeCount = count;
             this.acquiredCount = 0;
             this.MaxCount = count;
-            foos.Add(this);
+            pools.Add(this);
         }
 
         public void Begin()
@@ -144,7 +144,7 @@ namespace SandWars
         MyCue[] free;
         int freeCount;
 
-        static List<SoundFoo> foos = new List<SoundFoo>();
+        static List<CuePool> pools = new List<CuePool>();
 
         MyCue cue;
         MyCue allocateCue;
