@@ -10,8 +10,6 @@ namespace SandWars
 		public const float MoveEachY = 50.0f;
 		string[] mSelectables;
 		List<int> mNonSelectables = new List<int>();
-		int mSavedSelected;
-		int mDirection;
 		int mSelected;
 		int mLast;
 
@@ -35,11 +33,9 @@ namespace SandWars
 		{
 			int max = mLast;
 			Arena.SoundManager.PlaySound(SoundCue.MenuJump, false);
-			mSavedSelected = mSelected;
-			mDirection = direction;
 			// So that it can also move up
 			mSelected = (mSelected + direction + max) % max;
-			CheckWrong();
+			CheckWrong(direction);
 		}
 
 		public void UpdateScrollingPlayer1(int playerIndex)
@@ -88,17 +84,17 @@ namespace SandWars
 			}
 		}
 
-		void CheckWrong()
+		void CheckWrong(int direction)
 		{
 			for (int i = 0; i < mNonSelectables.Count; ++i) {
 				if (mSelected == mNonSelectables[i]) {
-					if (mDirection > 0) {
+					if (direction > 0) {
 						mSelected = (mSelected + 1) % mLast;
-						CheckWrong();
+						CheckWrong(direction);
 					}
 					else {
 						mSelected = (mSelected - 1 + mLast) % mLast;
-						CheckWrong();
+						CheckWrong(direction);
 					}
 				}
 			}
