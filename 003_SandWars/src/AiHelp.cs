@@ -125,22 +125,22 @@ namespace SandWars
             if (angle < 0)
             {
                 angle += 2 * Vault.Math.Pi;
+            }
 
-                float distance = Vault.Math.Sqrt(D_x * D_x + D_y * D_y);
-                float trueDistance = distance - circle.Radii - box.GetRadius(angle);
-                if (trueDistance <= 0)
+            float distance = Vault.Math.Sqrt(D_x * D_x + D_y * D_y);
+            float trueDistance = distance - circle.Radii - box.GetRadius(angle);
+            if (trueDistance <= 0)
+            {
+                return true;
+            }
+            else
+            {
+                Vector2 cornerPosition = box.FindClosestCorner(angle);
+                if (PointInsideCircle(cornerPosition, circle))
                 {
                     return true;
                 }
-                else
-                {
-                    Vector2 cornerPosition = box.FindClosestCorner(angle);
-                    if (PointInsideCircle(cornerPosition, circle))
-                    {
-                        return true;
-                    }
 
-                }
             }
             return false;
         }

@@ -110,12 +110,12 @@ namespace SandWars
 
             public float Thrust()
             {
-                return speed[Current];
+                return trust[Current];
             }
 
             public float Speed()
             {
-                return trust[Current];
+                return speed[Current];
             }
         }
     }

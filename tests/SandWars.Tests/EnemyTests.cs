@@ -35,6 +35,13 @@ namespace SandWars.Tests
             Func<int> watch = () => { var now = Enemies(); spawned += now.Count(e => !inScene.Contains(e)); inScene = now; return now.Count; };
             GameDriver.StepUntil(() => watch() > 0, 60, "the first wave");
             var first = Enemies()[0];
+            // each enemy moves at up to its kind's speed and steers with its thrust (a crawler's 18-21 against 12-16)
+            Assert.All(Enemies(), e => Assert.True(e.EBody.MaxSpeed > e.EBody.MaxForce, "speed " + e.EBody.MaxSpeed + ", thrust " + e.EBody.MaxForce));
+            // a box reaching into a no-spawn circle from below collides with it
+            var circles = Arena.EnemyManager.SpawnCoordinator.Circles;
+            circles.Add(new MissionTester.EnemyData.NoSpawnCircle(new Vault.Vector3(1000, 1000, 0), 10));
+            Assert.True(AiHelp.CheckForCollision(new Vault.AABB(998, 984, 4, 8)));
+            circles.RemoveAt(circles.Count - 1);
             float before = Distance(first);
             for (int i = 0; i < 60; i++) { GameDriver.Step(); watch(); }
             output.WriteLine("chase " + before + " -> " + Distance(first) + " at " + first.Position() + " fly " + Arena.Players.Player(0).Position());
