@@ -294,18 +294,18 @@ namespace SandWars
             private void CreateFlames(Vector3 position, Vector3 velocity, Vector3 aim)
             {
                 flames = new Flame(position, velocity, aim, mOwner, collisionRadius[level] * 0.9f);
-                flames.Damage = damage;
                 UpdateFlames(position, velocity, aim);
             }
 
             private void ReleaseFlames(Vector3 position, Vector3 velocity, Vector3 aim)
             {
-                CreateFlames(position, velocity, aim);
                 ReleaseFlames();
+                CreateFlames(position, velocity, aim);
             }
 
             private void ReleaseFlames()
             {
+                flames.Damage = damage;
                 God.Add(flames, CollisionType.Dynamic);
             }
 

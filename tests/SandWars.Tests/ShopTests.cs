@@ -1,4 +1,7 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Stubs;
 using Xunit;
 using static SandWars.Tests.ObjectiveTests;
 
@@ -54,6 +57,15 @@ namespace SandWars.Tests
             Assert.Equal(PlayerShopUpgrade.ShopSelectPositions.ExitShop, shop.CurrentSelect);
             GameDriver.Press(Buttons.A, () => WarNow == WarState.War, "the war again");
             Assert.Equal(Weapons.Flamer, fly.Gun.CurrentWeapon);
+
+            // the flamer's flames fly off from its muzzle: when it stops firing, none stays at the fly
+            VirtualGamePad.SetSticks(Vector2.Zero, new Vector2(1, 0));
+            GameDriver.Step(30);
+            VirtualGamePad.SetSticks(Vector2.Zero, Vector2.Zero);
+            GameDriver.Step(5);
+            var flames = GameDriver.Dynamic().OfType<Flame>().Where(f => f.Owner == fly).ToList();
+            Assert.NotEmpty(flames);
+            Assert.All(flames, f => Assert.True(new Vector2(f.Position().x - fly.Position().x, f.Position().y - fly.Position().y).Length() > 2));
             GameDriver.QuitWar();
         }
     }
