@@ -180,12 +180,12 @@ namespace SandWars
             {
                 if (Arena.Players.PlayerInfo.Container[(int)PlayerIndex.One].acquiredTrophies[i] == 1)
                 {
-                    Arena.Draw.DrawSpriteFull(MenuDraw.MenuTextures.TrophyUntaken,
+                    Arena.Draw.DrawSpriteFull(MenuDraw.MenuTextures.TrophyTaken,
                     symbols[i].Destination, new Vector4(Arena.Draw.CurrentColor, 1));
                 }
                 else
                 {
-                    Arena.Draw.DrawSpriteFull(MenuDraw.MenuTextures.TrophyTaken,
+                    Arena.Draw.DrawSpriteFull(MenuDraw.MenuTextures.TrophyUntaken,
                     symbols[i].Destination, new Vector4(Arena.Draw.CurrentColor, 1));
                 }
                 float symbolEnds = symbols[i].Position.x + symbols[i].Destination.Width;

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -74,6 +76,32 @@ namespace SandWars.Tests
             Go(Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
             Assert.Equal(MenuState.Trophies, Menu.MenuState);
             var trophies = Piece(MenuState.Trophies);
+
+            // an acquired trophy shows the taken image (the placeholder's gold: more green than blue), one not
+            // acquired the untaken one (grey)
+            int[] acquired = Arena.Players.PlayerInfo.Container[0].acquiredTrophies;
+            int[] saved = (int[])acquired.Clone();
+            acquired[1] = 1;
+            acquired[2] = 0;
+            GraphicsDevice device = GameDriver.Game.GraphicsDevice;
+            int width = device.PresentationParameters.BackBufferWidth, height = device.PresentationParameters.BackBufferHeight;
+            Color[] pixels = new Color[width * height];
+            using (RenderTarget2D target = new RenderTarget2D(device, width, height))
+            {
+                device.SetRenderTarget(target);
+                ((MenuPiece)trophies).Draw();
+                device.SetRenderTarget(null);
+                target.GetData(pixels);
+            }
+            saved.CopyTo(acquired, 0);
+            Func<int, int> gold = i =>
+            {
+                object symbol = ((Array)Get(trophies, "symbols")).GetValue(i);
+                Point center = ((Rectangle)symbol.GetType().GetProperty("Destination").GetValue(symbol)).Center;
+                return pixels[center.Y * width + center.X].G - pixels[center.Y * width + center.X].B;
+            };
+            Assert.True(gold(1) > gold(2), "taken " + gold(1) + ", untaken " + gold(2));
+
             GameDriver.Tap(Buttons.DPadRight);
             GameDriver.Tap(Buttons.DPadDown);
             Assert.Equal(6, Get(trophies, "currentSelect"));
