@@ -98,9 +98,11 @@ namespace SandWars.Tests
             {
                 object symbol = ((Array)Get(trophies, "symbols")).GetValue(i);
                 Point center = ((Rectangle)symbol.GetType().GetProperty("Destination").GetValue(symbol)).Center;
-                return pixels[center.Y * width + center.X].G - pixels[center.Y * width + center.X].B;
+                Color pixel = pixels[center.Y * width + center.X];
+                return pixel.G - pixel.B;
             };
-            Assert.True(gold(1) > gold(2), "taken " + gold(1) + ", untaken " + gold(2));
+            int taken = gold(1), untaken = gold(2);
+            Assert.True(taken > untaken, "taken " + taken + ", untaken " + untaken);
 
             GameDriver.Tap(Buttons.DPadRight);
             GameDriver.Tap(Buttons.DPadDown);
